@@ -341,7 +341,7 @@ namespace KnotMaker
                                 break;
                             }
 
-                            _currentTileset = DisplayATileset_4(counter);
+                            _currentTileset = DisplayATileset(counter);
                             break;
                         }
                     }

@@ -185,46 +185,46 @@ namespace KnotMaker
                     }
                 case "Finished bending a tile":
                     {
-                        FinishedBendingATile_5 ();
+                        FinishedBendingATile ();
                         break;
                     }
                 case "Move the cell border down":
                     {
-                        MoveTheCellBorderDown_5 ();
+                        MoveTheCellBorderDown ();
                         break;
                     }
                 case "Move the cell border left":
                     {
-                        MoveTheCellBorderLeft_5 ();
+                        MoveTheCellBorderLeft ();
                         break;
                     }
                 case "Move the cell border right":
                     {
-                        MoveTheCellBorderRight_5 ();
+                        MoveTheCellBorderRight ();
                         break;
                     }
                 case "Move the cell border up":
                     {
-                        MoveTheCellBorderUp_5 ();
+                        MoveTheCellBorderUp ();
                         break;
                     }
                 case "Move the current layer down":
                     {
-                        MoveTheCurrentLayerDown_5 (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, _activeTile.Layer,
+                        MoveTheCurrentLayerDown (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, _activeTile.Layer,
                                                    _canvas.Array [_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow].TileNumber [_activeTile.Layer],
                                                    color, _canvas.Array [_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow].IsPinned [_activeTile.Layer]);
                         break;
                     }
                 case "Move the current layer up":
                     {
-                        MoveTheCurrentLayerUp_5 (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, _activeTile.Layer,
+                        MoveTheCurrentLayerUp (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, _activeTile.Layer,
                                                  _canvas.Array [_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow].TileNumber [_activeTile.Layer],
                                                  color, _canvas.Array [_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow].IsPinned [_activeTile.Layer]);
                         break;
                     }
                 case "Place a tile onto the canvas":
                     {
-                        PlaceATileOntoTheCanvas_5 (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow,
+                        PlaceATileOntoTheCanvas (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow,
                                                    _activeTile.Layer, mouseX, mouseY);
                         break;
                     }
@@ -415,7 +415,7 @@ namespace KnotMaker
                     }
                 case "Select the next Toolbox icon":
                     {
-                        SelectTheNextToolboxIcon_5 ();
+                        SelectTheNextToolboxIcon ();
                         break;
                     }
                 case "Select the previous layer":
@@ -431,36 +431,36 @@ namespace KnotMaker
                     }
                 case "Select the previous Toolbox icon":
                     {
-                        SelectThePreviousToolboxIcon_5 ();
+                        SelectThePreviousToolboxIcon ();
                         break;
                     }
                 case "Spin the current layer":
                     {
                         SpinATile_2 (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow,
                                      _canvas.Array [_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow].TileNumber [_activeTile.Layer],
-                                     inReverse: false, ignorePinSetting: false);
+                                     reverse: false, toolboxIconOnly: false);
                         break;
                     }
                 case "Spin the current layer in reverse":
                     {
                         SpinATile_2 (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow,
                                      _canvas.Array [_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow].TileNumber [_activeTile.Layer],
-                                     inReverse: true, ignorePinSetting: false);
+                                     reverse: true, toolboxIconOnly: false);
                         break;
                     }
                 case "Swap the colors":
                     {
-                        SwapTheColors_5 (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, mouseX, mouseY);
+                        SwapTheColors (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, mouseX, mouseY);
                         break;
                     }
                 case "Swap the layers":
                     {
-                        SwapTheLayers_5 (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, mouseX, mouseY);
+                        SwapTheLayers (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, mouseX, mouseY);
                         break;
                     }
                 case "the 'Color' radio buttons":
                     {
-                        TheColorRadioButtons_5 ();
+                        TheColorRadioButtons ();
                         break;
                     }
                 case "the 'Drawing Method' radio buttons":
@@ -477,7 +477,7 @@ namespace KnotMaker
                     }
                 case "the 'Escape' function":
                     {
-                        TheEscapeFunction_5 ();
+                        TheEscapeFunction ();
                         break;
                     }
                 case "Toggle between Insert and Overwrite modes":
@@ -491,7 +491,7 @@ namespace KnotMaker
                     }
                 case "Use the tile in the current layer":
                     {
-                        UseTheTileInTheCurrentLayer_5 (_canvas.Array [_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow].TileNumber [_activeTile.Layer],
+                        UseTheTileInTheCurrentLayer (_canvas.Array [_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow].TileNumber [_activeTile.Layer],
                                                        color);
                         break;
                     }
@@ -543,7 +543,7 @@ namespace KnotMaker
                 IniData.NumberOfLayers = NotifyMainForm.NumberOfLayers;
                 // A different layer count changes the panel size, so the controls are repositioned
                 // before the tiles and layers are redrawn.
-                PositionTheFormControls_2 (false, resizeTheWindowForTheCurrentPanel: true);
+                PositionTheFormControls_2 (false, changeTheLayersScrollPanelHeight: true);
                 DisplayTheTiles_3 (_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow,
                     newVariable = false, anotherNewVariable = false);
                 DrawTheLayers_3 (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);

@@ -21,19 +21,19 @@ namespace KnotMaker
 			// NOTE: These Checked events also occur when you call event.PerformClick()
 
 			case "Color1RadioButton":
-				if (Color1RadioButton.Checked) ChangeTheRopeColor(0);
+				if (Color1RadioButton.Checked) ChangeTheRopeColor_1(0);
 				break;
 			case "Color2RadioButton":
-				if (Color2RadioButton.Checked) ChangeTheRopeColor(1);
+				if (Color2RadioButton.Checked) ChangeTheRopeColor_1(1);
 				break;
 			case "Color3RadioButton":
-				if (Color3RadioButton.Checked) ChangeTheRopeColor(2);
+				if (Color3RadioButton.Checked) ChangeTheRopeColor_1(2);
 				break;
 			case "Color4RadioButton":
-				if (Color4RadioButton.Checked) ChangeTheRopeColor(3);
+				if (Color4RadioButton.Checked) ChangeTheRopeColor_1(3);
 				break;
 			case "Color5RadioButton":
-				if (Color5RadioButton.Checked) ChangeTheRopeColor(4);
+				if (Color5RadioButton.Checked) ChangeTheRopeColor_1(4);
 				break;
 			case "DirectDrawRadioButton":
 				// Selecting endpoints mode hides the tile pickers, turns off bending and enables
@@ -85,17 +85,17 @@ namespace KnotMaker
 					DirectDrawSButton.Enabled = true;
 					DirectDrawSEButton.Enabled = true;
 
-					ResetTheDirectDrawButtonColors();
-					ToggleTheLayerInspector("OFF", false);
-					DrawTheToolboxIcons();
+					ResetTheDirectDrawButtonColors_3();
+					ToggleTheLayerInspector_3("OFF", false);
+					DrawTheToolboxIcons_3();
 					// A value of -1 means no first endpoint zone has been chosen yet.
 					_canvas.DirectDrawFirstZone = -1;       // Use a value outside the expected range
 					// The view is restored from the screenshot, which removes any overlay left by
 					// the previous mode.
 					_canvas.DisplayedBitmap = (Bitmap)_canvas.ScreenshotBitmap.Clone();
 					CanvasPanel.Refresh();
-					DrawTheLayers(_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
-					DrawTheCellBorder(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
+					DrawTheLayers_3(_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
+					DrawTheCellBorder_4(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
 
 					_currentSettings.DrawingMethod = "Selecting Endpoints";
 				}
@@ -147,14 +147,14 @@ namespace KnotMaker
 					DirectDrawSButton.Enabled = false;
 					DirectDrawSEButton.Enabled = false;
 
-					ResetTheDirectDrawButtonColors();
-					ToggleTheLayerInspector("OFF", false);
-					DrawTheToolboxIcons();
+					ResetTheDirectDrawButtonColors_3();
+					ToggleTheLayerInspector_3("OFF", false);
+					DrawTheToolboxIcons_3();
 					_canvas.DirectDrawFirstZone = -1;       // Use a value outside the expected range
 					_canvas.DisplayedBitmap = (Bitmap)_canvas.ScreenshotBitmap.Clone();
 					CanvasPanel.Refresh();
-					DrawTheLayers(_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
-					DrawTheCellBorder(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
+					DrawTheLayers_3(_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
+					DrawTheCellBorder_4(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
 
 					_currentSettings.DrawingMethod = "Bending Ropes";
 				}
@@ -219,13 +219,13 @@ namespace KnotMaker
 					PolePanel.Visible = true;
 					CustomPanel.Visible = true;
 
-					DrawTheToolboxIcons();
-					ResetTheDirectDrawButtonColors();
-					ToggleTheLayerInspector("OFF", true);
-					InitializeTheDirectDrawValues();
+					DrawTheToolboxIcons_3();
+					ResetTheDirectDrawButtonColors_3();
+					ToggleTheLayerInspector_3("OFF", true);
+					InitializeTheDirectDrawValues_4();
 					_canvas.DisplayedBitmap = (Bitmap)_canvas.ScreenshotBitmap.Clone();
 					CanvasPanel.Refresh();
-					DrawTheCellBorder(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
+					DrawTheCellBorder_4(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
 
 					_currentSettings.DrawingMethod = "Placing Tiles";
 				}
@@ -252,11 +252,11 @@ namespace KnotMaker
 				}
 
 				// All visible tiles are redrawn because both the neighbours and this cell change.
-				DisplayTheTiles(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, true);
+				DisplayTheTiles_3(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, true);
 
 				// Track changes to the file
 				_flags.DrawingWasModified = true;
-				UpdateTheTitleBar();
+				UpdateTheTitleBar_3();
 				break;
 			// Same as NE, with the shared corner toward the NW neighbour. The NE and SW corners of
 			// the crossing pair are cleared.
@@ -275,11 +275,11 @@ namespace KnotMaker
 					_canvas.Array[_canvas.CurrentArrayColumn - 1, _canvas.CurrentArrayRow].NECornerIsTucked = false;
 				}
 
-				DisplayTheTiles(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, true);
+				DisplayTheTiles_3(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, true);
 
 				// Track changes to the file
 				_flags.DrawingWasModified = true;
-				UpdateTheTitleBar();
+				UpdateTheTitleBar_3();
 				break;
 			// Same as NE, with the shared corner toward the SE neighbour. The NE and SW corners of
 			// the crossing pair are cleared.
@@ -298,11 +298,11 @@ namespace KnotMaker
 					_canvas.Array[_canvas.CurrentArrayColumn + 1, _canvas.CurrentArrayRow].SWCornerIsTucked = false;
 				}
 
-				DisplayTheTiles(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, true);
+				DisplayTheTiles_3(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, true);
 
 				// Track changes to the file
 				_flags.DrawingWasModified = true;
-				UpdateTheTitleBar();
+				UpdateTheTitleBar_3();
 				break;
 			// Same as NE, with the shared corner toward the SW neighbour. The SE and NW corners of
 			// the crossing pair are cleared.
@@ -321,11 +321,11 @@ namespace KnotMaker
 					_canvas.Array[_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow + 1].NWCornerIsTucked = false;
 				}
 
-				DisplayTheTiles(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, true);
+				DisplayTheTiles_3(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, true);
 
 				// Track changes to the file
 				_flags.DrawingWasModified = true;
-				UpdateTheTitleBar();
+				UpdateTheTitleBar_3();
 				break;
 			}
 

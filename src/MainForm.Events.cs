@@ -105,29 +105,29 @@ namespace KnotMaker
                 if (_canvas.CurrentVisibleColumn < 1)
                 {
                     _canvas.CurrentVisibleColumn = 1;
-                    ScrollTheCanvas("left", false);
+                    ScrollTheCanvas_3("left", false);
                 }
 
                 if (_canvas.CurrentVisibleColumn > _canvas.GameBoardInstance.NumberOfColumns)
                 {
                     _canvas.CurrentVisibleColumn = _canvas.GameBoardInstance.NumberOfColumns;
-                    ScrollTheCanvas("right", false);
+                    ScrollTheCanvas_3("right", false);
                 }
 
                 if (_canvas.CurrentVisibleRow < 1)
                 {
                     _canvas.CurrentVisibleRow = 1;
-                    ScrollTheCanvas("up", false);
+                    ScrollTheCanvas_3("up", false);
                 }
 
                 if (_canvas.CurrentVisibleRow > _canvas.GameBoardInstance.NumberOfRows)
                 {
                     _canvas.CurrentVisibleRow = _canvas.GameBoardInstance.NumberOfRows;
-                    ScrollTheCanvas("down", false);
+                    ScrollTheCanvas_3("down", false);
                 }
 
                 // The tile goes into the same layer as the tile it continues from.
-                PlaceATileOntoTheCanvas(tileNumber, _canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, _activeTile.Layer);
+                PlaceATileOntoTheCanvas_1(tileNumber, _canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, _activeTile.Layer);
             }
         }
 
@@ -166,14 +166,14 @@ namespace KnotMaker
 
                 if (whatToSwap == "Layers")
                 {
-                    ProcessTheUsersInput("Swap the layers", swapLayerFrom, swapLayerTo2, true);
+                    ProcessTheUsersInput_1("Swap the layers", swapLayerFrom, swapLayerTo2, true);
                 }
                 else
                 {
-                    ProcessTheUsersInput("Swap the colors", swapLayerFrom, swapLayerTo2, true);
+                    ProcessTheUsersInput_1("Swap the colors", swapLayerFrom, swapLayerTo2, true);
                 }
 
-                DrawTheLayers(_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
+                DrawTheLayers_3(_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
             }
             else
             {
@@ -199,7 +199,7 @@ namespace KnotMaker
         /// </summary>
         private void MoveTheCellBorderDown()
         {
-            InitializeTheDirectDrawValues();
+            InitializeTheDirectDrawValues_4();
             _flags.HighlightTheTopLayer = true;
 
             if (_canvas.CurrentVisibleRow < _canvas.GameBoardInstance.NumberOfRows)
@@ -210,26 +210,26 @@ namespace KnotMaker
                 // the ScreenshotBitmap itself is never drawn on.
                 _canvas.DisplayedBitmap = (Bitmap)_canvas.ScreenshotBitmap.Clone();
                 this.CanvasPanel.Refresh();
-                DrawTheCellBorder(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
-                DrawTheLayers(_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
+                DrawTheCellBorder_4(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
+                DrawTheLayers_3(_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
 
                 // The selection border is drawn on the same bitmap, so it has to be repainted
                 // after the refresh.
                 if (_selectionBorder.IsVisible)
                 {
-                    CopyABitmapToSelectionPanel();
-                    DrawTheSelectionBorder(_selectionBorder, _currentSettings.SelectionBorderColor);
+                    CopyABitmapToSelectionPanel_1();
+                    DrawTheSelectionBorder_3(_selectionBorder, _currentSettings.SelectionBorderColor);
                 }
             }
             else
             {
-                ScrollTheCanvas("down", false);
+                ScrollTheCanvas_3("down", false);
             }
         }
 
         private void MoveTheCellBorderLeft()
         {
-            InitializeTheDirectDrawValues();
+            InitializeTheDirectDrawValues_4();
             _flags.HighlightTheTopLayer = true;
 
             if (_canvas.CurrentVisibleColumn > 1)
@@ -238,24 +238,24 @@ namespace KnotMaker
                 _canvas.CurrentArrayColumn--;
                 _canvas.DisplayedBitmap = (Bitmap)_canvas.ScreenshotBitmap.Clone();
                 this.CanvasPanel.Refresh();
-                DrawTheCellBorder(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
-                DrawTheLayers(_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
+                DrawTheCellBorder_4(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
+                DrawTheLayers_3(_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
 
                 if (_selectionBorder.IsVisible)
                 {
-                    CopyABitmapToSelectionPanel();
-                    DrawTheSelectionBorder(_selectionBorder, _currentSettings.SelectionBorderColor);
+                    CopyABitmapToSelectionPanel_1();
+                    DrawTheSelectionBorder_3(_selectionBorder, _currentSettings.SelectionBorderColor);
                 }
             }
             else
             {
-                ScrollTheCanvas("left", false);
+                ScrollTheCanvas_3("left", false);
             }
         }
 
         private void MoveTheCellBorderRight()
         {
-            InitializeTheDirectDrawValues();
+            InitializeTheDirectDrawValues_4();
             _flags.HighlightTheTopLayer = true;
 
             if (_canvas.CurrentVisibleColumn < _canvas.GameBoardInstance.NumberOfColumns)
@@ -264,24 +264,24 @@ namespace KnotMaker
                 _canvas.CurrentArrayColumn++;
                 _canvas.DisplayedBitmap = (Bitmap)_canvas.ScreenshotBitmap.Clone();
                 this.CanvasPanel.Refresh();
-                DrawTheCellBorder(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
-                DrawTheLayers(_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
+                DrawTheCellBorder_4(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
+                DrawTheLayers_3(_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
 
                 if (_selectionBorder.IsVisible)
                 {
-                    CopyABitmapToSelectionPanel();
-                    DrawTheSelectionBorder(_selectionBorder, _currentSettings.SelectionBorderColor);
+                    CopyABitmapToSelectionPanel_1();
+                    DrawTheSelectionBorder_3(_selectionBorder, _currentSettings.SelectionBorderColor);
                 }
             }
             else
             {
-                ScrollTheCanvas("right", false);
+                ScrollTheCanvas_3("right", false);
             }
         }
 
         private void MoveTheCellBorderUp()
         {
-            InitializeTheDirectDrawValues();
+            InitializeTheDirectDrawValues_4();
             _flags.HighlightTheTopLayer = true;
 
             if (_canvas.CurrentVisibleRow > 1)
@@ -290,18 +290,18 @@ namespace KnotMaker
                 _canvas.CurrentArrayRow--;
                 _canvas.DisplayedBitmap = (Bitmap)_canvas.ScreenshotBitmap.Clone();
                 this.CanvasPanel.Refresh();
-                DrawTheCellBorder(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
-                DrawTheLayers(_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
+                DrawTheCellBorder_4(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
+                DrawTheLayers_3(_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
 
                 if (_selectionBorder.IsVisible)
                 {
-                    CopyABitmapToSelectionPanel();
-                    DrawTheSelectionBorder(_selectionBorder, _currentSettings.SelectionBorderColor);
+                    CopyABitmapToSelectionPanel_1();
+                    DrawTheSelectionBorder_3(_selectionBorder, _currentSettings.SelectionBorderColor);
                 }
             }
             else
             {
-                ScrollTheCanvas("up", false);
+                ScrollTheCanvas_3("up", false);
             }
         }
 
@@ -449,13 +449,13 @@ namespace KnotMaker
                 // TheSelectedAreaHasBeenModified.
                 if (_selectionBorder.IsVisible)
                 {
-                    TheSelectedAreaHasBeenModified(_selectionBorder);
+                    TheSelectedAreaHasBeenModified_2(_selectionBorder);
                 }
                 else
                 {
-                    DisplayTheTiles(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, true);
+                    DisplayTheTiles_3(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, true);
                     _flags.DrawingWasModified = true;
-                    UpdateTheTitleBar();
+                    UpdateTheTitleBar_3();
                 }
             }
         }
@@ -593,13 +593,13 @@ namespace KnotMaker
 
                 if (_selectionBorder.IsVisible)
                 {
-                    TheSelectedAreaHasBeenModified(_selectionBorder);
+                    TheSelectedAreaHasBeenModified_2(_selectionBorder);
                 }
                 else
                 {
-                    DisplayTheTiles(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, true);
+                    DisplayTheTiles_3(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, true);
                     _flags.DrawingWasModified = true;
-                    UpdateTheTitleBar();
+                    UpdateTheTitleBar_3();
                 }
             }
         }
@@ -619,24 +619,24 @@ namespace KnotMaker
                     _flags.HighlightTheTopLayer = true;
                     _canvas.DisplayedBitmap = (Bitmap)_canvas.ScreenshotBitmap.Clone();
                     CanvasPanel.Refresh();
-                    DrawTheCellBorder(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
-                    DrawTheLayers(_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
+                    DrawTheCellBorder_4(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
+                    DrawTheLayers_3(_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
                 }
                 else
                 {
                     if (DirectDrawRadioButton.Checked)
                     {
-                        DirectDraw(column, row, mouseX, mouseY, 0);
+                        DirectDraw_2(column, row, mouseX, mouseY, 0);
                     }
                     else if (DrawByBendingRadioButton.Checked)
                     {
-                        DrawByBendingTheRope(column, row, mouseX, mouseY, true);
+                        DrawByBendingTheRope_2(column, row, mouseX, mouseY, true);
                     }
                     else
                     {
                         // Calls the four-argument overload (tile, column, row, layer), which is a
                         // different method from this five-argument one.
-                        PlaceATileOntoTheCanvas(_activeTile.TileNumber, column, row, layer);
+                        PlaceATileOntoTheCanvas_1(_activeTile.TileNumber, column, row, layer);
                     }
                 }
             }
@@ -690,7 +690,7 @@ namespace KnotMaker
                     break;
             }
 
-            ProcessAnIconClick(_activeTile.PanelControl);
+            ProcessAnIconClick_2(_activeTile.PanelControl);
         }
 
         /// <summary>
@@ -740,7 +740,7 @@ namespace KnotMaker
                     break;
             }
 
-            ProcessAnIconClick(_activeTile.PanelControl);
+            ProcessAnIconClick_2(_activeTile.PanelControl);
         }
 
         /// <summary>
@@ -765,9 +765,9 @@ namespace KnotMaker
                     int colorSwap = _canvas.Array[column, row].ColorNumber[swapLayerFrom];
                     _canvas.Array[column, row].ColorNumber[swapLayerFrom] = _canvas.Array[column, row].ColorNumber[swapLayerTo];
                     _canvas.Array[column, row].ColorNumber[swapLayerTo] = colorSwap;
-                    DisplayTheTiles(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, true);
+                    DisplayTheTiles_3(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, true);
                     _flags.DrawingWasModified = true;
-                    UpdateTheTitleBar();
+                    UpdateTheTitleBar_3();
                 }
             }
         }
@@ -797,9 +797,9 @@ namespace KnotMaker
                 _canvas.Array[column, row].TileNumber[swapLayerTo] = tileSwap;
                 _canvas.Array[column, row].ColorNumber[swapLayerTo] = colorSwap;
                 _canvas.Array[column, row].IsPinned[swapLayerTo] = isPinnedSwap;
-                DisplayTheTiles(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, true);
+                DisplayTheTiles_3(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, true);
                 _flags.DrawingWasModified = true;
-                UpdateTheTitleBar();
+                UpdateTheTitleBar_3();
             }
         }
 
@@ -895,21 +895,21 @@ namespace KnotMaker
         {
             if (_selectionBorder.IsVisible)
             {
-                RemoveTheSelectionBorder();
-                DrawTheCellBorder(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
+                RemoveTheSelectionBorder_4();
+                DrawTheCellBorder_4(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
             }
             else if (this.EasterEggPanel.Visible)
             {
-                StopTheEasterEggAnimation();
-                UpdateTheTitleBar();
-                DrawTheCellBorder(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
+                StopTheEasterEggAnimation_2();
+                UpdateTheTitleBar_3();
+                DrawTheCellBorder_4(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
             }
             else if (_canvas.DirectDrawCell.Left > -1)
             {
-                InitializeTheDirectDrawValues();
+                InitializeTheDirectDrawValues_4();
                 _canvas.DisplayedBitmap = (Bitmap)_canvas.ScreenshotBitmap.Clone();
                 CanvasPanel.Refresh();
-                DrawTheCellBorder(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
+                DrawTheCellBorder_4(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
             }
             else if (IndividualRopesPanel.Visible)
             {
@@ -920,7 +920,7 @@ namespace KnotMaker
                 }
                 else
                 {
-                    CloseTheIndividualRopesPanel(true);
+                    CloseTheIndividualRopesPanel_2(true);
                 }
             }
         }

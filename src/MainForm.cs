@@ -14,7 +14,7 @@ namespace KnotMaker
 
         /// ############################################################################## DISPLAY THE CYPHER STRING ################
 
-        private void DisplayTheCypherString_4(bool initializeTheCanvasArray, bool checkForInvalidTiles, bool buildTheCypherString)
+        private void DisplayTheCypherString_4(bool initializeTheCanvasArray, bool checkForInvalidTiles = false, bool buildTheCypherString = false)
         {
             bool useHiddenBitmap;
             int i, j, n;

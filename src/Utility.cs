@@ -941,7 +941,7 @@ namespace KnotMaker
         /// Returns true once the value is added; on failure it returns the caller's current menu
         /// state unchanged.
         /// </summary>
-        public static bool Push(string value, ref List<string> list, bool isMenuItemEnabled)
+        public static bool Push(string value, ref List<string> list, bool isMenuItemEnabled = false)
         {
             //pushes a last-in-first-out list
             try

@@ -1,0 +1,6 @@
+namespace KnotMaker.Enums
+{
+    public enum Dashes { }
+
+    public enum SelectorThickness { }
+}
