@@ -305,7 +305,7 @@ namespace KnotMaker
                 if (IndividualRopesPanel.Visible && quadrant == "show the number")
                 {
                     sourceRectangle = new Rectangle(0, 0, 100, 100);
-                    bitmap = new Bitmap(Image.FromFile(Application.StartupPath + @"\Help\images\" + layer.ToString() + ".bmp"));
+                    bitmap = new Bitmap(Image.FromFile(Path.Combine(Application.StartupPath, "Help", "images", layer.ToString() + ".bmp")));
                     bitmap.MakeTransparent(bitmap.GetPixel(0, 0));
                     G.DrawImage(bitmap, destinationRectangle, sourceRectangle, GraphicsUnit.Pixel);
                 }
@@ -341,7 +341,7 @@ namespace KnotMaker
                 {
                     // The Layer Inspector panel shows its own image, loaded from disk on each
                     // call, only while it is the active tool.
-                    bitmap = new Bitmap(Image.FromFile(Application.StartupPath + @"\Help\images\LayerInspector.bmp"));
+                    bitmap = new Bitmap(Image.FromFile(Path.Combine(Application.StartupPath, "Help", "images", "LayerInspector.bmp")));
                 }
                 else
                 {

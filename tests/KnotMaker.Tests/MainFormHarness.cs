@@ -1,0 +1,86 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using KnotMaker;
+using Xunit;
+
+// The program's forms and its static lists are shared state, so the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace KnotMaker.Tests
+{
+    /// <summary>
+    /// Starts the real MainForm as the program does and reaches its private members, so that
+    /// the tests go through the program's own handlers.
+    /// </summary>
+    internal static class MainFormHarness
+    {
+        private const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+
+        /// <summary>
+        /// Opens the main window from a fresh KnotMaker.ini, with an optional drawing as its
+        /// command line argument.
+        /// </summary>
+        public static MainForm Start(params string[] args)
+        {
+            File.Delete(Path.Combine(Application.StartupPath, "KnotMaker.ini"));
+            MainForm form = new MainForm(args);
+            form.Show();
+            Application.DoEvents();
+            return form;
+        }
+
+        public static T Get<T>(object target, string name)
+        {
+            Type type = target as Type ?? target.GetType();
+            object instance = target is Type ? null : target;
+            FieldInfo field = type.GetField(name, Flags);
+            if (field != null) return (T)field.GetValue(instance);
+            return (T)type.GetProperty(name, Flags).GetValue(instance);
+        }
+
+        /// <summary>
+        /// Reads a member of a struct field, such as ("_canvas", "CurrentArrayColumn").
+        /// </summary>
+        public static T Get<T>(object target, string field, string member)
+        {
+            return Get<T>(Get<object>(target, field), member);
+        }
+
+        public static object Call(object target, string method, params object[] args)
+        {
+            Type type = target as Type ?? target.GetType();
+            object instance = target is Type ? null : target;
+            foreach (MethodInfo info in type.GetMethods(Flags))
+            {
+                if (info.Name == method && info.GetParameters().Length == args.Length)
+                {
+                    object result = info.Invoke(instance, args);
+                    Application.DoEvents();
+                    return result;
+                }
+            }
+            throw new MissingMethodException(type.Name, method);
+        }
+
+        /// <summary>
+        /// Clicks a menu item or button of the form by its designer name.
+        /// </summary>
+        public static void Click(MainForm form, string controlName)
+        {
+            object control = Get<object>(form, controlName);
+            if (control is ToolStripItem item) item.PerformClick();
+            else ((Button)control).PerformClick();
+            Application.DoEvents();
+        }
+
+        /// <summary>
+        /// Runs a function of the keyboard and mouse list by its name, as a shortcut does.
+        /// </summary>
+        public static void Input(MainForm form, string function, int x = 0, int y = 0)
+        {
+            Call(form, "ProcessTheUsersInput_1", function, x, y, true);
+        }
+    }
+}
