@@ -63,14 +63,14 @@ namespace KnotMaker
             FolderBrowserDialog dialog = new FolderBrowserDialog
             {
                 ShowNewFolderButton = false,
-                SelectedPath = Application.StartupPath + @"\Tilesets"
+                SelectedPath = Path.Combine(Application.StartupPath, "Tilesets")
             };
 
             if (dialog.ShowDialog() == DialogResult.OK)
             {
                 // A folder is accepted only if it holds Tileset Config\BuildInstructions.txt.
                 // Build stays disabled until it does.
-                if (File.Exists(dialog.SelectedPath + @"\Tileset Config\BuildInstructions.txt"))
+                if (File.Exists(Path.Combine(dialog.SelectedPath, "Tileset Config", "BuildInstructions.txt")))
                 {
                     InputFolderTextBox.Text = dialog.SelectedPath;
                     BuildButton.Enabled = true;
@@ -85,7 +85,7 @@ namespace KnotMaker
         private void BuildButton_Click(object sender, EventArgs e)
         {
             // The path is checked again here, because the text box can be edited after browsing.
-            if (!File.Exists(InputFolderTextBox.Text + @"\Tileset Config\BuildInstructions.txt"))
+            if (!File.Exists(Path.Combine(InputFolderTextBox.Text, "Tileset Config", "BuildInstructions.txt")))
             {
                 MessageBox.Show("Please enter a valid tileset folder (i.e. a folder which contains the Tileset Config folder).", "KnotMaker");
                 BuildButton.Enabled = false;
@@ -130,7 +130,7 @@ namespace KnotMaker
         /// </summary>
         private void InputFolderTextBox_TextChanged(object sender, EventArgs e)
         {
-            if (File.Exists(InputFolderTextBox.Text + @"\Tileset Config\BuildInstructions.txt"))
+            if (File.Exists(Path.Combine(InputFolderTextBox.Text, "Tileset Config", "BuildInstructions.txt")))
             {
                 BuildButton.Enabled = true;
             }

@@ -641,7 +641,7 @@ namespace KnotMaker
             _spiralsComboboxList = new List<string>();
 
             _spiralsCombobox.Items.Add("Random Patterns");
-            string fileNameMiscellaneous = Application.StartupPath + "\\SavedSpirals.txt";
+            string fileNameMiscellaneous = Path.Combine(Application.StartupPath, "SavedSpirals.txt");
 
             try
             {
@@ -762,7 +762,7 @@ namespace KnotMaker
                 _variableB = 0;
                 _variableC = 0;
                 _warpFactor = 0;
-                string fileNameMiscellaneous = Application.StartupPath + "\\Spirals.txt";
+                string fileNameMiscellaneous = Path.Combine(Application.StartupPath, "Spirals.txt");
 
                 if(File.Exists(fileNameMiscellaneous))
                 {
@@ -843,7 +843,7 @@ namespace KnotMaker
                 savedPatternList.Add("Number of Pixels Per Millisecond=" + _numberOfPixelsPerMillisecond.ToString());
                 savedPatternList.Add("Color Counter=" + _largestColorCounter.ToString());
 
-                FileHandler.WriteATextFile(Application.StartupPath + "\\SavedSpirals.txt", "save", savedPatternList, name1, name2, name3);
+                FileHandler.WriteATextFile(Path.Combine(Application.StartupPath, "SavedSpirals.txt"), "save", savedPatternList, name1, name2, name3);
 
                 // The new entry is added to the combo box and the list without reading the file
                 // again, so its index still matches. Selecting it shows it as the current pattern.

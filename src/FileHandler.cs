@@ -20,7 +20,7 @@ namespace KnotMaker
 
             if (IniData.BmpFolder == "")
             {
-                IniData.BmpFolder = Application.StartupPath + "\\Drawings";
+                IniData.BmpFolder = Path.Combine(Application.StartupPath, "Drawings");
             }
 
             if (!Directory.Exists(IniData.BmpFolder))

@@ -779,7 +779,7 @@ namespace KnotMaker
 
             // The output is always written to the same file name in KmFolder, replacing any
             // earlier export.
-            return FileHandler.WriteATextFile(IniData.KmFolder + @"\From_KnotMaker.kt3", "save", fileText, findText, replaceText, otherText);
+            return FileHandler.WriteATextFile(Path.Combine(IniData.KmFolder, "From_KnotMaker.kt3"), "save", fileText, findText, replaceText, otherText);
         }
         #endregion
     }

@@ -261,11 +261,14 @@ namespace KnotMaker
 
                 // The cypher string is cleared and displayed, and the colours and options
                 // restored, before parsing so that values from the previous drawing do not carry
-                // over.
-                _cypherString = "";
+                // over. An inserted file is laid over the drawing, which is kept.
+                if (!insertTheFile)
+                {
+                    _cypherString = "";
 
-                doAnInitializeNotUpgrade = true;
-                DisplayTheCypherString_4(doAnInitializeNotUpgrade);
+                    doAnInitializeNotUpgrade = true;
+                    DisplayTheCypherString_4(doAnInitializeNotUpgrade);
+                }
 
                 doAnInitializeNotUpgrade = true;
                 RestoreTheColorsAndOptions_4(doAnInitializeNotUpgrade);

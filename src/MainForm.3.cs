@@ -134,6 +134,10 @@ namespace KnotMaker
 
             _flags.IgnoreScrollBars = false;
 
+            // With both bars back at 1, the array cell is the visible cell again.
+            _canvas.CurrentArrayColumn = _canvas.CurrentVisibleColumn;
+            _canvas.CurrentArrayRow = _canvas.CurrentVisibleRow;
+
             // The direct draw was showing a CurrentTileIndex of 0,
             // but not updating ActiveTileLabel, which was still showing the None tile.
             // 2010-09-23: added this above the _activeTile.Index = 0 line.

@@ -322,6 +322,10 @@ namespace KnotMaker
 					SaveADrawing_1(IniData.CurrentKmFilename, "saveas");
 					break;
 
+				case "FileSaveAnimationAsMenuItem":
+					SaveADrawing_1(System.IO.Path.GetFileNameWithoutExtension(IniData.CurrentKmFilename) + ".kma", "saveas");
+					break;
+
 				case "FileSavePictureAsMenuItem":
 				{
 					Rectangle usedArea = Utility.FindTheVisibleUsedArea(_canvas.Array, _canvas.NumberOfLayers, _canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, HorizontalScrollBar.Value, VerticalScrollBar.Value);

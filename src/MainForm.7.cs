@@ -86,9 +86,7 @@ namespace KnotMaker
                     break;
 
                 case "ViewShowGridLinesMenuItem":
-                    // This writes the grid-lines checked state into ShowShadowing, the same
-                    // setting the shadowing item writes below.
-                    IniData.ShowShadowing = ViewShowGridLinesMenuItem.Checked.ToString();
+                    IniData.ShowGridLines = ViewShowGridLinesMenuItem.Checked.ToString();
                     DisplayTheTiles_3(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, false);
                     break;
 
@@ -565,7 +563,7 @@ namespace KnotMaker
 
             // The file goes in the "Tileset Config" folder inside that tileset's own folder, so
             // each tileset keeps its own sizes.
-            FileHandler.WriteATextFile(_infoForAllTilesets[_currentSettings.TilesetNumber].TilesetFolder + @"\Tileset Config\CellSizes.txt", "", tempData, "", "", "");
+            FileHandler.WriteATextFile(Path.Combine(_infoForAllTilesets[_currentSettings.TilesetNumber].TilesetFolder, "Tileset Config", "CellSizes.txt"), "", tempData, "", "", "");
 
             _currentTileset = DisplayATileset(_currentSettings.TilesetNumber);
         }

@@ -3,6 +3,7 @@ using System.Windows.Forms;
 using System.Collections.Generic;
 using System.Drawing;
 using System.ComponentModel;
+using System.IO;
 
 namespace KnotMaker
 {
@@ -748,8 +749,8 @@ namespace KnotMaker
 
             // The shortcut files are written under the startup folder, while they were read from
             // the tileset folder passed in the constructor.
-            FileHandler.WriteATextFile(Application.StartupPath + "\\KeyboardAndMouse.txt", "save", StaticLists.KeyboardAndMouse, saveSize, displaySize, saveThePath);
-            FileHandler.WriteATextFile(Application.StartupPath + "\\MenuShortcuts.txt", "save", StaticLists.MenuShortcuts, saveSize, displaySize, saveThePath);
+            FileHandler.WriteATextFile(Path.Combine(Application.StartupPath, "KeyboardAndMouse.txt"), "save", StaticLists.KeyboardAndMouse, saveSize, displaySize, saveThePath);
+            FileHandler.WriteATextFile(Path.Combine(Application.StartupPath, "MenuShortcuts.txt"), "save", StaticLists.MenuShortcuts, saveSize, displaySize, saveThePath);
 
             // The combined list is rebuilt from keyboard, menu and reserved shortcuts in that
             // order, so it reflects the edits made here.

@@ -67,7 +67,7 @@ namespace KnotMaker
 
             try
             {
-                currentFilePath = baseFolder + "\\Tileset Config\\BuildInstructions.txt";
+                currentFilePath = Path.Combine(baseFolder, "Tileset Config", "BuildInstructions.txt");
                 // Replaces the shared StaticLists.BuildInstructions list on every build.
                 StaticLists.BuildInstructions = FileHandler.ReadATextFile(ref currentFilePath, infoString, warningString, errorString, true);
             }
@@ -84,8 +84,8 @@ namespace KnotMaker
 
             try
             {
-                file1 = baseFolder + "\\Base Images\\";
-                file3 = baseFolder + "\\Tileset Images\\";
+                file1 = Path.Combine(baseFolder, "Base Images") + Path.DirectorySeparatorChar;
+                file3 = Path.Combine(baseFolder, "Tileset Images") + Path.DirectorySeparatorChar;
                 
                 if (Directory.Exists(file3) == false)
                 {
@@ -214,7 +214,7 @@ namespace KnotMaker
                 }
                 catch
                 {
-                    MessageBox.Show("The Tileset_Config.txt file in the\n\n" + tilesetFolder + "\\Tileset Config\n\nfolder is not formatted properly and can't be read.", "KnotMaker");
+                    MessageBox.Show("The Tileset_Config.txt file in the\n\n" + Path.Combine(tilesetFolder, "Tileset Config") + "\n\nfolder is not formatted properly and can't be read.", "KnotMaker");
                 }
             }
             
@@ -270,7 +270,7 @@ namespace KnotMaker
 
                 // The extension is decided from tile 1 in colour Blue alone, and every other image
                 // is assumed to share it.
-                filePath = tilesetFolder + "\\Tileset Images\\1_Blue.";
+                filePath = Path.Combine(tilesetFolder, "Tileset Images", "1_Blue.");
 
                 if (File.Exists(filePath + "bmp"))
                 {
@@ -294,14 +294,14 @@ namespace KnotMaker
                 }
                 else
                 {
-                    MessageBox.Show("The 1_Blue file is missing, or else the picture files don't all have the same extension (either .BMP or .GIF or .PNG or .TIF or .TIFF) in this folder:\n\n" + tilesetFolder + "\\Tileset Images", "Error");
+                    MessageBox.Show("The 1_Blue file is missing, or else the picture files don't all have the same extension (either .BMP or .GIF or .PNG or .TIF or .TIFF) in this folder:\n\n" + Path.Combine(tilesetFolder, "Tileset Images"), "Error");
 
                     return null;
                 }
 
                 #endregion //Determine the picFileFormat for this tileset's picture files
 
-                filePath = tilesetFolder + "\\Tileset Images\\BlankTile" + picFileFormat;
+                filePath = Path.Combine(tilesetFolder, "Tileset Images", "BlankTile" + picFileFormat);
 
                 if (File.Exists(filePath))
                 {
@@ -342,7 +342,7 @@ namespace KnotMaker
                 // 41 and 42 load.
                 for (int i = highestNumber + 1; i <= 1000; i++)
                 {
-                    if (File.Exists(tilesetFolder + "\\Tileset Images\\" + i + "_" + colorNames[0] + picFileFormat) == false)
+                    if (File.Exists(Path.Combine(tilesetFolder, "Tileset Images", i + "_" + colorNames[0] + picFileFormat)) == false)
                     {
                         break;
                     }
@@ -386,7 +386,7 @@ namespace KnotMaker
 
             for (int color = 0; color < numberOfColors; color++)
             {
-                fileName = tilesetFolder + "\\Tileset Images\\" + tileNumber + "_" + colorNames[color] + pictureFileFormat;
+                fileName = Path.Combine(tilesetFolder, "Tileset Images", tileNumber + "_" + colorNames[color] + pictureFileFormat);
                 
                 if (File.Exists(fileName))
                 {
@@ -410,7 +410,7 @@ namespace KnotMaker
 
             #region Read the shadows
 
-            fileName = tilesetFolder + "\\Tileset Images\\" + tileNumber + "_Shadows" + pictureFileFormat;
+            fileName = Path.Combine(tilesetFolder, "Tileset Images", tileNumber + "_Shadows" + pictureFileFormat);
 
             if (File.Exists(fileName))
             {
@@ -454,7 +454,7 @@ namespace KnotMaker
             try
             {
                 data.TilesetFolder = tilesetFolder;
-                file = tilesetFolder + "\\Tileset Config\\Tileset_Config.txt";
+                file = Path.Combine(tilesetFolder, "Tileset Config", "Tileset_Config.txt");
                 
                 if (File.Exists(file) == false)
                 {
@@ -514,7 +514,7 @@ namespace KnotMaker
                 // CellSizes.txt is required. Its 21 lines must come in exactly this order, since
                 // each line only has its own key stripped before parsing. Any failure is rethrown
                 // with the file name in the message.
-                file = tilesetFolder + "\\Tileset Config\\CellSizes.txt";
+                file = Path.Combine(tilesetFolder, "Tileset Config", "CellSizes.txt");
 
                 try
                 {

@@ -74,23 +74,23 @@ namespace KnotMaker
             switch (websiteDescription)
             {
                 case "Custom Tiles and Tilesets":
-                    strWebsite = Application.StartupPath + @"\Help\KnotMaker_Help_CustomTilesAndTilesets.html";
+                    strWebsite = Path.Combine(Application.StartupPath, "Help", "KnotMaker_Help_CustomTilesAndTilesets.html");
                     break;
 
                 case "Help":
-                    strWebsite = Application.StartupPath + @"\Help\KnotMaker_Help.html";
+                    strWebsite = Path.Combine(Application.StartupPath, "Help", "KnotMaker_Help.html");
                     break;
 
                 case "Individual Ropes":
-                    strWebsite = Application.StartupPath + @"\Help\KnotMaker_Help_IndividualRopes.html";
+                    strWebsite = Path.Combine(Application.StartupPath, "Help", "KnotMaker_Help_IndividualRopes.html");
                     break;
 
                 case "Keyboard and Mouse Shortcuts":
-                    strWebsite = Application.StartupPath + @"\Help\KnotMaker_Help_KeyboardAndMouse.html";
+                    strWebsite = Path.Combine(Application.StartupPath, "Help", "KnotMaker_Help_KeyboardAndMouse.html");
                     break;
 
                 case "Knot Attributes":
-                    strWebsite = Application.StartupPath + @"\Help\KnotMaker_Help_KnotAttributes.html";
+                    strWebsite = Path.Combine(Application.StartupPath, "Help", "KnotMaker_Help_KnotAttributes.html");
                     break;
 
                 case "KnotMaker Downloads":
@@ -110,11 +110,11 @@ namespace KnotMaker
                     break;
 
                 case "Options":
-                    strWebsite = Application.StartupPath + @"\Help\KnotMaker_Help_Options.html";
+                    strWebsite = Path.Combine(Application.StartupPath, "Help", "KnotMaker_Help_Options.html");
                     break;
 
                 case "View in KnotTyer3D":
-                    strWebsite = Application.StartupPath + @"\Help\KnotMaker_Help_ViewInKnotTyer3D.html";
+                    strWebsite = Path.Combine(Application.StartupPath, "Help", "KnotMaker_Help_ViewInKnotTyer3D.html");
                     break;
             }
 
@@ -123,9 +123,16 @@ namespace KnotMaker
             {
                 try
                 {
-                    //show it
+                    //show it (off Windows, through the desktop's opener)
                     PS.StartInfo.FileName = strWebsite;
-                    PS.Start();
+                    if (Environment.OSVersion.Platform == PlatformID.Unix)
+                    {
+                        System.Diagnostics.Process.Start("xdg-open", "\"" + strWebsite + "\"");
+                    }
+                    else
+                    {
+                        PS.Start();
+                    }
                 }
                 catch (Exception ex)
                 {
@@ -325,10 +332,10 @@ namespace KnotMaker
 
             try
             {
-                fullPath = Application.StartupPath + @"\" + filename;
+                fullPath = Path.Combine(Application.StartupPath, filename);
                 if (!File.Exists(fullPath))
                 {
-                    fullPath = tilesetFolder + @"\Tileset Config\" + filename;
+                    fullPath = Path.Combine(tilesetFolder, "Tileset Config", filename);
                     if (!File.Exists(fullPath))
                     {
                         //file not found
@@ -394,10 +401,10 @@ namespace KnotMaker
 
             try
             {
-                fullPath = Application.StartupPath + @"\" + filename;
+                fullPath = Path.Combine(Application.StartupPath, filename);
                 if (!File.Exists(fullPath))
                 {
-                    fullPath = tilesetFolder + @"\Tileset Config\" + filename;
+                    fullPath = Path.Combine(tilesetFolder, "Tileset Config", filename);
                     if (!File.Exists(fullPath))
                     {
                         //file not found
@@ -470,12 +477,12 @@ namespace KnotMaker
             bool testForAColor;
 
             //set the defaults
-            IniData.IniFilename = Application.StartupPath + @"\KnotMaker.ini";
-            IniData.KmFolder = Application.StartupPath + @"\Drawings";
+            IniData.IniFilename = Path.Combine(Application.StartupPath, "KnotMaker.ini");
+            IniData.KmFolder = Path.Combine(Application.StartupPath, "Drawings");
             IniData.KnotTyer3DFilename = "";
             IniData.KnotTyer3DDepth = -0.5;
-            IniData.BmpFolder = Application.StartupPath + @"\Drawings";
-            IniData.TilesetsFolder = Application.StartupPath + @"\Tilesets";
+            IniData.BmpFolder = Path.Combine(Application.StartupPath, "Drawings");
+            IniData.TilesetsFolder = Path.Combine(Application.StartupPath, "Tilesets");
             IniData.TilesetNumber = 0;
             IniData.MainFormDimensions = new Rectangle(-1, -1, -1, -1);
             IniData.CanvasSize = "50x50";
@@ -741,7 +748,7 @@ namespace KnotMaker
                 StaticLists.Rotate90Degrees = LoadAStaticList(tilesetFolder, "Rotate90Degrees.txt");
 
                 //version 1.x tile conversions
-                if (File.Exists(tilesetFolder + @"\Tileset Config\Conversions.txt"))
+                if (File.Exists(Path.Combine(tilesetFolder, "Tileset Config", "Conversions.txt")))
                 {
                     // Conversions.txt takes precedence over TileConversions_v1.x.txt when both
                     // exist.
@@ -838,7 +845,7 @@ namespace KnotMaker
                 //display the error message
                 if (ex.Message == "" || !File.Exists(ex.Message))
                 {
-                    MessageBox.Show("Unable to load one or more of the files in the" + "\n\n" + tilesetFolder + @"\Tileset Config" + "\n\n" + "folder." + "\n\n" + "Shutting down.", "KnotMaker");
+                    MessageBox.Show("Unable to load one or more of the files in the" + "\n\n" + Path.Combine(tilesetFolder, "Tileset Config") + "\n\n" + "folder." + "\n\n" + "Shutting down.", "KnotMaker");
                 }
                 else
                 {
