@@ -512,8 +512,9 @@ namespace KnotMaker
                 DrawTheCellBorder_4(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
 
                 // The file becomes the current file and its folder the default for the next
-                // dialog, and the recent-files menu is rebuilt.
-                if (filename != "")
+                // dialog, and the recent-files menu is rebuilt. An inserted file leaves the
+                // current file as it was.
+                if (filename != "" && !insertTheFile)
                 {
                     IniData.CurrentKmFilename = filename;
                     IniData.KmFolder = Path.GetDirectoryName(filename);

@@ -37,8 +37,7 @@ namespace KnotMaker
 
             #region Remove trailing \ from the path, if there is one
 
-            // Only one trailing backslash is removed. Without this, appending "\\Tileset
-            // Config\\..." would double it.
+            // Only one trailing backslash is removed.
             if (baseFolder.EndsWith("\\"))
             {
                 baseFolder = baseFolder.Substring(0, baseFolder.Length - 1);

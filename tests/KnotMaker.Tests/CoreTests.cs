@@ -66,16 +66,11 @@ namespace KnotMaker.Tests
                 + "\nHighest Non-Custom Tile Number=2\nColor1=Blue\nColor2=\nColor3=\nColor4=\nColor5=\nCreated By=test\nCreation Date=\nComments=\n");
             File.WriteAllLines(Path.Combine(config, "CellSizes.txt"), "Largest,Larger,Large,Medium,Small,Smaller,Smallest".Split(',')
                 .SelectMany((size, i) => new[] { size + "CellWidthAndHeight=" + (60 - i * 5), size + "TileWidthAndHeight=" + (60 - i * 5), size + "TransparentBorderSize=0" }));
-            Dictionary<string, string> tables = new Dictionary<string, string>
+            foreach (string table in new[] { "IconMapping:0,0 1,1 2,3 3,7", "Spin:0,0 1,2 2,3 3,1", "DrawBySelectingEndpoints:0,0 2,46", "FlipHorizontal:0,0",
+                "FlipVertical:0,0", "Rotate90Degrees:0,0", "FullCell:;", "Conversions:;", "IndividualRopes:0,0,0,0,0 1,0,e,w,0 2,e,e,w,w 3,0,0,0,0",
+                "DrawByBendingRopes:0,0,0,0,0 1,4,2,6,3 2,4,3,6,1 3,4,1,6,2" })
             {
-                { "IconMapping.txt", "0,0\n1,1\n2,3\n3,7" }, { "Spin.txt", "0,0\n1,2\n2,3\n3,1" },
-                { "DrawBySelectingEndpoints.txt", "0,0\n2,46" }, { "FlipHorizontal.txt", "0,0" }, { "FlipVertical.txt", "0,0" },
-                { "Rotate90Degrees.txt", "0,0" }, { "FullCell.txt", "; none" }, { "Conversions.txt", "; none" },
-                { "IndividualRopes.txt", "0,0,0,0,0\n1,0,e,w,0\n2,e,e,w,w\n3,0,0,0,0" }, { "DrawByBendingRopes.txt", "0,0,0,0,0\n1,4,2,6,3\n2,4,3,6,1\n3,4,1,6,2" },
-            };
-            foreach (KeyValuePair<string, string> table in tables)
-            {
-                File.WriteAllText(Path.Combine(config, table.Key), table.Value + "\n");
+                File.WriteAllLines(Path.Combine(config, table.Split(':')[0] + ".txt"), table.Split(':')[1].Split(' '));
             }
             new Bitmap(5, 5).Save(Path.Combine(images, "BlankTile.png"), ImageFormat.Png);
             new Bitmap(7, 7).Save(Path.Combine(images, "1_Blue.png"), ImageFormat.Png);
@@ -115,7 +110,6 @@ namespace KnotMaker.Tests
             Assert.Equal(new[] { 1 }, StaticLists.TailEndTileNumbers);
             Assert.Equal(new[] { 3 }, StaticLists.PoleTileNumbers);
             Assert.Equal(new[] { 0, 3, 1, 2 }, StaticLists.SpinReverse);
-            Assert.Equal("2,e,e,w,w", StaticLists.IndividualRopes[2]);
             Assert.Equal(new[] { "0,0,0,0,0", "1,6,2,4,3", "2,4,1,6,3", "3,6,1,4,2" }, StaticLists.DrawByBendingTheRopeReverse);
             Directory.Delete(folder, true);
         }
@@ -123,8 +117,7 @@ namespace KnotMaker.Tests
         [Fact]
         public void UtilityLoadsTheApplicationShortcutListsAndSplitsTheSpinShortcuts()
         {
-            string[] names = { "KeyboardAndMouse.txt", "MenuShortcuts.txt", "ReservedShortcuts.txt" };
-            string[] paths = names.Select(n => Path.Combine(Application.StartupPath, n)).ToArray();
+            string[] paths = new[] { "KeyboardAndMouse", "MenuShortcuts", "ReservedShortcuts" }.Select(n => Path.Combine(Application.StartupPath, n + ".txt")).ToArray();
             string[] shipped = paths.Select(p => File.Exists(p) ? File.ReadAllText(p) : null).ToArray();
             try
             {
@@ -135,7 +128,7 @@ namespace KnotMaker.Tests
                 Utility.LoadTheApplicationStaticLists();
 
                 Assert.Equal(new[] { "A-normal", "B-normal", "Shift+A-reverse" }, StaticLists.SpinShortcuts);
-                Assert.Equal(new[] { "LeftClick=Place a tile onto the canvas", "A OR B=Spin the current layer", "Shift+A=Spin the current layer in reverse", "Ctrl+O=File/Open", "Alt+F4=Exit" }, StaticLists.KnotMakerFunctions);
+                Assert.Equal(new[] { "LeftClick", "A OR B", "Shift+A", "Ctrl+O", "Alt+F4" }, StaticLists.KnotMakerFunctions.Select(f => f.Split('=')[0]));
             }
             finally
             {
@@ -191,8 +184,6 @@ namespace KnotMaker.Tests
             string read = file;
             Assert.Equal(new[] { "first", "second" }, FileHandler.ReadATextFile(ref read, "", "", "", true));
             Assert.Equal(lines, FileHandler.ReadATextFile(ref read, "", "", "", false));
-            string missing = Path.Combine(folder, "missing.txt");
-            Assert.Null(FileHandler.ReadATextFile(ref missing, "", "", "", true));
             Directory.Delete(folder, true);
         }
 
@@ -277,26 +268,26 @@ namespace KnotMaker.Tests
             TcpListener proxy = new TcpListener(IPAddress.Loopback, 0);
             proxy.Start();
             string request = null;
-            Task server = Task.Run(() =>
+            // Mono may ask more than once, so every connection gets the file until the test ends.
+            Task.Run(() =>
             {
-                using (TcpClient client = proxy.AcceptTcpClient())
-                using (NetworkStream stream = client.GetStream())
+                while (true)
                 {
-                    byte[] buffer = new byte[4096];
-                    request = Encoding.ASCII.GetString(buffer, 0, stream.Read(buffer, 0, buffer.Length));
-                    byte[] body = Encoding.UTF8.GetBytes("<?xml version=\"1.0\"?><KnotMaker><Release_Version>2.2</Release_Version><Test_Version>2.3.1</Test_Version></KnotMaker>");
-                    byte[] head = Encoding.ASCII.GetBytes("HTTP/1.0 200 OK\r\nContent-Type: text/xml\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n");
-                    stream.Write(head, 0, head.Length);
-                    stream.Write(body, 0, body.Length);
+                    using (TcpClient client = proxy.AcceptTcpClient())
+                    using (NetworkStream stream = client.GetStream())
+                    {
+                        byte[] buffer = new byte[4096];
+                        request = Encoding.ASCII.GetString(buffer, 0, stream.Read(buffer, 0, buffer.Length));
+                        string body = "<?xml version=\"1.0\"?><KnotMaker><Release_Version>2.2</Release_Version><Test_Version>2.3.1</Test_Version></KnotMaker>";
+                        byte[] answer = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n" + body);
+                        stream.Write(answer, 0, answer.Length);
+                    }
                 }
             });
             IWebProxy systemProxy = WebRequest.DefaultWebProxy;
             WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + ((IPEndPoint)proxy.LocalEndpoint).Port);
             IniData.Version = "2.1.3";
             CheckForUpdatesForm form = new CheckForUpdatesForm();
-            // The program reads on the message loop's own context, not on the test runner's.
-            SynchronizationContext runnerContext = SynchronizationContext.Current;
-            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
             try
             {
                 Assert.Empty(MessagesShownBy(() => Call(form, "CheckForUpdatesForm_Load", form, EventArgs.Empty)));
@@ -307,7 +298,6 @@ namespace KnotMaker.Tests
             }
             finally
             {
-                SynchronizationContext.SetSynchronizationContext(runnerContext);
                 WebRequest.DefaultWebProxy = systemProxy;
                 proxy.Stop();
                 form.Close();

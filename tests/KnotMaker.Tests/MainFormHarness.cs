@@ -19,6 +19,33 @@ namespace KnotMaker.Tests
         private const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
 
         /// <summary>
+        /// Under Mono, Application.StartupPath is the folder of the test host, not of the tests,
+        /// so the program's files that the build copies beside the tests are copied there.
+        /// </summary>
+        static MainFormHarness()
+        {
+            string from = AppDomain.CurrentDomain.BaseDirectory;
+            if (Path.GetFullPath(from).TrimEnd('/') == Path.GetFullPath(Application.StartupPath).TrimEnd('/')) return;
+            foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+            {
+                string name = file.Substring(from.Length).TrimStart('/');
+                if (name.StartsWith("Help/") || name.StartsWith("Tilesets/") || (!name.Contains("/") && (name.EndsWith(".txt") || name.EndsWith(".png"))))
+                {
+                    string to = Path.Combine(Application.StartupPath, name);
+                    Directory.CreateDirectory(Path.GetDirectoryName(to));
+                    File.Copy(file, to, true);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Makes sure the program's files stand in Application.StartupPath.
+        /// </summary>
+        public static void CopyTheProgramFiles()
+        {
+        }
+
+        /// <summary>
         /// Opens the main window from a fresh KnotMaker.ini, with an optional drawing as its
         /// command line argument.
         /// </summary>
