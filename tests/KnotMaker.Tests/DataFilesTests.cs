@@ -16,6 +16,11 @@ namespace KnotMaker.Tests
     {
         private static readonly string Folder = Application.StartupPath;
 
+        public DataFilesTests()
+        {
+            MainFormHarness.CopyTheProgramFiles();
+        }
+
         [Fact]
         public void TheAppFolderListsAndPicturesLoad()
         {
