@@ -28,21 +28,21 @@ namespace KnotMaker
             EasterEggLabel.Visible = true;
 
             // The eggs erase and clear in black, so the panel is black, with white text for the
-            // Spirals labels. Only the Spirals egg uses the controls inside the panel.
+            // Spirals labels. Only the Spirals egg uses the controls inside the panel;
+            // SpiralsLabel4 only marks where its Pause button goes, so it stays hidden.
             EasterEggPanel.Bounds = CanvasPanel.Bounds;
             EasterEggPanel.BackColor = Color.Black;
             EasterEggPanel.ForeColor = Color.White;
             EasterEggDescriptionLabel.Visible = theSpiralsArePlaying;
             SpiralsLabel2.Visible = theSpiralsArePlaying;
             SpiralsLabel3.Visible = theSpiralsArePlaying;
-            SpiralsLabel4.Visible = theSpiralsArePlaying;
             SpiralsPauseButton.Visible = theSpiralsArePlaying;
             SpiralsSaveButton.Visible = theSpiralsArePlaying;
             SpiralsComboBox.Visible = theSpiralsArePlaying;
             EasterEggPanel.Visible = true;
             // The eggs draw with CreateGraphics, so the panel's own first paint is done now,
             // before the Cat and the Worms copy the drawing onto it.
-            EasterEggPanel.Refresh();
+            Application.DoEvents();
 
             switch (_nextEasterEggNumber)
             {

@@ -17,20 +17,20 @@ namespace KnotMaker.Tests
     public class EasterEggsTests
     {
         /// <summary>
-        /// The pixels of a control as the screen shows them, since the eggs draw with
+        /// The pixels of part of the form as the screen shows them, since the eggs draw with
         /// CreateGraphics.
         /// </summary>
-        private static byte[] ScreenPixels(Control control)
+        private static byte[] ScreenPixels(MainForm form, Rectangle area)
         {
             Application.DoEvents();
-            using (Bitmap bitmap = new Bitmap(control.Width, control.Height, PixelFormat.Format32bppArgb))
+            using (Bitmap bitmap = new Bitmap(area.Width, area.Height, PixelFormat.Format32bppArgb))
             {
                 using (Graphics graphics = Graphics.FromImage(bitmap))
                 {
-                    graphics.CopyFromScreen(control.PointToScreen(Point.Empty), Point.Empty, control.Size);
+                    graphics.CopyFromScreen(form.RectangleToScreen(area).Location, Point.Empty, area.Size);
                 }
 
-                BitmapData data = bitmap.LockBits(new Rectangle(Point.Empty, bitmap.Size), ImageLockMode.ReadOnly, bitmap.PixelFormat);
+                BitmapData data = bitmap.LockBits(new Rectangle(Point.Empty, area.Size), ImageLockMode.ReadOnly, bitmap.PixelFormat);
                 byte[] bytes = new byte[data.Stride * data.Height];
                 Marshal.Copy(data.Scan0, bytes, 0, bytes.Length);
                 bitmap.UnlockBits(data);
@@ -73,7 +73,9 @@ namespace KnotMaker.Tests
             {
                 Panel canvas = Get<Panel>(form, "CanvasPanel");
                 Panel panel = Get<Panel>(form, "EasterEggPanel");
-                byte[] drawing = ScreenPixels(canvas);
+                // The part of the canvas that the menu and the floating panels leave in view.
+                Rectangle drawingArea = Rectangle.FromLTRB(canvas.Left, Get<MenuStrip>(form, "menuStrip1").Bottom, Get<Panel>(form, "DrawingOptionsPanel").Left, canvas.Bottom);
+                byte[] drawing = ScreenPixels(form, drawingArea);
 
                 StartTheEgg(form, click);
                 Assert.Equal(egg, Get<object>(form, "_easterEgg").GetType().Name);
@@ -81,9 +83,9 @@ namespace KnotMaker.Tests
                 Assert.Equal(canvas.Bounds, panel.Bounds);
                 Assert.Equal(egg == "EasterEggSpirals", Get<Button>(form, "SpiralsPauseButton").Visible);
 
-                byte[] firstFrame = ScreenPixels(panel);
+                byte[] firstFrame = ScreenPixels(form, panel.Bounds);
                 Tick(form, 10);
-                Assert.False(firstFrame.SequenceEqual(ScreenPixels(panel)), "no frames were drawn");
+                Assert.False(firstFrame.SequenceEqual(ScreenPixels(form, panel.Bounds)), "no frames were drawn");
 
                 if (stopWithEscape)
                 {
@@ -95,7 +97,7 @@ namespace KnotMaker.Tests
                 }
 
                 Assert.True(!panel.Visible && canvas.Visible && !Get<Timer>(form, "Timer").Enabled);
-                Assert.True(drawing.SequenceEqual(ScreenPixels(canvas)), "the drawing came back changed");
+                Assert.True(drawing.SequenceEqual(ScreenPixels(form, drawingArea)), "the drawing came back changed");
             }
             finally
             {

@@ -49,9 +49,9 @@ namespace KnotMaker.Tests
         [Fact]
         public void Dbg()
         {
-            MainForm form = Start();
-            var a = Get<CellData[,]>(form, "_canvas", "Array");
-            Console.WriteLine("DBG " + Application.StartupPath + " " + a.GetLength(0) + "x" + a.GetLength(1) + " null43=" + (a[4,3]==null) + " null11=" + (a[1,1]==null) + " size=" + IniData.CanvasSize);
+            MainForm form = DrawTheKnot();
+            Click(form, "ToolsIndividualRopesMenuItem");
+            Console.WriteLine("DBG sel=" + Get<bool>(form, "_selectionBorder", "IsVisible") + " dd=" + Get<System.Drawing.Rectangle>(form, "_canvas", "DirectDrawCell") + " ign=" + Get<bool>(form, "_flags", "IgnoreEscape") + " egg=" + Get<Panel>(form, "EasterEggPanel").Visible);
         }
 
         [Fact]
