@@ -47,14 +47,6 @@ namespace KnotMaker.Tests
         private static int NextRopeIndex(MainForm form) => Get<int>(form, "_individualRopes", "NextRopeIndex");
 
         [Fact]
-        public void Dbg()
-        {
-            MainForm form = DrawTheKnot();
-            Click(form, "ToolsIndividualRopesMenuItem");
-            Console.WriteLine("DBG sel=" + Get<bool>(form, "_selectionBorder", "IsVisible") + " dd=" + Get<System.Drawing.Rectangle>(form, "_canvas", "DirectDrawCell") + " ign=" + Get<bool>(form, "_flags", "IgnoreEscape") + " egg=" + Get<Panel>(form, "EasterEggPanel").Visible);
-        }
-
-        [Fact]
         public void TheRopesPanelShowsOneBoxPerRopeAndOnlyTheTickedRopes()
         {
             using (MainForm form = DrawTheKnot())
@@ -208,6 +200,7 @@ namespace KnotMaker.Tests
             {
                 string original = Get<string>(form, "_cypherString");
                 Timer timer = Get<Timer>(form, "Timer");
+                Get<HScrollBar>(form, "AnimationSpeedScrollBar").Value = 2000;
                 Click(form, "ToolboxAnimateButton");
                 Assert.True(Get<Panel>(form, "AnimationPanel").Visible);
                 Assert.True(timer.Enabled);
@@ -254,14 +247,19 @@ namespace KnotMaker.Tests
             string filename = Path.Combine(Path.GetTempPath(), "KnotMakerRopes.kma");
             using (MainForm form = DrawTheKnot())
             {
+                Get<HScrollBar>(form, "AnimationSpeedScrollBar").Value = 2000;
                 Call(form, "SaveADrawing_1", filename, "save");
             }
 
             using (MainForm form = Start(filename))
             {
+                Timer timer = Get<Timer>(form, "Timer");
                 Assert.True(Get<Panel>(form, "AnimationPanel").Visible);
-                Assert.True(Get<Timer>(form, "Timer").Enabled);
-                Assert.Equal(-1, NextRopeIndex(form));
+                while (timer.Enabled)
+                {
+                    Tick(form);
+                }
+                Assert.Equal(5, NextRopeIndex(form));
                 Call(form, "AnimationXLabel_Click", null, EventArgs.Empty);
                 Assert.False(Get<Panel>(form, "AnimationPanel").Visible);
             }
