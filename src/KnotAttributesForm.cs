@@ -106,9 +106,10 @@ namespace KnotMaker
         /// </summary>
         private void OKButton_Click(object sender, EventArgs e)
         {
-            // Line breaks fold back to "~", e.g. "Bowline\r\nHitch" becomes "Bowline~Hitch".
-            _knotNames = KnotNamesTextBox.Text.Replace("\r\n", "~");
-            _comments = CommentsTextBox.Text.Replace("\r\n", "~");
+            // Line breaks fold back to "~", e.g. "Bowline\r\nHitch" becomes "Bowline~Hitch"; Mono's
+            // text boxes end a typed line with "\n" alone.
+            _knotNames = KnotNamesTextBox.Text.Replace("\r\n", "~").Replace("\n", "~");
+            _comments = CommentsTextBox.Text.Replace("\r\n", "~").Replace("\n", "~");
 
             Close();
         }

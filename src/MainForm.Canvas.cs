@@ -66,8 +66,9 @@ namespace KnotMaker
 
         /// <summary>
         /// Puts the active tile into the toolbox icon of its kind (IconMapping 1 to 8), so that the
-        /// toolbox shows the tile just placed or spun, and redraws the icons. When drawing with
-        /// tiles, that icon also becomes the active one.
+        /// toolbox shows the tile just placed or spun, and redraws the icons. As in
+        /// UseTheTileInTheCurrentLayer, the icon then acts as if clicked, which makes it the active
+        /// one when drawing with tiles.
         /// </summary>
         private void ChangeTheToolboxIcon_4()
         {
@@ -77,11 +78,7 @@ namespace KnotMaker
             if (iconNumber >= 1 && iconNumber <= toolboxPanels.Length)
             {
                 toolboxPanels[iconNumber - 1].Tag = _activeTile.TileNumber;
-
-                if (DrawWithTilesRadioButton.Checked && _activeTile.PanelControl != LayerInspectorPanel)
-                {
-                    _activeTile.PanelControl = toolboxPanels[iconNumber - 1];
-                }
+                ProcessAnIconClick_2(toolboxPanels[iconNumber - 1]);
             }
 
             DrawTheToolboxIcons_3();
@@ -90,7 +87,8 @@ namespace KnotMaker
         /// <summary>
         /// The scroll bar's value is the first visible array column. The current visible column
         /// stays put, so the current array column follows the scroll (ScrollTheCanvas_3 moves the
-        /// visible column first when the border should stay on its cell).
+        /// visible column first when the border should stay on its cell). The focus goes back to
+        /// the canvas, so that the keys are not taken by the bar as well.
         /// </summary>
         private void HorizontalScrollBar_ValueChanged(object sender, EventArgs e)
         {

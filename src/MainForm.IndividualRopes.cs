@@ -55,6 +55,7 @@ namespace KnotMaker
 				Timer.Stop();
 				_individualRopes.AnimationIsRunning = false;
 
+				// The ropes panel's From the Beginning box follows this one through its handler.
 				AnimationFromTheBeginningCheckBox.Checked = true;
 				AnimationFromTheBeginningCheckBox.Enabled = true;
 				IndividualRopesFromTheBeginningCheckBox.Enabled = true;

@@ -360,7 +360,8 @@ namespace KnotMaker
                 // A combination conflicts when it is the whole entry, the first of an "X OR Y"
                 // pair, or the second of one; the "=" and " OR " delimiters keep "Ctrl+A" from
                 // matching "Ctrl+Alt" style prefixes. A hit on the function's own label is not a
-                // conflict, so reassigning the same key to the selected item passes.
+                // conflict when the request comes from the keyboard tab, so reassigning the same
+                // key to the selected item passes.
                 if (compareTo.StartsWith(keyValidity + "=") || (compareTo.StartsWith(keyValidity + " OR ") || (compareTo.Contains(" OR " + keyValidity + "="))))
                 {
                     index = compareTo.IndexOf("=");
@@ -368,7 +369,7 @@ namespace KnotMaker
 
                     // Comparing by label rather than index lets the selected function keep its own
                     // combination without a warning.
-                    if (label != KeyboardFunctionsListBox.SelectedItem.ToString())
+                    if (label != KeyboardFunctionsListBox.SelectedItem.ToString() || OptionsTabControl.SelectedTab != KeyboardAndMouseTabPage)
                     {
                         MessageBox.Show("'" + keyValidity + "' is assigned to the following function:" + "\n\n'" + label + "'", "KnotMaker");
                         return "";
@@ -379,15 +380,14 @@ namespace KnotMaker
             for (int i = 0; i <= StaticLists.MenuShortcuts.Count - 1; i++)
             {
                 compareTo = StaticLists.MenuShortcuts[i];
-                // The menu list is checked against the selected menu item, even when the request
-                // comes from the keyboard tab; a match on that item's label is treated as its own
-                // and passes.
+                // A match on the selected menu item's label is treated as its own and passes only
+                // when the request comes from the menu tab.
                 if (compareTo.StartsWith(keyValidity + "=") || (compareTo.StartsWith(keyValidity + " OR ") || (compareTo.Contains(" OR " + keyValidity + "="))))
                 {
                     index = compareTo.IndexOf("=");
                     label = compareTo.Substring(index + 1, compareTo.Length - index - 1);
 
-                    if (label != MenuItemsListBox.SelectedItem.ToString())
+                    if (label != MenuItemsListBox.SelectedItem.ToString() || OptionsTabControl.SelectedTab != MenuShortcutsTabPage)
                     {
                         MessageBox.Show("'" + keyValidity + "' is assigned to the following menu item:" + "\n\n'" + label + "'", "KnotMaker");
                         return "";
@@ -730,10 +730,11 @@ namespace KnotMaker
         }
 
         /// <summary>
-        /// Edits already written into StaticLists by Replace or Add are not undone here.
+        /// Edits written into StaticLists by Replace or Add are undone by reading the files again.
         /// </summary>
         private void CancelButton_Click(object sender, EventArgs e)
         {
+            Utility.LoadTheApplicationStaticLists();
             this.Close();
         }
 

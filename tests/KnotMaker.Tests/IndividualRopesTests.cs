@@ -102,11 +102,11 @@ namespace KnotMaker.Tests
             {
                 Click(form, "ToolsIndividualRopesMenuItem");
                 Timer timer = Get<Timer>(form, "Timer");
-                Get<HScrollBar>(form, "IndividualRopesSpeedScrollBar").Value = 300;
+                Get<HScrollBar>(form, "IndividualRopesSpeedScrollBar").Value = 2000;
 
                 Click(form, "IndividualRopesPlayButton");
                 Assert.True(timer.Enabled);
-                Assert.Equal(300, timer.Interval);
+                Assert.Equal(2000, timer.Interval);
                 Tick(form);
                 Assert.Equal(0, NextRopeIndex(form));
                 Assert.Equal(44, Cell(form, 4, 7).TileNumber[0]);
@@ -151,9 +151,11 @@ namespace KnotMaker.Tests
             using (MainForm form = DrawTheKnot())
             {
                 string original = Get<string>(form, "_cypherString");
+                Set(form, "_flags", "DrawingWasModified", false);
                 Click(form, "ToolsIndividualRopesMenuItem");
                 Get<CheckBox>(form, "Rope1CheckBox").Checked = false;
                 Get<ComboBox>(form, "IndividualRopesColorsComboBox").SelectedIndex = 2;
+                Get<CheckBox>(form, "ShowAllPolesCheckBox").Checked = false;
 
                 Click(form, "IndividualRopesOkButton");
 
@@ -247,7 +249,6 @@ namespace KnotMaker.Tests
             string filename = Path.Combine(Path.GetTempPath(), "KnotMakerRopes.kma");
             using (MainForm form = DrawTheKnot())
             {
-                Get<HScrollBar>(form, "AnimationSpeedScrollBar").Value = 2000;
                 Call(form, "SaveADrawing_1", filename, "save");
             }
 
