@@ -904,7 +904,7 @@ namespace KnotMaker
                 UpdateTheTitleBar_3();
                 DrawTheCellBorder_4(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
             }
-            else if (_canvas.DirectDrawCell.Left > -1)
+            else if (_canvas.DirectDrawFirstZone > -1)
             {
                 InitializeTheDirectDrawValues_4();
                 _canvas.DisplayedBitmap = (Bitmap)_canvas.ScreenshotBitmap.Clone();

@@ -53,6 +53,10 @@ namespace KnotMaker.Tests
         {
             File.Delete(Path.Combine(Application.StartupPath, "KnotMaker.ini"));
             MainForm form = new MainForm(args);
+            // Mono opens each new form further down and right; the screen-pixel tests need it on
+            // the screen.
+            form.StartPosition = FormStartPosition.Manual;
+            form.Location = new System.Drawing.Point(0, 0);
             form.Show();
             Application.DoEvents();
             return form;
