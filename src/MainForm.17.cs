@@ -44,6 +44,7 @@ namespace KnotMaker
 			case "LayersPanelPin14CheckBox": PinALayer_1(_selectionBorder, _canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, 13, ((CheckBox)sender).Checked); break;
 			case "LayersPanelPin15CheckBox": PinALayer_1(_selectionBorder, _canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, 14, ((CheckBox)sender).Checked); break;
 			}
+			DisplayTheTiles_3(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, true);
 
 			// The title bar is refreshed after the flag is set so it can show the modified state.
 			_flags.DrawingWasModified = true;

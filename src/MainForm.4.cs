@@ -38,8 +38,8 @@ namespace KnotMaker
             int pageRows = Convert.ToInt32(this._canvas.GameBoardInstance.NumberOfRows / 2);
             
 
-            //' Initialize the DirectDraw values.
-            this.InitializeTheDirectDrawValues_4();
+            //' Initialize the DirectDraw values, unless a direct draw is carrying on into the next cell.
+            if (moveTheCellBorder) this.InitializeTheDirectDrawValues_4();
 
             // Scroll values are 1-based: a value of v shows array rows or columns v to v plus the
             // visible count minus 1. Only the exact strings below do anything; any other direction

@@ -148,9 +148,9 @@ namespace KnotMaker
 
       if (iconPanel != null)
       {
-        // The panel's Tag holds the tile number as a string.  It is set before the click is
+        // The panel's Tag holds the tile number.  It is set before the click is
         // simulated so that ProcessAnIconClick sees the new tile.
-        iconPanel.Tag = tileNumber.ToString();
+        iconPanel.Tag = tileNumber;
         ProcessAnIconClick_2(iconPanel);
       } // End of if the tile belongs to an icon
     } // End of UseTheTileInTheCurrentLayer(tileNumber, colorNumber)

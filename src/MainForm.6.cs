@@ -96,6 +96,7 @@ namespace KnotMaker
 				case "EditPinAllMenuItem":
 					PushTheCurrentStateOntoTheUndoLists();
 					PinALayer_1(_selectionBorder, 0, 0, -1, true);
+					TheSelectedAreaHasBeenModified_2(_selectionBorder);
 					break;
 
 				case "EditRedoMenuItem":
@@ -250,6 +251,7 @@ namespace KnotMaker
 				case "EditUnpinAllMenuItem":
 					PushTheCurrentStateOntoTheUndoLists();
 					PinALayer_1(_selectionBorder, 0, 0, -1, false);
+					TheSelectedAreaHasBeenModified_2(_selectionBorder);
 					break;
 			}
 		}

@@ -675,10 +675,10 @@ namespace KnotMaker
                 // select the top used layer, and draw the toolbox icons and layers panel icons
                 for (int ii = 0; ii <= _canvas.NumberOfLayers - 1; ii++)
                 {
-                    if (_canvas.Array[visibleColumn, visibleRow].TileNumber[ii] > 0)
+                    if (_canvas.Array[visibleColumn + HorizontalScrollBar.Value - 1, visibleRow + VerticalScrollBar.Value - 1].TileNumber[ii] > 0)
                     {
                         _activeTile.Layer = ii;
-                        DrawTheLayers_3(visibleColumn, visibleRow);
+                        DrawTheLayers_3(visibleColumn + HorizontalScrollBar.Value - 1, visibleRow + VerticalScrollBar.Value - 1);
                         break;
                     }
                 }
