@@ -65,22 +65,13 @@ namespace KnotMaker
         }
 
         /// <summary>
-        /// Puts the active tile into the toolbox icon of its kind (IconMapping 1 to 8), so that the
-        /// toolbox shows the tile just placed or spun, and redraws the icons. As in
-        /// UseTheTileInTheCurrentLayer, the icon then acts as if clicked, which makes it the active
-        /// one when drawing with tiles.
+        /// Puts the active tile into the toolbox icon of its kind, as "Use the tile in the current
+        /// layer" does, so that the toolbox shows the tile just placed or spun, and redraws the
+        /// icons.
         /// </summary>
         private void ChangeTheToolboxIcon_4()
         {
-            Panel[] toolboxPanels = { TailEndPanel, StandingPartPanel, StraightPanel, WideCurvePanel, RightAngleCurvePanel, SharpCurvePanel, PolePanel, CustomPanel };
-            int iconNumber = StaticLists.IconMapping[_activeTile.TileNumber];
-
-            if (iconNumber >= 1 && iconNumber <= toolboxPanels.Length)
-            {
-                toolboxPanels[iconNumber - 1].Tag = _activeTile.TileNumber;
-                ProcessAnIconClick_2(toolboxPanels[iconNumber - 1]);
-            }
-
+            UseTheTileInTheCurrentLayer(_activeTile.TileNumber, _activeTile.ColorNumber);
             DrawTheToolboxIcons_3();
         }
 
