@@ -308,6 +308,8 @@ namespace KnotMaker
 			FileMru7MenuItem.Enabled = true;
 			FileMru8MenuItem.Enabled = true;
 			FileMru9MenuItem.Enabled = true;
+			Application.DoEvents();
+			DrawTheToolboxIcons_3();
 		}
 		/// <summary>
 		/// A new canvas is built before the originals are put back. With undoChanges false, the
@@ -345,6 +347,8 @@ namespace KnotMaker
 			}
 
 			ChangeTheEnabledState_1();
+			Application.DoEvents();
+			DrawTheToolboxIcons_3();
 		}
 		/// <summary>
 		/// Places a tile by dragging across a cell. Each cell is split into a 3x3 grid of zones

@@ -75,7 +75,8 @@ namespace KnotMaker
                 theFunction != "Scroll to the bottom right corner of the canvas" &&
                 theFunction != "Edit/Undo" &&
                 theFunction != "Edit/Redo" &&
-                theFunction != "Help/Help")
+                theFunction != "Help/Help" &&
+                theFunction != "Tools/Individual Ropes")
             {
                 _flags.IgnoreEscape = true;
                 MessageBox.Show ("Please click OK or Cancel on the 'Individual Ropes' panel before " +

@@ -401,6 +401,7 @@ namespace KnotMaker
             this.CustomPanel.Visible = showTheToolboxIcons;
 
             // Highlight the current tile.
+            Application.DoEvents();
             this.DrawTheToolboxIcons_3();
 
             // Draw the "Read-only" indicator.

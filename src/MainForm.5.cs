@@ -54,7 +54,7 @@ namespace KnotMaker
       // Only the first argument is used, and it is treated as a drawing path.  Any other arguments
       // are ignored.
       if (commandLineArguments.GetLength(0) > 0)
-        IniData.CurrentKmFilename = commandLineArguments[0];
+        IniData.CurrentKmFilename = Path.GetFullPath(commandLineArguments[0]);
     } // End of MainForm(commandLineArguments)
 
     #endregion

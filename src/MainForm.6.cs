@@ -470,7 +470,13 @@ namespace KnotMaker
 					break;
 
 				case "ToolsViewInKnotTyer3DMenuItem":
+					// The dialog rebuilds the ropes from the canvas, so the Individual Ropes panel's
+					// ropes and poles are put back after it.
+					var ropes = IndividualRopesHandler.AllOfTheIndividualRopes;
+					var poles = IndividualRopesHandler.AllOfThePoles;
 					new ViewInKnotTyer3DForm { CanvasArray = _canvas.Array, NumberOfLayers = IniData.NumberOfLayers }.ShowDialog();
+					IndividualRopesHandler.AllOfTheIndividualRopes = ropes;
+					IndividualRopesHandler.AllOfThePoles = poles;
 					return;
 			}
 		}

@@ -97,6 +97,7 @@ namespace KnotMaker
                     // cell rather than the visible cell.
                     if (LayersPanel.Visible)
                     {
+                        Application.DoEvents();
                         DrawTheLayers_3(_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
                     }
                     break;
@@ -139,7 +140,9 @@ namespace KnotMaker
                     // and a non-digit there throws a FormatException.
                     int tilesetNumber = Convert.ToInt32(sender.ToString().Substring(1, 1)) - 1;
                     _currentTileset = DisplayATileset(tilesetNumber);
-                    IniData.TilesetNumber = tilesetNumber;
+                    // A tileset that can't be shown leaves the one shown before ticked and saved.
+                    CheckTheTilesetsMenuItem_3(_currentSettings.TilesetNumber);
+                    IniData.TilesetNumber = _currentSettings.TilesetNumber;
                     break;
             }
         }

@@ -450,13 +450,9 @@ namespace KnotMaker
 				ToolsViewInKnotTyer3DMenuItem.Enabled = false;
 				ToolsOptionsMenuItem.Enabled = false;
 
-				// Rotate is only ever enabled here and is left as it was for non-square
-				// selections. It is disabled again in normal drawing mode.
-				if (_selectionBorder.CellRectangle.Width == _selectionBorder.CellRectangle.Height)
-				{
-					// Only a square block of cells can be rotated.
-					EditRotate90DegreesMenuItem.Enabled = true;
-				}
+				// Only a square block of cells can be rotated. It is disabled again in normal
+				// drawing mode.
+				EditRotate90DegreesMenuItem.Enabled = _selectionBorder.CellRectangle.Width == _selectionBorder.CellRectangle.Height;
 			}
 			else // !SelectionBorder.IsVisible
 			{

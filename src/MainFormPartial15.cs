@@ -517,6 +517,7 @@ namespace KnotMaker
             ToolboxPanel.Enabled = true;
             VerticalScrollBar.Enabled = true;
             UpdateTheTitleBar_3();
+            Application.DoEvents();
             DrawTheToolboxIcons_3();
             DrawTheLayers_3(_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
             CanvasPanel.Focus();

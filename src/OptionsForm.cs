@@ -1183,6 +1183,7 @@ namespace KnotMaker
             //
             //NumberOfLayersCombobox
             //
+            NumberOfLayersCombobox.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             NumberOfLayersCombobox.FormattingEnabled = true;
             NumberOfLayersCombobox.Items.AddRange(new object[] { "2", "3", "4", "5", "6", "7", "8", "9", "10", "11", "12", "13", "14", "15" });
             NumberOfLayersCombobox.Location = new System.Drawing.Point(160, 392);

@@ -313,6 +313,10 @@ namespace KnotMaker.Tests
             Assert.Equal(1, Cell(3, 3).ColorNumber[2]);
             Input(form, "Extend the selection border to the right");
             Assert.Equal(3, Get<Rectangle>(form, "_selectionBorder", "CellRectangle").Width);
+            // Only a square selection can be rotated.
+            Assert.False(Control<ToolStripMenuItem>("EditRotate90DegreesMenuItem").Enabled);
+            Input(form, "Extend the selection border to the left");
+            Assert.True(Control<ToolStripMenuItem>("EditRotate90DegreesMenuItem").Enabled);
             Click(form, "EditSelectAllMenuItem");
             Assert.Equal(new Rectangle(2, 2, 2, 2), Get<Rectangle>(form, "_selectionBorder", "CellRectangle"));
         }

@@ -137,8 +137,11 @@ namespace KnotMaker.Tests
         {
             string a = WriteADrawing("a.km", "A");
             string b = WriteADrawing("b.km", "B", 10);
-            Start(a);
+            // A name relative to the working folder is kept in full.
+            Directory.SetCurrentDirectory(_folder);
+            Start("a.km");
             Assert.Equal("A", KnotNames);
+            Assert.Equal((a, _folder), (IniData.CurrentKmFilename, IniData.KmFolder));
 
             MainFormHarness.Call(_form, "CanvasPanel_DragDrop", _form, new DragEventArgs(new DataObject(DataFormats.FileDrop, new[] { b }), 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy));
             Assert.Equal("B", KnotNames);

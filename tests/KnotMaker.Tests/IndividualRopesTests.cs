@@ -76,6 +76,39 @@ namespace KnotMaker.Tests
         }
 
         [Fact]
+        public void ViewInKnotTyer3DLeavesThePanelsRopesAndPolesAsTheyWere()
+        {
+            using (MainForm form = DrawTheKnot())
+            using (Timer driver = new Timer { Interval = 100 })
+            {
+                Click(form, "ToolsIndividualRopesMenuItem");
+                Get<CheckBox>(form, "Rope1CheckBox").Checked = false;
+                Get<CheckBox>(form, "ShowAllPolesCheckBox").Checked = false;
+                IniData.KmFolder = Path.GetTempPath();
+                IniData.KnotTyer3DFilename = "/bin/true";
+                driver.Tick += (s, e) =>
+                {
+                    foreach (Form open in Application.OpenForms)
+                    {
+                        if (!(open is ViewInKnotTyer3DForm)) continue;
+                        driver.Stop();
+                        Get<Button>(open, "ViewButton").PerformClick();
+                        if (!open.IsDisposed) open.Close();
+                        return;
+                    }
+                };
+                driver.Start();
+                Click(form, "ToolsViewInKnotTyer3DMenuItem");
+
+                // The dialog wrote only the shown rope; ticking the others brings them back.
+                Get<CheckBox>(form, "Rope1CheckBox").Checked = true;
+                Get<CheckBox>(form, "ShowAllPolesCheckBox").Checked = true;
+                Assert.Equal(2, Cell(form, 4, 4).TileNumber[0]);
+                Assert.Equal(5, Cell(form, 7, 3).TileNumber[0]);
+            }
+        }
+
+        [Fact]
         public void TheShownRopesAreRecolouredPinnedAndUnpinned()
         {
             using (MainForm form = DrawTheKnot())

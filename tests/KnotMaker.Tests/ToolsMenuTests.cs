@@ -116,7 +116,8 @@ namespace KnotMaker.Tests
                     Get<TabControl>(options, "OptionsTabControl").SelectedIndex = 1;
                     Get<ListBox>(options, "MenuItemsListBox").SelectedItem = "Tools/Options";
                     Press(options, "CurrentMenuShortcutReplaceButton");
-                    Get<ComboBox>(options, "NumberOfLayersCombobox").SelectedItem = "4";
+                    // The count is typed, as a user does.
+                    Call(Get<ComboBox>(options, "NumberOfLayersCombobox"), "OnKeyPress", new KeyPressEventArgs('4'));
                     Press(options, "OKButton");
                 });
 
@@ -199,6 +200,12 @@ namespace KnotMaker.Tests
                     refused = !Get<Button>(form, "BuildButton").Enabled;
                     Call(form, "BuildButton_Click", form, EventArgs.Empty);
                 });
+
+                // Built has no pictures yet, so it is refused, and the tileset shown stays ticked and saved.
+                Click(_form, "ViewTileset2MenuItem");
+                Assert.True(Get<ToolStripMenuItem>(_form, "ViewTileset1MenuItem").Checked && !Get<ToolStripMenuItem>(_form, "ViewTileset2MenuItem").Checked);
+                Assert.Equal(0, IniData.TilesetNumber);
+
                 WithDialog<BuildATilesetForm>(() => Click(_form, "ToolsBuildATilesetMenuItem"), form =>
                 {
                     Get<TextBox>(form, "InputFolderTextBox").Text = built;
@@ -213,7 +220,7 @@ namespace KnotMaker.Tests
 
             Assert.True(refused);
             Assert.Equal(new[] { "Please enter a valid tileset folder (i.e. a folder which contains the Tileset Config folder).",
-                "Your new tileset is now available under the 'View/Tilesets' menu." }, _messages);
+                "The 1_Blue file is missing", "Your new tileset is now available under the 'View/Tilesets' menu." }, _messages.Select(m => m.Split(',')[0]));
             Assert.Equal(100, Directory.GetFiles(Path.Combine(built, "Tileset Images"), "*.png").Length);
             using (Bitmap source = new Bitmap(Path.Combine(built, "Base Images", "1_Blue.png")))
             using (Bitmap turned = new Bitmap(Path.Combine(built, "Tileset Images", "2_Blue.png")))
