@@ -3,6 +3,7 @@ namespace KnotMaker
     using System;
     using System.Collections.Generic;
     using System.Drawing;
+    using System.Globalization;
     using System.IO;
     using System.Windows.Forms;
 
@@ -408,6 +409,7 @@ namespace KnotMaker
                     _currentColor = GetARandomColor();
                 }
 
+                brush.Dispose();
                 brush = new SolidBrush(_currentColor);
 
                 // Each call draws 20 points, 0.2 apart, which moves theta on by 4. With a limit of
@@ -439,6 +441,7 @@ namespace KnotMaker
                 }
             }
 
+            brush.Dispose();
 
             // Set by the Save button's click handler. Saving here, on the drawing tick, keeps it
             // in step with the pattern values.
@@ -495,7 +498,7 @@ namespace KnotMaker
                     return _variableA + Math.Pow(Math.Sin(_variableB * theta), _variableC) + Math.Sin(_variableA * theta);
 
                 case 10:
-                    return _variableA + Math.Sin(_variableB * theta);
+                    return _variableA * Math.Sin(_variableB * theta);
 
                 case 11:
                     return Math.Sin(_variableA * theta) + (_variableB * Math.Pow(Math.Cos(_variableC * theta), _variableA));
@@ -507,13 +510,13 @@ namespace KnotMaker
                     return Math.Sin(_variableA * _variableC) + Math.Pow(Math.Sin(_variableB * theta), _variableB) - Math.Pow(Math.Sin(_variableA * theta), _variableB);
 
                 case 14:
-                    return Math.Sin(_variableC) + Math.Pow(Math.Sin(_variableC * theta), _variableC) - Math.Pow(Math.Cos(_variableA * theta), _variableC);
+                    return Math.Sin(_variableB) + Math.Pow(Math.Sin(_variableB * theta), _variableB) - Math.Pow(Math.Cos(_variableA * theta), _variableB);
 
                 case 15:
                     return _variableC * Math.Sin(_variableC) - (Math.Pow(Math.Sin(_variableB), _variableA) * Math.Pow(Math.Sin(_variableC * theta), _variableC));
 
                 case 16:
-                    return Math.Cos(3.14159 * Math.Atan(_variableC * theta)) - Math.Sin(_variableA * theta);
+                    return Math.Cos(3.14159 * Math.Atan(_variableB * theta)) - Math.Sin(_variableA * theta);
 
                 case 17:
                     return Math.Sin(_variableA * theta) - Math.Pow(Math.Atan(3.14159 * theta), _variableA);
@@ -669,10 +672,10 @@ namespace KnotMaker
                     {
                         patternName = _savedSpiralsList[i].Replace("Name=", "");
                         formulaNumber = Convert.ToInt32(_savedSpiralsList[i + 1].Replace("Formula Number=", ""));
-                        variableA = Convert.ToDouble(_savedSpiralsList[i + 2].Replace("A=", ""));
-                        variableB = Convert.ToDouble(_savedSpiralsList[i + 3].Replace("B=", ""));
-                        variableC = Convert.ToDouble(_savedSpiralsList[i + 4].Replace("C=", ""));
-                        warpFactor = Convert.ToDouble(_savedSpiralsList[i + 5].Replace("Warp Factor=", ""));
+                        variableA = Convert.ToDouble(_savedSpiralsList[i + 2].Replace("A=", ""), CultureInfo.InvariantCulture);
+                        variableB = Convert.ToDouble(_savedSpiralsList[i + 3].Replace("B=", ""), CultureInfo.InvariantCulture);
+                        variableC = Convert.ToDouble(_savedSpiralsList[i + 4].Replace("C=", ""), CultureInfo.InvariantCulture);
+                        warpFactor = Convert.ToDouble(_savedSpiralsList[i + 5].Replace("Warp Factor=", ""), CultureInfo.InvariantCulture);
                         largestThetaValue = Convert.ToInt32(_savedSpiralsList[i + 6].Replace("Largest Theta Value=", ""));
                         numberOfPixelsPerMillisecond = Convert.ToInt32(_savedSpiralsList[i + 7].Replace("Number of Pixels Per Millisecond=", ""));
                         colorCounter = Convert.ToInt32(_savedSpiralsList[i + 8].Replace("Color Counter=", ""));
@@ -686,12 +689,13 @@ namespace KnotMaker
 
                         _spiralsCombobox.Items.Add(patternName);
                         // The values are kept as one comma-joined string, in the same order that
-                        // LoadTheSelectedPattern splits them.
+                        // LoadTheSelectedPattern splits them. The invariant culture keeps a decimal
+                        // comma out of the values.
                         _spiralsComboboxList.Add(formulaNumber.ToString() + "," +
-                                                 variableA.ToString() + "," +
-                                                 variableB.ToString() + "," +
-                                                 variableC.ToString() + "," +
-                                                 warpFactor.ToString() + "," +
+                                                 variableA.ToString(CultureInfo.InvariantCulture) + "," +
+                                                 variableB.ToString(CultureInfo.InvariantCulture) + "," +
+                                                 variableC.ToString(CultureInfo.InvariantCulture) + "," +
+                                                 warpFactor.ToString(CultureInfo.InvariantCulture) + "," +
                                                  largestThetaValue.ToString() + "," +
                                                  numberOfPixelsPerMillisecond.ToString() + "," +
                                                  colorCounter.ToString());
@@ -734,10 +738,10 @@ namespace KnotMaker
                 string[] splitValues = _spiralsComboboxList[selectedPattern - 1].Split(',');
 
                 _formulaNumber = Convert.ToInt32(splitValues[0]);
-                _variableA = Convert.ToDouble(splitValues[1]);
-                _variableB = Convert.ToDouble(splitValues[2]);
-                _variableC = Convert.ToDouble(splitValues[3]);
-                _warpFactor = Convert.ToDouble(splitValues[4]);
+                _variableA = Convert.ToDouble(splitValues[1], CultureInfo.InvariantCulture);
+                _variableB = Convert.ToDouble(splitValues[2], CultureInfo.InvariantCulture);
+                _variableC = Convert.ToDouble(splitValues[3], CultureInfo.InvariantCulture);
+                _warpFactor = Convert.ToDouble(splitValues[4], CultureInfo.InvariantCulture);
                 _largestThetaValue = Convert.ToInt32(splitValues[5]);
                 _numberOfPixelsPerMillisecond = Convert.ToInt32(splitValues[6]);
                 _largestColorCounter = Convert.ToInt32(splitValues[7]);
@@ -770,10 +774,10 @@ namespace KnotMaker
                     // missing or badly formed line ends in the catch.
                     List<string> listStrings = FileHandler.ReadATextFile(ref fileNameMiscellaneous, temp1Text, temp2Text, temp3Text, true);
                     _formulaNumber = Convert.ToInt32(listStrings[0].Replace("Formula Number=", ""));
-                    _variableA = Convert.ToDouble(listStrings[1].Replace("A=", ""));
-                    _variableB = Convert.ToDouble(listStrings[2].Replace("B=", ""));
-                    _variableC = Convert.ToDouble(listStrings[3].Replace("C=", ""));
-                    _warpFactor = Convert.ToDouble(listStrings[4].Replace("Warp Factor=", ""));
+                    _variableA = Convert.ToDouble(listStrings[1].Replace("A=", ""), CultureInfo.InvariantCulture);
+                    _variableB = Convert.ToDouble(listStrings[2].Replace("B=", ""), CultureInfo.InvariantCulture);
+                    _variableC = Convert.ToDouble(listStrings[3].Replace("C=", ""), CultureInfo.InvariantCulture);
+                    _warpFactor = Convert.ToDouble(listStrings[4].Replace("Warp Factor=", ""), CultureInfo.InvariantCulture);
                     _largestThetaValue = Convert.ToInt32(listStrings[5].Replace("Largest Theta Value=", ""));
                     _numberOfPixelsPerMillisecond = Convert.ToInt32(listStrings[6].Replace("Number of Pixels Per Millisecond=", ""));
                     _largestColorCounter = Convert.ToInt32(listStrings[7].Replace("Color Counter=", ""));
@@ -835,10 +839,10 @@ namespace KnotMaker
                 savedPatternList.Add("");
                 savedPatternList.Add("Name=Unnamed Pattern #" + (_unnamedPatternNumber + 1));
                 savedPatternList.Add("Formula Number=" + _formulaNumber.ToString());
-                savedPatternList.Add("A=" + _variableA.ToString());
-                savedPatternList.Add("B=" + _variableB.ToString());
-                savedPatternList.Add("C=" + _variableC.ToString());
-                savedPatternList.Add("Warp Factor=" + _warpFactor.ToString());
+                savedPatternList.Add("A=" + _variableA.ToString(CultureInfo.InvariantCulture));
+                savedPatternList.Add("B=" + _variableB.ToString(CultureInfo.InvariantCulture));
+                savedPatternList.Add("C=" + _variableC.ToString(CultureInfo.InvariantCulture));
+                savedPatternList.Add("Warp Factor=" + _warpFactor.ToString(CultureInfo.InvariantCulture));
                 savedPatternList.Add("Largest Theta Value=" + _largestThetaValue.ToString());
                 savedPatternList.Add("Number of Pixels Per Millisecond=" + _numberOfPixelsPerMillisecond.ToString());
                 savedPatternList.Add("Color Counter=" + _largestColorCounter.ToString());
@@ -849,10 +853,10 @@ namespace KnotMaker
                 // again, so its index still matches. Selecting it shows it as the current pattern.
                 _spiralsCombobox.Items.Add("Unnamed Pattern #" + (_unnamedPatternNumber + 1));
                 _spiralsComboboxList.Add(_formulaNumber.ToString() + "," +
-                                         _variableA.ToString() + "," +
-                                         _variableB.ToString() + "," +
-                                         _variableC.ToString() + "," +
-                                         _warpFactor.ToString() + "," +
+                                         _variableA.ToString(CultureInfo.InvariantCulture) + "," +
+                                         _variableB.ToString(CultureInfo.InvariantCulture) + "," +
+                                         _variableC.ToString(CultureInfo.InvariantCulture) + "," +
+                                         _warpFactor.ToString(CultureInfo.InvariantCulture) + "," +
                                          _largestThetaValue.ToString() + "," +
                                          _numberOfPixelsPerMillisecond.ToString() + "," +
                                          _largestColorCounter.ToString());

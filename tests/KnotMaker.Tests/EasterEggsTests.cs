@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Drawing.Imaging;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
@@ -150,6 +151,92 @@ namespace KnotMaker.Tests
             {
                 form.Dispose();
                 File.Delete(spirals);
+                File.Delete(saved);
+            }
+        }
+
+        /// <summary>
+        /// Each formula draws the curve that its label shows: 10 with a = b = 1 is sin(theta), as
+        /// formula 4 with a = 1 is, and 14 and 16 do not use c, so changing it changes nothing.
+        /// </summary>
+        [Fact]
+        public void SpiralsDrawTheCurveTheirFormulaShows()
+        {
+            string saved = Path.Combine(Application.StartupPath, "SavedSpirals.txt");
+            string[] patterns = { "4,1", "10,1", "14,1", "14,2", "16,1", "16,2" };
+            File.WriteAllLines(saved, new[] { ";saved" }.Concat(patterns.SelectMany(p => new[]
+            {
+                "Name=" + p, "Formula Number=" + p.Split(',')[0], "A=1", "B=1", "C=" + p.Split(',')[1], "Warp Factor=1",
+                "Largest Theta Value=4000", "Number of Pixels Per Millisecond=20", "Color Counter=200",
+            })));
+            MainForm form = Start();
+            try
+            {
+                Panel panel = Get<Panel>(form, "EasterEggPanel");
+                ComboBox combo = Get<ComboBox>(form, "SpiralsComboBox");
+                StartTheEgg(form, 2);
+                // Only the ticks below draw, so each curve has the same number of points.
+                Get<Timer>(form, "Timer").Stop();
+                Tick(form, 2);
+                // Below the labels and buttons, whose text and places change with the formula.
+                int top = panel.Controls.Cast<Control>().Where(c => c.Visible).Max(c => c.Bottom);
+                Rectangle curveArea = new Rectangle(panel.Left, panel.Top + top, panel.Width, panel.Height - top);
+                bool[][] curves = new bool[patterns.Length][];
+
+                for (int i = 0; i < patterns.Length; i++)
+                {
+                    combo.SelectedIndex = i + 1;
+                    Tick(form, 11);
+                    Assert.StartsWith("Displaying formula #" + patterns[i].Split(',')[0] + ":", Get<Label>(form, "EasterEggDescriptionLabel").Text);
+                    // The color is random, so only where the curve lies is compared.
+                    byte[] pixels = ScreenPixels(form, curveArea);
+                    curves[i] = Enumerable.Range(0, pixels.Length / 4).Select(p => (pixels[4 * p] | pixels[4 * p + 1] | pixels[4 * p + 2]) != 0).ToArray();
+                }
+
+                Assert.True(curves[0].SequenceEqual(curves[1]), "formula 10 is not a * sin(b * theta)");
+                Assert.True(curves[2].SequenceEqual(curves[3]), "formula 14 uses c");
+                Assert.True(curves[4].SequenceEqual(curves[5]), "formula 16 uses c");
+                Assert.False(curves[0].SequenceEqual(curves[2]), "no curve was drawn");
+            }
+            finally
+            {
+                form.Dispose();
+                File.Delete(saved);
+            }
+        }
+
+        /// <summary>
+        /// Under a culture with a decimal comma, a fractional value still reads, plays and saves
+        /// as it is.
+        /// </summary>
+        [Fact]
+        public void SpiralsKeepFractionalValuesUnderADecimalCommaCulture()
+        {
+            string saved = Path.Combine(Application.StartupPath, "SavedSpirals.txt");
+            string[] values = { "Formula Number=3", "A=1", "B=1", "C=1", "Warp Factor=1.5", "Largest Theta Value=4000", "Number of Pixels Per Millisecond=20", "Color Counter=200" };
+            File.WriteAllLines(saved, new[] { ";saved", "Name=Unnamed Pattern #4" }.Concat(values));
+            CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            MainForm form = Start();
+            try
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+                Label shown = Get<Label>(form, "SpiralsLabel2");
+                StartTheEgg(form, 2);
+                Tick(form, 2);
+
+                Get<ComboBox>(form, "SpiralsComboBox").SelectedIndex = 1;
+                Tick(form, 2);
+                Assert.Equal("warp=1,5", shown.Text);
+
+                Click(form, "SpiralsSaveButton");
+                Tick(form, 3);
+                Assert.Equal("warp=1,5", shown.Text);
+                Assert.Contains(string.Join(Environment.NewLine, new[] { "Name=Unnamed Pattern #5" }.Concat(values)), File.ReadAllText(saved));
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+                form.Dispose();
                 File.Delete(saved);
             }
         }
