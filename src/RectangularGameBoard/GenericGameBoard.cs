@@ -350,23 +350,23 @@ namespace RectangularGameBoard
 
 
         /// <summary>
-        /// Loops start at the board offset, not 0, so a positive offset skips the first lines; line
-        /// positions ignore the offset.
+        /// Lines are placed in the board's own pixels, as the cells are; the board offset only says
+        /// where the caller puts the bitmap.
         /// </summary>
         public Graphics DrawTheGridLines(Graphics graphics, Color penColor)
         {
             using (Pen pen = new Pen(penColor))
             {
-                for (int intColumn = _boardLeftPixel; intColumn <= (_numberOfVerticalGridLines - 1); intColumn++)
+                for (int intColumn = 0; intColumn <= (_numberOfVerticalGridLines - 1); intColumn++)
                 {
                     // Line i sits at pixel i*(cellWidth + 1), just before the first pixel of cell
                     // i.
-                    graphics.DrawLine(pen, intColumn + (intColumn * _cellWidth), _boardTopPixel, intColumn + (intColumn * _cellWidth), _boardTopPixel + _boardHeightInPixels);
+                    graphics.DrawLine(pen, intColumn + (intColumn * _cellWidth), 0, intColumn + (intColumn * _cellWidth), _boardHeightInPixels);
                 }
 
-                for (int intRow = _boardTopPixel; intRow <= (_numberOfHorizontalGridLines - 1); intRow++)
+                for (int intRow = 0; intRow <= (_numberOfHorizontalGridLines - 1); intRow++)
                 {
-                    graphics.DrawLine(pen, _boardLeftPixel, intRow + (intRow * _cellHeight), _boardLeftPixel + _boardWidthInPixels, intRow + (intRow * _cellHeight));
+                    graphics.DrawLine(pen, 0, intRow + (intRow * _cellHeight), _boardWidthInPixels, intRow + (intRow * _cellHeight));
                 }
             }
 

@@ -19,7 +19,7 @@ namespace RectangularGameBoard
             {
                 using (Pen pen = new Pen(backgroundColor))
                 {
-                    borderCellRectangle = this.GetThePixelDimensionsOfTheBorder(new Rectangle(boardLeftPixel, boardTopPixel, 3, 3), cellWidth, cellHeight);
+                    borderCellRectangle = this.GetThePixelDimensionsOfTheBorder(new Rectangle(0, 0, 3, 3), cellWidth, cellHeight);
 
                     g.DrawRectangle(pen, borderCellRectangle);
                     

@@ -37,6 +37,11 @@ namespace KnotMaker.Tests
             AssertBoard(board, bitmap, 3, 3, 64, 64);
             AssertPixels(bitmap, Color.White, 0, 30, 63, 30, 30, 0, 30, 63, 10, 10);
             AssertPixels(bitmap, Color.Black, 21, 30, 42, 30, 30, 21, 30, 42);
+
+            // The offset says where the board goes, so the bitmap is the same.
+            bitmap = board.DrawAGameBoard(1, 1, 20, 20, Color.White);
+            AssertPixels(bitmap, Color.White, 0, 30, 63, 30, 30, 0, 30, 63, 10, 10);
+            AssertPixels(bitmap, Color.Black, 21, 30, 42, 30, 30, 21, 30, 42);
         }
 
         [Fact]
@@ -88,6 +93,10 @@ namespace KnotMaker.Tests
             AssertBoard(board, bitmap, 8, 5, 169, 56);
             AssertPixels(bitmap, Color.Black, 0, 5, 168, 5, 10, 0, 10, 55);
             AssertPixels(bitmap, Color.White, 1, 1, 167, 54);
+
+            // An offset moves no line: every line stays whole.
+            bitmap = board.DrawAGameBoard(2, 3, 8, 5, Color.White, Color.White, Color.Black, 20, 10, false);
+            AssertPixels(bitmap, Color.Black, 0, 1, 168, 5, 10, 0, 10, 55, 1, 0, 167, 55);
 
             bitmap = board.DrawAGameBoard(0, 0, 8, 5, Color.White, Color.White, Color.Black, 20, 10, true);
             AssertBoard(board, bitmap, 9, 6, 190, 67);
