@@ -189,6 +189,8 @@ namespace KnotMaker
                     }
                     break;
             }
+
+            brush.Dispose();
         }
 
         /// <summary>

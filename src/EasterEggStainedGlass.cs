@@ -66,6 +66,8 @@ namespace KnotMaker
                     }
                 }
             }
+
+            brush.Dispose();
         }
 
         private Color GetARandomColor()
