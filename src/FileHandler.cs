@@ -86,9 +86,9 @@ namespace KnotMaker
                     localFilename = openFileDialog.FileName;
                 }
 
-                // Read as ISO-8859-1, so every byte maps to one character and no read fails on
-                // invalid bytes.
-                using (StreamReader streamReader = new StreamReader(localFilename, Encoding.GetEncoding("iso-8859-1")))
+                // Read as UTF-8, the encoding WriteATextFile writes; an invalid byte becomes a
+                // replacement character, so no read fails on it.
+                using (StreamReader streamReader = new StreamReader(localFilename, Encoding.UTF8))
                 {
                     while ((line = streamReader.ReadLine()) != null)
                     {

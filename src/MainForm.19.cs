@@ -392,25 +392,25 @@ namespace KnotMaker
 
                 if (names[currentLine].StartsWith("Canvas Grid Line Color="))
                 {
-                    _currentSettings.CanvasGridLineColor = (System.Drawing.Color)new System.Drawing.ColorConverter().ConvertFromString(Utility.ParseAnInputString(names[currentLine], "Canvas Grid Line Color=", new ColorConverter().ConvertToString(IniData.CanvasBackgroundColor), false, false, true));
+                    _currentSettings.CanvasGridLineColor = (System.Drawing.Color)new System.Drawing.ColorConverter().ConvertFromString(Utility.ParseAnInputString(names[currentLine], "Canvas Grid Line Color=", new ColorConverter().ConvertToString(IniData.CanvasGridLineColor), false, false, true));
                     currentLine++;
                 }
 
                 if (names[currentLine].StartsWith("Cell Border Color="))
                 {
-                    _currentSettings.CellBorderColor = (System.Drawing.Color)new System.Drawing.ColorConverter().ConvertFromString(Utility.ParseAnInputString(names[currentLine], "Cell Border Color=", new ColorConverter().ConvertToString(IniData.CanvasBackgroundColor), false, false, true));
+                    _currentSettings.CellBorderColor = (System.Drawing.Color)new System.Drawing.ColorConverter().ConvertFromString(Utility.ParseAnInputString(names[currentLine], "Cell Border Color=", new ColorConverter().ConvertToString(IniData.CellBorderColor), false, false, true));
                     currentLine++;
                 }
 
                 if (names[currentLine].StartsWith("Layer Inspector Cell Border Color="))
                 {
-                    _currentSettings.LayerInspectorCellBorderColor = (System.Drawing.Color)new System.Drawing.ColorConverter().ConvertFromString(Utility.ParseAnInputString(names[currentLine], "Layer Inspector Cell Border Color=", new ColorConverter().ConvertToString(IniData.CanvasBackgroundColor), false, false, true));
+                    _currentSettings.LayerInspectorCellBorderColor = (System.Drawing.Color)new System.Drawing.ColorConverter().ConvertFromString(Utility.ParseAnInputString(names[currentLine], "Layer Inspector Cell Border Color=", new ColorConverter().ConvertToString(IniData.LayerInspectorCellBorderColor), false, false, true));
                     currentLine++;
                 }
 
                 if (names[currentLine].StartsWith("Selection Border Color="))
                 {
-                    _currentSettings.SelectionBorderColor = (System.Drawing.Color)new System.Drawing.ColorConverter().ConvertFromString(Utility.ParseAnInputString(names[currentLine], "Selection Border Color=", new ColorConverter().ConvertToString(IniData.CanvasBackgroundColor), false, false, true));
+                    _currentSettings.SelectionBorderColor = (System.Drawing.Color)new System.Drawing.ColorConverter().ConvertFromString(Utility.ParseAnInputString(names[currentLine], "Selection Border Color=", new ColorConverter().ConvertToString(IniData.SelectionBorderColor), false, false, true));
                     currentLine++;
                 }
 
@@ -1034,7 +1034,7 @@ namespace KnotMaker
             _flags.DrawingWasModified = true;
             UpdateTheTitleBar_3();
 
-            if (_flags.ShowDebugMessages && _debugIndentation.Length > 2) _debugIndentation = new string(' ', _debugIndentation.Length - 2);
+            if (_flags.ShowDebugMessages && _debugIndentation.Length >= 2) _debugIndentation = new string(' ', _debugIndentation.Length - 2);
         }
     }
 }

@@ -246,7 +246,7 @@ namespace KnotMaker
 				DrawTheCellBorder_4(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
 			}
 			
-			if (_flags.ShowDebugMessages && _debugIndentation.Length > 2)
+			if (_flags.ShowDebugMessages && _debugIndentation.Length >= 2)
 			{
 				_debugIndentation = new string(' ', checked(_debugIndentation.Length - 2));
 			}

@@ -288,7 +288,8 @@ namespace KnotMaker
                     {
                         // Layer names are 1-based and indexes are 0-based. Setting
                         // DirectDrawFirstZone to -1 drops any half-started direct-draw stroke so
-                        // it can't carry over to the new layer.
+                        // it can't carry over to the new layer. A layer above the canvas's number of
+                        // layers is hidden, so its key leaves the active layer as it is.
                         _activeTile.Layer = 0;
                         _canvas.DirectDrawFirstZone = -1;
                         DrawTheLayers_3 (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
@@ -303,6 +304,7 @@ namespace KnotMaker
                     }
                 case "Select layer 3":
                     {
+                        if (_canvas.NumberOfLayers < 3) break;
                         _activeTile.Layer = 2;
                         _canvas.DirectDrawFirstZone = -1;
                         DrawTheLayers_3 (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
@@ -310,6 +312,7 @@ namespace KnotMaker
                     }
                 case "Select layer 4":
                     {
+                        if (_canvas.NumberOfLayers < 4) break;
                         _activeTile.Layer = 3;
                         _canvas.DirectDrawFirstZone = -1;
                         DrawTheLayers_3 (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
@@ -317,6 +320,7 @@ namespace KnotMaker
                     }
                 case "Select layer 5":
                     {
+                        if (_canvas.NumberOfLayers < 5) break;
                         _activeTile.Layer = 4;
                         _canvas.DirectDrawFirstZone = -1;
                         DrawTheLayers_3 (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
@@ -324,6 +328,7 @@ namespace KnotMaker
                     }
                 case "Select layer 6":
                     {
+                        if (_canvas.NumberOfLayers < 6) break;
                         _activeTile.Layer = 5;
                         _canvas.DirectDrawFirstZone = -1;
                         DrawTheLayers_3 (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
@@ -331,6 +336,7 @@ namespace KnotMaker
                     }
                 case "Select layer 7":
                     {
+                        if (_canvas.NumberOfLayers < 7) break;
                         _activeTile.Layer = 6;
                         _canvas.DirectDrawFirstZone = -1;
                         DrawTheLayers_3 (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
@@ -338,6 +344,7 @@ namespace KnotMaker
                     }
                 case "Select layer 8":
                     {
+                        if (_canvas.NumberOfLayers < 8) break;
                         _activeTile.Layer = 7;
                         _canvas.DirectDrawFirstZone = -1;
                         DrawTheLayers_3 (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
@@ -345,6 +352,7 @@ namespace KnotMaker
                     }
                 case "Select layer 9":
                     {
+                        if (_canvas.NumberOfLayers < 9) break;
                         _activeTile.Layer = 8;
                         _canvas.DirectDrawFirstZone = -1;
                         DrawTheLayers_3 (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
@@ -352,6 +360,7 @@ namespace KnotMaker
                     }
                 case "Select layer 10":
                     {
+                        if (_canvas.NumberOfLayers < 10) break;
                         _activeTile.Layer = 9;
                         _canvas.DirectDrawFirstZone = -1;
                         DrawTheLayers_3 (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
@@ -359,6 +368,7 @@ namespace KnotMaker
                     }
                 case "Select layer 11":
                     {
+                        if (_canvas.NumberOfLayers < 11) break;
                         _activeTile.Layer = 10;
                         _canvas.DirectDrawFirstZone = -1;
                         DrawTheLayers_3 (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
@@ -366,6 +376,7 @@ namespace KnotMaker
                     }
                 case "Select layer 12":
                     {
+                        if (_canvas.NumberOfLayers < 12) break;
                         _activeTile.Layer = 11;
                         _canvas.DirectDrawFirstZone = -1;
                         DrawTheLayers_3 (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
@@ -373,6 +384,7 @@ namespace KnotMaker
                     }
                 case "Select layer 13":
                     {
+                        if (_canvas.NumberOfLayers < 13) break;
                         _activeTile.Layer = 12;
                         _canvas.DirectDrawFirstZone = -1;
                         DrawTheLayers_3 (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
@@ -380,6 +392,7 @@ namespace KnotMaker
                     }
                 case "Select layer 14":
                     {
+                        if (_canvas.NumberOfLayers < 14) break;
                         _activeTile.Layer = 13;
                         _canvas.DirectDrawFirstZone = -1;
                         DrawTheLayers_3 (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
@@ -387,6 +400,7 @@ namespace KnotMaker
                     }
                 case "Select layer 15":
                     {
+                        if (_canvas.NumberOfLayers < 15) break;
                         _activeTile.Layer = 14;
                         _canvas.DirectDrawFirstZone = -1;
                         DrawTheLayers_3 (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);

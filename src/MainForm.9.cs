@@ -70,7 +70,9 @@ namespace KnotMaker
 					BendingRopesCounterClockwiseButton.Enabled = false;
 					// New bitmaps are assigned because a disabled button does not change these
 					// images by itself.
+					BendingRopesClockwiseButton.Image?.Dispose();
 					BendingRopesClockwiseButton.Image = new Bitmap(_canvas.ClockwiseDisabledBitmap);
+					BendingRopesCounterClockwiseButton.Image?.Dispose();
 					BendingRopesCounterClockwiseButton.Image = new Bitmap(_canvas.CounterClockwiseDisabledBitmap);
 					BendingRopesNextButton.Enabled = false;
 					LayersPanelUseButton.Enabled = false;
@@ -132,7 +134,9 @@ namespace KnotMaker
 
 					BendingRopesClockwiseButton.Enabled = true;
 					BendingRopesCounterClockwiseButton.Enabled = true;
+					BendingRopesClockwiseButton.Image?.Dispose();
 					BendingRopesClockwiseButton.Image = new Bitmap(_canvas.ClockwiseBitmap);
+					BendingRopesCounterClockwiseButton.Image?.Dispose();
 					BendingRopesCounterClockwiseButton.Image = new Bitmap(_canvas.CounterClockwiseBitmap);
 					BendingRopesNextButton.Enabled = true;
 					LayersPanelUseButton.Enabled = false;
@@ -178,7 +182,9 @@ namespace KnotMaker
 					}
 					BendingRopesClockwiseButton.Enabled = false;
 					BendingRopesCounterClockwiseButton.Enabled = false;
+					BendingRopesClockwiseButton.Image?.Dispose();
 					BendingRopesClockwiseButton.Image = new Bitmap(_canvas.ClockwiseDisabledBitmap);
+					BendingRopesCounterClockwiseButton.Image?.Dispose();
 					BendingRopesCounterClockwiseButton.Image = new Bitmap(_canvas.CounterClockwiseDisabledBitmap);
 					BendingRopesNextButton.Enabled = false;
 					// Use is enabled only when Delete is, so there is a change to apply to the

@@ -675,7 +675,10 @@ namespace KnotMaker
 				if (!hideTheRedBorder)
 				{
 					// Draw the red line around the outside of the picture box.
-					checked { g.DrawRectangle(new Pen(_currentSettings.SelectionBorderColor), 0, 0, SelectionPanel.Width - 1, SelectionPanel.Height - 1); }
+					using (Pen pen = new Pen(_currentSettings.SelectionBorderColor))
+					{
+						checked { g.DrawRectangle(pen, 0, 0, SelectionPanel.Width - 1, SelectionPanel.Height - 1); }
+					}
 				}
 			}
 
@@ -745,8 +748,8 @@ namespace KnotMaker
 						for (int layer = 0; layer <= _canvas.NumberOfLayers - 1; layer++)
 						{
 							// A layer is cleared only when "all tiles" mode is on or its color
-							// matches the active color. The ColorNumber is left in place, so the
-							// copy loop below can still test it.
+							// matches the active color. The copy loop below tests the colors in
+							// _canvas.Array, which this leaves unchanged.
 							if (EditMCDAllTilesMenuItem.Checked || (arrayWithUpdatedSelectedCells[originalColumn, originalRow].ColorNumber[layer] == _activeTile.ColorNumber))
 							{
 								arrayWithUpdatedSelectedCells[originalColumn, originalRow].TileNumber[layer] = 0;
@@ -857,7 +860,7 @@ namespace KnotMaker
 						// destination tiles stay on the layers the source leaves empty.
 						if (_canvas.Array[originalColumn, originalRow].TileNumber[layer] > 0)
 						{
-							if (EditMCDAllTilesMenuItem.Checked || (arrayWithUpdatedSelectedCells[originalColumn, originalRow].ColorNumber[layer] == _activeTile.ColorNumber))
+							if (EditMCDAllTilesMenuItem.Checked || (_canvas.Array[originalColumn, originalRow].ColorNumber[layer] == _activeTile.ColorNumber))
 							{
 								arrayWithUpdatedSelectedCells[newColumn, newRow].TileNumber[layer] = _canvas.Array[originalColumn, originalRow].TileNumber[layer];
 								arrayWithUpdatedSelectedCells[newColumn, newRow].ColorNumber[layer] = _canvas.Array[originalColumn, originalRow].ColorNumber[layer];

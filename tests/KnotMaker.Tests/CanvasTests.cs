@@ -205,6 +205,9 @@ namespace KnotMaker.Tests
             Assert.Equal(1, Get<int>(form, "_activeTile", "Layer"));
             Input(form, "Select the next layer");
             Input(form, "Select the previous layer");
+            // Layer 15 is above the canvas's number of layers, so its key selects nothing.
+            Input(form, "Select layer 15");
+            Assert.Equal(1, Get<int>(form, "_activeTile", "Layer"));
             Control<CheckBox>("LayersPanelPin2CheckBox").Checked = true;
             Assert.Equal("2-2-1", Get<string>(form, "_pinnedLayers"));
             Click(form, "EditUndoMenuItem");
@@ -345,6 +348,16 @@ namespace KnotMaker.Tests
             Call(form, "SelectionPanel_MouseMove", selection, new MouseEventArgs(MouseButtons.Left, 0, 5, 5 + 2 * size, 0));
             Call(form, "SelectionPanel_MouseUp", selection, new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
             Assert.Equal(new[] { tailEnd, 0, tailEnd }, new[] { Cell(2, 2).TileNumber[0], Cell(3, 2).TileNumber[0], Cell(3, 4).TileNumber[0] });
+
+            // Moved one cell onto itself, only the tile of the selected colour moves: the other
+            // colour's tile stays in its cell, under the moved one.
+            Click(form, "EditUndoMenuItem");
+            Control<RadioButton>("Color1RadioButton").Checked = true;
+            ClickTheCanvas(2, 2, -1, 3, 2);
+            Call(form, "SelectionPanel_MouseDown", selection, new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
+            Call(form, "SelectionPanel_MouseMove", selection, new MouseEventArgs(MouseButtons.Left, 0, 5 + size, 5, 0));
+            Call(form, "SelectionPanel_MouseUp", selection, new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
+            Assert.Equal(new[] { 0, tailEnd, tailEnd, 0 }, new[] { Cell(2, 2).TileNumber[0], Cell(3, 2).TileNumber[0], Cell(3, 2).TileNumber[1], Cell(4, 2).TileNumber[0] });
         }
 
         [Fact]
