@@ -51,6 +51,7 @@ namespace KnotMaker
                         newArray[x, y].TileNumber[tileNumber] = originalArray[x, y].TileNumber[tileNumber];
                         newArray[x, y].ColorNumber[tileNumber] = originalArray[x, y].ColorNumber[tileNumber];
                         newArray[x, y].IsPinned[tileNumber] = originalArray[x, y].IsPinned[tileNumber];
+                        newArray[x, y].InARope[tileNumber] = originalArray[x, y].InARope[tileNumber];
                     }
 
                     //set the final cell properties
@@ -161,8 +162,8 @@ namespace KnotMaker
         /// <summary>
         /// Returns the bounding box of cells holding a tile on any of the first numberOfLayers
         /// layers, within the given column and row range. The box is shifted by the scroll values
-        /// into view coordinates. With no used cell it returns the whole range unshifted, and with
-        /// a null grid it returns (-1,-1,-1,-1).
+        /// into view coordinates. With no used cell it returns the whole range, shifted the same
+        /// way, and with a null grid it returns (-1,-1,-1,-1).
         /// </summary>
         public static Rectangle FindTheVisibleUsedArea(CellData[,] canvasArray, int numberOfLayers, int startingColumn, int endingColumn, int startingRow, int endingRow, int horizontalScrollBarValue, int verticalScrollBarValue)
         {
@@ -189,16 +190,16 @@ namespace KnotMaker
             {
                 for (int y = startingRow; y <= endingRow; y++)
                 {
-                    //set the flag
                     if (!canvasArray[x, y].IsEmpty)
                     {
-                        isEmpty = false;
-
                         //step through the layers
                         for (int layer = 0; layer <= numberOfLayers - 1; layer++)
                         {
                             if (canvasArray[x, y].TileNumber[layer] > 0)
                             {
+                                //set the flag
+                                isEmpty = false;
+
                                 //find the limits
                                 width = Math.Min(x, width);
                                 right = Math.Max(x, right);
@@ -214,8 +215,8 @@ namespace KnotMaker
             //find the used area
             if (isEmpty)
             {
-                left = startingColumn;
-                top = startingRow;
+                left = startingColumn - horizontalScrollBarValue + 1;
+                top = startingRow - verticalScrollBarValue + 1;
                 width = endingColumn - startingColumn + 1;
                 height = endingRow - startingRow + 1;
             }
@@ -563,7 +564,7 @@ namespace KnotMaker
                 IniData.TilesetNumber = Convert.ToInt32(ParseAnInputString(iniFile[n], "Tileset Number=", IniData.TilesetNumber.ToString(), testForADirectory = false, testForAFile = false, testForAColor = false));
 
                 n++;
-                tokens = ParseAnInputString(iniFile[n], "MainForm Dimensions=", IniData.MainFormDimensions.ToString(), testForADirectory = false, testForAFile = false, testForAColor = false).Split(new char[] { ',' });
+                tokens = ParseAnInputString(iniFile[n], "MainForm Dimensions=", IniData.MainFormDimensions.Left + "," + IniData.MainFormDimensions.Top + "," + IniData.MainFormDimensions.Width + "," + IniData.MainFormDimensions.Height, testForADirectory = false, testForAFile = false, testForAColor = false).Split(new char[] { ',' });
                 IniData.MainFormDimensions = new Rectangle(Convert.ToInt32(tokens[0].Trim()), Convert.ToInt32(tokens[1].Trim()), Convert.ToInt32(tokens[2].Trim()), Convert.ToInt32(tokens[3].Trim()));
 
                 n++;

@@ -319,6 +319,10 @@ namespace KnotMaker.Tests
             Assert.True(Control<ToolStripMenuItem>("EditRotate90DegreesMenuItem").Enabled);
             Click(form, "EditSelectAllMenuItem");
             Assert.Equal(new Rectangle(2, 2, 2, 2), Get<Rectangle>(form, "_selectionBorder", "CellRectangle"));
+            // Scrolled past every tile, the whole view is selected.
+            Control<HScrollBar>("HorizontalScrollBar").Value = 5;
+            Click(form, "EditSelectAllMenuItem");
+            Assert.Equal(new Rectangle(1, 1, Board().NumberOfColumns, Board().NumberOfRows), Get<Rectangle>(form, "_selectionBorder", "CellRectangle"));
         }
 
         [Fact]

@@ -244,6 +244,22 @@ namespace KnotMaker.Tests
         }
 
         [Fact]
+        public void SavePictureAsWithNoSelectionTakesTheWholeViewWhenNoTileIsShown()
+        {
+            // The only tile lies on layer 15, above the 10 layers shown.
+            string path = Path.Combine(_folder, "hidden.km");
+            File.WriteAllLines(path, File.ReadAllLines(WriteADrawing("a.km", "A")).Take(18).Concat(new[] { "6-6-30-1-" + Zeros }));
+            Start(path);
+            var board = MainFormHarness.Get<RectangularGameBoard.GenericGameBoard>(_form, "_canvas", "GameBoardInstance");
+            int size = MainFormHarness.Get<int>(_form, "_canvas", "CellWidthAndHeight");
+
+            MainFormHarness.Click(_form, "FileSavePictureAsMenuItem");
+
+            object ropes = MainFormHarness.Get<object>(_form, "_individualRopes");
+            Assert.Equal((board.NumberOfColumns * (size + 1) + 1, board.NumberOfRows * (size + 1) + 1), (MainFormHarness.Get<int>(ropes, "PictureWidth"), MainFormHarness.Get<int>(ropes, "PictureHeight")));
+        }
+
+        [Fact]
         public void CopyImagePutsThePictureOnTheClipboard()
         {
             Start(WriteADrawing("a.km", "A"));
