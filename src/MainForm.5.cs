@@ -407,7 +407,8 @@ namespace KnotMaker
       // Get the current assembly version.
 
       IniData.Version = Assembly.GetExecutingAssembly().GetName().Version.ToString();
-      IniData.Version = IniData.Version.Replace(".0", "");
+      while (IniData.Version.EndsWith(".0"))
+        IniData.Version = IniData.Version.Substring(0, IniData.Version.Length - 2);
       if (IniData.Version.Length == 1)
         IniData.Version = IniData.Version + ".0";
 
@@ -631,27 +632,31 @@ namespace KnotMaker
       Directory.SetCurrentDirectory(Application.StartupPath);
 
       using (Graphics g = Graphics.FromImage(_canvas.ClockwiseBitmap))
+      using (Bitmap image = new Bitmap("Clockwise.png"))
       {
         g.InterpolationMode = InterpolationMode.HighQualityBicubic;
-        g.DrawImage(new Bitmap("Clockwise.png"), 0, 0, buttonWidth, buttonWidth);
+        g.DrawImage(image, 0, 0, buttonWidth, buttonWidth);
       }
 
       using (Graphics g = Graphics.FromImage(_canvas.ClockwiseDisabledBitmap))
+      using (Bitmap image = new Bitmap("Clockwise_Disabled.png"))
       {
         g.InterpolationMode = InterpolationMode.HighQualityBicubic;
-        g.DrawImage(new Bitmap("Clockwise_Disabled.png"), 0, 0, buttonWidth, buttonWidth);
+        g.DrawImage(image, 0, 0, buttonWidth, buttonWidth);
       }
 
       using (Graphics g = Graphics.FromImage(_canvas.CounterClockwiseBitmap))
+      using (Bitmap image = new Bitmap("CounterClockwise.png"))
       {
         g.InterpolationMode = InterpolationMode.HighQualityBicubic;
-        g.DrawImage(new Bitmap("CounterClockwise.png"), 0, 0, buttonWidth, buttonWidth);
+        g.DrawImage(image, 0, 0, buttonWidth, buttonWidth);
       }
 
       using (Graphics g = Graphics.FromImage(_canvas.CounterClockwiseDisabledBitmap))
+      using (Bitmap image = new Bitmap("CounterClockwise_Disabled.png"))
       {
         g.InterpolationMode = InterpolationMode.HighQualityBicubic;
-        g.DrawImage(new Bitmap("CounterClockwise_Disabled.png"), 0, 0, buttonWidth, buttonWidth);
+        g.DrawImage(image, 0, 0, buttonWidth, buttonWidth);
       }
 
       #endregion

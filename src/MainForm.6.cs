@@ -396,13 +396,17 @@ namespace KnotMaker
 			switch (activatedMenuItem)
 			{
 				case "HelpAboutMenuItem":
-					AboutForm aboutForm = new AboutForm();
-					aboutForm.ShowDialog();
+					using (AboutForm aboutForm = new AboutForm())
+					{
+						aboutForm.ShowDialog();
+					}
 					return;
 
 				case "HelpCheckForUpdatesMenuItem":
-					CheckForUpdatesForm checkForUpdatesForm = new CheckForUpdatesForm();
-					checkForUpdatesForm.ShowDialog();
+					using (CheckForUpdatesForm checkForUpdatesForm = new CheckForUpdatesForm())
+					{
+						checkForUpdatesForm.ShowDialog();
+					}
 					return;
 
 				case "HelpHelpMenuItem":
@@ -432,8 +436,10 @@ namespace KnotMaker
 			switch (activatedMenuItem)
 			{
 				case "ToolsBuildATilesetMenuItem":
-					BuildATilesetForm buildATilesetForm = new BuildATilesetForm();
-					buildATilesetForm.ShowDialog();
+					using (BuildATilesetForm buildATilesetForm = new BuildATilesetForm())
+					{
+						buildATilesetForm.ShowDialog();
+					}
 					// The tilesets are reloaded after the builder closes, so new tilesets appear
 					// in the list. The current tileset is passed by its display name, so it stays
 					// selected.
@@ -445,27 +451,31 @@ namespace KnotMaker
 					return;
 
 				case "ToolsKnotAttributesMenuItem":
-					KnotAttributesForm knotAttributesForm = new KnotAttributesForm(_knotAttributes.KnotNames, _knotAttributes.Comments);
-					// The drawing is marked modified only when the dialog is confirmed and a name
-					// or comment actually changed.
-					if (knotAttributesForm.ShowDialog() == DialogResult.OK
-						&& (_knotAttributes.KnotNames != knotAttributesForm.KnotNames || _knotAttributes.Comments != knotAttributesForm.Comments))
+					using (KnotAttributesForm knotAttributesForm = new KnotAttributesForm(_knotAttributes.KnotNames, _knotAttributes.Comments))
 					{
-						_knotAttributes.KnotNames = knotAttributesForm.KnotNames;
-						_knotAttributes.Comments = knotAttributesForm.Comments;
-						_flags.DrawingWasModified = true;
-						UpdateTheTitleBar_3();
+						// The drawing is marked modified only when the dialog is confirmed and a name
+						// or comment actually changed.
+						if (knotAttributesForm.ShowDialog() == DialogResult.OK
+							&& (_knotAttributes.KnotNames != knotAttributesForm.KnotNames || _knotAttributes.Comments != knotAttributesForm.Comments))
+						{
+							_knotAttributes.KnotNames = knotAttributesForm.KnotNames;
+							_knotAttributes.Comments = knotAttributesForm.Comments;
+							_flags.DrawingWasModified = true;
+							UpdateTheTitleBar_3();
+						}
 					}
 					return;
 
 				case "ToolsOptionsMenuItem":
-					OptionsForm optionsForm = new OptionsForm(_infoForAllTilesets[_currentSettings.TilesetNumber].TilesetFolder);
-					// The options form reports changes back through this handler while it is open.
-					// Shortcuts are applied again only if the form returns OK.
-					optionsForm.NotificationEventHandler += new EventHandler(ReceiveMessagesFromForms_1);
-					if (optionsForm.ShowDialog() == DialogResult.OK)
+					using (OptionsForm optionsForm = new OptionsForm(_infoForAllTilesets[_currentSettings.TilesetNumber].TilesetFolder))
 					{
-						ApplyTheShortcuts_1();
+						// The options form reports changes back through this handler while it is open.
+						// Shortcuts are applied again only if the form returns OK.
+						optionsForm.NotificationEventHandler += new EventHandler(ReceiveMessagesFromForms_1);
+						if (optionsForm.ShowDialog() == DialogResult.OK)
+						{
+							ApplyTheShortcuts_1();
+						}
 					}
 					break;
 
@@ -474,7 +484,10 @@ namespace KnotMaker
 					// ropes and poles are put back after it.
 					var ropes = IndividualRopesHandler.AllOfTheIndividualRopes;
 					var poles = IndividualRopesHandler.AllOfThePoles;
-					new ViewInKnotTyer3DForm { CanvasArray = _canvas.Array, NumberOfLayers = IniData.NumberOfLayers }.ShowDialog();
+					using (ViewInKnotTyer3DForm viewInKnotTyer3DForm = new ViewInKnotTyer3DForm { CanvasArray = _canvas.Array, NumberOfLayers = IniData.NumberOfLayers })
+					{
+						viewInKnotTyer3DForm.ShowDialog();
+					}
 					IndividualRopesHandler.AllOfTheIndividualRopes = ropes;
 					IndividualRopesHandler.AllOfThePoles = poles;
 					return;

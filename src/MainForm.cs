@@ -305,9 +305,12 @@ namespace KnotMaker
                 if (IndividualRopesPanel.Visible && quadrant == "show the number")
                 {
                     sourceRectangle = new Rectangle(0, 0, 100, 100);
-                    bitmap = new Bitmap(Image.FromFile(Path.Combine(Application.StartupPath, "Help", "images", layer.ToString() + ".bmp")));
-                    bitmap.MakeTransparent(bitmap.GetPixel(0, 0));
-                    G.DrawImage(bitmap, destinationRectangle, sourceRectangle, GraphicsUnit.Pixel);
+                    using (Image numberImage = Image.FromFile(Path.Combine(Application.StartupPath, "Help", "images", layer.ToString() + ".bmp")))
+                    using (bitmap = new Bitmap(numberImage))
+                    {
+                        bitmap.MakeTransparent(bitmap.GetPixel(0, 0));
+                        G.DrawImage(bitmap, destinationRectangle, sourceRectangle, GraphicsUnit.Pixel);
+                    }
                 }
                 else
                 {
