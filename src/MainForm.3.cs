@@ -144,9 +144,9 @@ namespace KnotMaker
 
             InitializeTheDirectDrawValues_4();
 
-            if (_flags.ShowDebugMessages && _debugIndentation.Length > 2)
+            if (_flags.ShowDebugMessages && _debugIndentation.Length >= 2)
             {
-                // The indent is shortened by two only when longer than two, so it never goes
+                // The indent is shortened by two only when at least two long, so it never goes
                 // negative.
                 _debugIndentation = new string(' ', _debugIndentation.Length - 2);
             }
@@ -407,7 +407,7 @@ namespace KnotMaker
             {
                 BuildTheCypherString_4();
             }
-            if (_flags.ShowDebugMessages && _debugIndentation.Length > 2)
+            if (_flags.ShowDebugMessages && _debugIndentation.Length >= 2)
             {
                 _debugIndentation = new string(' ', _debugIndentation.Length - 2);
             }
@@ -707,7 +707,7 @@ namespace KnotMaker
             _flags.SwapColorsWasClicked = false;
             _flags.SwapLayersWasClicked = false;
 
-            if (_flags.ShowDebugMessages && _debugIndentation.Length > 2)
+            if (_flags.ShowDebugMessages && _debugIndentation.Length >= 2)
             {
                 _debugIndentation = new string(' ', _debugIndentation.Length - 2);
             }
@@ -805,7 +805,7 @@ namespace KnotMaker
             {
                 gr.DrawImage(layerInspectorIcon, destX, destY, LayerInspectorPanel.Width, LayerInspectorPanel.Height);
             }
-            if (_flags.ShowDebugMessages && _debugIndentation.Length > 2)
+            if (_flags.ShowDebugMessages && _debugIndentation.Length >= 2)
             {
                 _debugIndentation = new string(' ', _debugIndentation.Length - 2);
             }

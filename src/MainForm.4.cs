@@ -498,9 +498,9 @@ namespace KnotMaker
             this.Text = sb.ToString();
 
             //' Reduce indentation for debug messages.
-            if (this._flags.ShowDebugMessages && this._debugIndentation.Length > 2)
+            if (this._flags.ShowDebugMessages && this._debugIndentation.Length >= 2)
             {
-                // The indentation shrinks by two spaces but never below two.
+                // The indentation shrinks by two spaces, never below none.
                 this._debugIndentation = new string(' ', this._debugIndentation.Length - 2);
             }
         }

@@ -596,9 +596,8 @@ namespace KnotMaker
 
             if (_flags.ShowDebugMessages)
             {
-                // This undoes the two-space indent added on entry but never shrinks the indent
-                // below two spaces.
-                if (_debugIndentation.Length > 2)
+                // This undoes the two-space indent added on entry.
+                if (_debugIndentation.Length >= 2)
                 {
                     _debugIndentation = new string(' ', _debugIndentation.Length - 2);
                 }
@@ -688,7 +687,7 @@ namespace KnotMaker
                 _flags.HighlightTheTopLayer = false;
             }
 
-            if (_flags.ShowDebugMessages && _debugIndentation.Length > 2)
+            if (_flags.ShowDebugMessages && _debugIndentation.Length >= 2)
             {
                 _debugIndentation = new string(' ', _debugIndentation.Length - 2);
             }

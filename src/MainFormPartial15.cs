@@ -225,9 +225,8 @@ namespace KnotMaker
             TuckedGroupBox.Top = ColorGroupBox.Top + ColorGroupBox.Height + 10;
             DrawingOptionsPanel.Height = TuckedGroupBox.Top + TuckedGroupBox.Height + 10;
 
-            // Undoes the indentation added on entry. It never shrinks the indentation below two
-            // spaces.
-            if (_flags.ShowDebugMessages && _debugIndentation.Length > 2) { _debugIndentation = new string(' ', _debugIndentation.Length - 2); }
+            // Undoes the indentation added on entry.
+            if (_flags.ShowDebugMessages && _debugIndentation.Length >= 2) { _debugIndentation = new string(' ', _debugIndentation.Length - 2); }
         }
 
         /// <summary>
@@ -716,7 +715,7 @@ namespace KnotMaker
             TopLeftCornerTextBox.Text = (_canvas.TransparentBorderSize * -1).ToString();
 
 
-            if (_flags.ShowDebugMessages && _debugIndentation.Length > 2) { _debugIndentation = new string(' ', _debugIndentation.Length - 2); }
+            if (_flags.ShowDebugMessages && _debugIndentation.Length >= 2) { _debugIndentation = new string(' ', _debugIndentation.Length - 2); }
             return _currentSettings.CellSize;
         }
 
