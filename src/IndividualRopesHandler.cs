@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Windows.Forms;
 
@@ -457,14 +458,9 @@ namespace KnotMaker
                                 {
                                     int candidateTileNumber = 0;
 
-                                    // layerNumber is raised by one, so the tile "below" is the
-                                    // original layer and the one "above" is original+2. The checks
-                                    // use layerNumber±1 against this raised value.
-                                    layerNumber += 1;
-
-                                    // If no candidate is found, this loop only stops once the
-                                    // exits change. Reading IndividualRope again below is what
-                                    // moves it forward.
+                                    // The tiles just below and just above this one are checked.
+                                    // If neither is a free up/down tile, the loop stops and this
+                                    // tile's own exits are used below.
                                     if (layerNumber > 0 && !canvasArray[column, row].InARope[layerNumber - 1])
                                     {
                                         candidateTileNumber = canvasArray[column, row].TileNumber[layerNumber - 1];
@@ -539,6 +535,10 @@ namespace KnotMaker
                                         nextRopeEnd1Direction = IndividualRope[2];
                                         ropeEnd2Direction = IndividualRope[3];
                                         nextRopeEnd3Direction = IndividualRope[4];
+                                    }
+                                    else
+                                    {
+                                        break;
                                     }
                                 }
 
@@ -722,22 +722,22 @@ namespace KnotMaker
                     if (canvasArray[individualRopeData.Column, individualRopeData.Row].NECornerIsTucked
                         && individualRopeData.DirectionOut == "ne")
                     {
-                        crossingPoints = (individualRopeData.Column + 0.5).ToString() + ", " + (individualRopeData.Row - 0.5).ToString() + ", " + (crossingDepth + crossingDepth + crossingDepth * individualRopeData.Layer).ToString();
+                        crossingPoints = (individualRopeData.Column + 0.5).ToString(CultureInfo.InvariantCulture) + ", " + (individualRopeData.Row - 0.5).ToString(CultureInfo.InvariantCulture) + ", " + (crossingDepth + crossingDepth + crossingDepth * individualRopeData.Layer).ToString(CultureInfo.InvariantCulture);
                     }
                     else if (canvasArray[individualRopeData.Column, individualRopeData.Row].NWCornerIsTucked
                         && individualRopeData.DirectionOut == "nw")
                     {
-                        crossingPoints = (individualRopeData.Column - 0.5).ToString() + ", " + (individualRopeData.Row - 0.5).ToString() + ", " + (crossingDepth + crossingDepth + crossingDepth * individualRopeData.Layer).ToString();
+                        crossingPoints = (individualRopeData.Column - 0.5).ToString(CultureInfo.InvariantCulture) + ", " + (individualRopeData.Row - 0.5).ToString(CultureInfo.InvariantCulture) + ", " + (crossingDepth + crossingDepth + crossingDepth * individualRopeData.Layer).ToString(CultureInfo.InvariantCulture);
                     }
                     else if (canvasArray[individualRopeData.Column, individualRopeData.Row].SECornerIsTucked
                         && individualRopeData.DirectionOut == "se")
                     {
-                        crossingPoints = (individualRopeData.Column + 0.5).ToString() + ", " + (individualRopeData.Row + 0.5).ToString() + ", " + (crossingDepth + crossingDepth + crossingDepth * individualRopeData.Layer).ToString();
+                        crossingPoints = (individualRopeData.Column + 0.5).ToString(CultureInfo.InvariantCulture) + ", " + (individualRopeData.Row + 0.5).ToString(CultureInfo.InvariantCulture) + ", " + (crossingDepth + crossingDepth + crossingDepth * individualRopeData.Layer).ToString(CultureInfo.InvariantCulture);
                     }
                     else if (canvasArray[individualRopeData.Column, individualRopeData.Row].SWCornerIsTucked
                         && individualRopeData.DirectionOut == "sw")
                     {
-                        crossingPoints = (individualRopeData.Column - 0.5).ToString() + ", " + (individualRopeData.Row + 0.5).ToString() + ", " + (crossingDepth + crossingDepth + crossingDepth * individualRopeData.Layer).ToString();
+                        crossingPoints = (individualRopeData.Column - 0.5).ToString(CultureInfo.InvariantCulture) + ", " + (individualRopeData.Row + 0.5).ToString(CultureInfo.InvariantCulture) + ", " + (crossingDepth + crossingDepth + crossingDepth * individualRopeData.Layer).ToString(CultureInfo.InvariantCulture);
                     }
 
                     fileText.Add("");
@@ -752,7 +752,7 @@ namespace KnotMaker
                     }
 
                     fileText.Add("'KnotMaker tile #" + individualRopeData.TileNumber.ToString() + ":");
-                    fileText.Add($"{individualRopeData.Column}, {individualRopeData.Row}, {individualRopeData.Layer*crossingDepth}");
+                    fileText.Add(FormattableString.Invariant($"{individualRopeData.Column}, {individualRopeData.Row}, {individualRopeData.Layer*crossingDepth}"));
 
                     if (crossingPoints != "")
                     {

@@ -76,6 +76,28 @@ namespace KnotMaker.Tests
         }
 
         [Fact]
+        public void ARopeThatGoesUpALayerIsFollowedIntoTheNextCell()
+        {
+            using (MainForm form = Start())
+            {
+                // In (2,3) the rope comes down on layer 0 and goes up to layer 1, leaving east.
+                StaticLists.IndividualRopes[44] = "44,s,ud,ud,n";
+                StaticLists.IndividualRopes[38] = "38,ud,e,w,ud";
+                int[,] tiles = { { 2, 2, 32, 0 }, { 2, 3, 44, 0 }, { 2, 3, 38, 1 }, { 3, 3, 42, 0 } };
+                for (int i = 0; i < tiles.GetLength(0); i++)
+                {
+                    Call(form, "PlaceATileOntoTheCanvas_1", tiles[i, 2], tiles[i, 0], tiles[i, 1], tiles[i, 3]);
+                }
+
+                CellData[,] canvas = Get<CellData[,]>(form, "_canvas", "Array");
+                int layers = Get<int>(form, "_canvas", "NumberOfLayers");
+                Assert.True(System.Threading.Tasks.Task.Run(() => IndividualRopesHandler.BuildTheIndividualRopes(canvas, layers)).Wait(5000));
+                List<IndividualRopeData> rope = IndividualRopesHandler.AllOfTheIndividualRopes[0];
+                Assert.Equal(new[] { "42-0", "38-1", "44-0", "32-0" }, rope.ConvertAll(t => t.TileNumber + "-" + t.Layer));
+            }
+        }
+
+        [Fact]
         public void ViewInKnotTyer3DLeavesThePanelsRopesAndPolesAsTheyWere()
         {
             using (MainForm form = DrawTheKnot())
