@@ -358,10 +358,9 @@ namespace KnotMaker
             this.Width = this.PixelWidthTextBox.Text;
             this.Height = this.PixelHeightTextBox.Text;
             
-            // Confirm Width and Height are not zero
-            // Convert textbox width and height to integers and
-            // compare to zero
-            if (Convert.ToInt32(this.Width) < 1 || Convert.ToInt32(this.Height) < 1)
+            // Confirm Width and Height are whole numbers (a box may
+            // have been cleared) and are not zero
+            if (!this.IsNumeric(this.Width) || !this.IsNumeric(this.Height) || Convert.ToInt32(this.Width) < 1 || Convert.ToInt32(this.Height) < 1)
             {
                 if (MessageBox.Show("You entered 0 pixels for the width or height.  Do you want " +
                             "to change the width or height?\n\nClick 'Yes' to change the values, or click 'No' " +
@@ -417,11 +416,17 @@ namespace KnotMaker
                     this.PercentWidthTextBox.Text = this.PercentHeightTextBox.Text;
                     int pixelWidth = checked(this.originalImageWidth * Convert.ToInt32(this.PercentWidthTextBox.Text)) / 100;
                     this.PixelWidthTextBox.Text = pixelWidth.ToString();
-                    this.previousPercentWidth = this.PercentWidthTextBox.Text;
-                    this.previousPixelWidth = this.PixelWidthTextBox.Text;
-                    this.previousPercentHeight = this.PercentHeightTextBox.Text;
-                    this.previousPixelHeight = this.PixelHeightTextBox.Text;
                 }
+                this.previousPercentWidth = this.PercentWidthTextBox.Text;
+                this.previousPixelWidth = this.PixelWidthTextBox.Text;
+                this.previousPercentHeight = this.PercentHeightTextBox.Text;
+                this.previousPixelHeight = this.PixelHeightTextBox.Text;
+            }
+            catch (OverflowException)
+            {
+                // Too large a number goes back to the last valid one, which resets the other boxes
+                this.dontDoAnything = false;
+                this.PercentHeightTextBox.Text = this.previousPercentHeight;
             }
             finally
             {
@@ -466,11 +471,17 @@ namespace KnotMaker
                     this.PercentHeightTextBox.Text = this.PercentWidthTextBox.Text;
                     int pixelHeight = checked(this.originalImageHeight * Convert.ToInt32(this.PercentHeightTextBox.Text)) / 100;
                     this.PixelHeightTextBox.Text = pixelHeight.ToString();
-                    this.previousPercentWidth = this.PercentWidthTextBox.Text;
-                    this.previousPixelWidth = this.PixelWidthTextBox.Text;
-                    this.previousPercentHeight = this.PercentHeightTextBox.Text;
-                    this.previousPixelHeight = this.PixelHeightTextBox.Text;
                 }
+                this.previousPercentWidth = this.PercentWidthTextBox.Text;
+                this.previousPixelWidth = this.PixelWidthTextBox.Text;
+                this.previousPercentHeight = this.PercentHeightTextBox.Text;
+                this.previousPixelHeight = this.PixelHeightTextBox.Text;
+            }
+            catch (OverflowException)
+            {
+                // Too large a number goes back to the last valid one, which resets the other boxes
+                this.dontDoAnything = false;
+                this.PercentWidthTextBox.Text = this.previousPercentWidth;
             }
             finally
             {
@@ -524,11 +535,17 @@ namespace KnotMaker
                     this.PercentWidthTextBox.Text = this.PercentHeightTextBox.Text;
                     int pixelWidth = checked(this.originalImageWidth * Convert.ToInt32(this.PercentWidthTextBox.Text)) / 100;
                     this.PixelWidthTextBox.Text = pixelWidth.ToString();
-                    this.previousPercentHeight = this.PercentHeightTextBox.Text;
-                    this.previousPixelHeight = this.PixelHeightTextBox.Text;
-                    this.previousPercentWidth = this.PercentWidthTextBox.Text;
-                    this.previousPixelWidth = this.PixelWidthTextBox.Text;
                 }
+                this.previousPercentHeight = this.PercentHeightTextBox.Text;
+                this.previousPixelHeight = this.PixelHeightTextBox.Text;
+                this.previousPercentWidth = this.PercentWidthTextBox.Text;
+                this.previousPixelWidth = this.PixelWidthTextBox.Text;
+            }
+            catch (OverflowException)
+            {
+                // Too large a number goes back to the last valid one, which resets the other boxes
+                this.dontDoAnything = false;
+                this.PixelHeightTextBox.Text = this.previousPixelHeight;
             }
             finally
             {
@@ -575,11 +592,17 @@ namespace KnotMaker
                     this.PercentHeightTextBox.Text = this.PercentWidthTextBox.Text;
                     int pixelHeight = checked(this.originalImageHeight * Convert.ToInt32(this.PercentHeightTextBox.Text)) / 100;
                     this.PixelHeightTextBox.Text = pixelHeight.ToString();
-                    this.previousPercentWidth = this.PercentWidthTextBox.Text;
-                    this.previousPixelWidth = this.PixelWidthTextBox.Text;
-                    this.previousPercentHeight = this.PercentHeightTextBox.Text;
-                    this.previousPixelHeight = this.PixelHeightTextBox.Text;
                 }
+                this.previousPercentWidth = this.PercentWidthTextBox.Text;
+                this.previousPixelWidth = this.PixelWidthTextBox.Text;
+                this.previousPercentHeight = this.PercentHeightTextBox.Text;
+                this.previousPixelHeight = this.PixelHeightTextBox.Text;
+            }
+            catch (OverflowException)
+            {
+                // Too large a number goes back to the last valid one, which resets the other boxes
+                this.dontDoAnything = false;
+                this.PixelWidthTextBox.Text = this.previousPixelWidth;
             }
             finally
             {

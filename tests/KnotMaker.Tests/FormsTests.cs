@@ -45,6 +45,30 @@ namespace KnotMaker.Tests
         }
 
         [Fact]
+        public void PictureDimensionsFormTurnsBackTooLargeAPercentAndRefusesAClearedWidth()
+        {
+            using (PromptForPictureDimensionsForm form = new PromptForPictureDimensionsForm(112, 149))
+            using (System.Windows.Forms.Timer closer = new System.Windows.Forms.Timer { Interval = 300 })
+            {
+                form.Show();
+                TextBox[] boxes = new[] { "PercentWidthTextBox", "PixelWidthTextBox", "PercentHeightTextBox", "PixelHeightTextBox" }.Select(name => (TextBox)form.Controls[name]).ToArray();
+                boxes[0].Text = "99999999";
+                Assert.Equal(new[] { "100", "112", "100", "149" }, boxes.Select(box => box.Text));
+                boxes[2].Text = "99999999";
+                Assert.Equal(new[] { "100", "112", "100", "149" }, boxes.Select(box => box.Text));
+
+                // Editing the height enables OK again while the width box is empty.
+                ((CheckBox)form.Controls["MaintainAspectRatioCheckBox"]).Checked = false;
+                boxes[1].Text = "";
+                boxes[3].Text = "50";
+                closer.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList().ForEach(box => box.Close());
+                closer.Start();
+                ((Button)form.Controls["OKButton"]).PerformClick();
+                Assert.NotEqual(DialogResult.OK, form.DialogResult);
+            }
+        }
+
+        [Fact]
         public void ViewInKnotTyer3DWritesTheKnotAndStartsTheProgramWithIt()
         {
             string folder = Path.Combine(Path.GetTempPath(), "KnotTyer3DTest" + Guid.NewGuid().ToString("N"));
