@@ -116,9 +116,12 @@ namespace KnotMaker
                             // A missing source image for this colour is skipped without a message.
                             if (File.Exists(file1 + fileString))
                             {
-                                Bitmap pic = Utility.RotateOrFlipABitmap(new Bitmap(System.Drawing.Image.FromFile(file1 + fileString)), angleString);
-                                fileString = destinationString + "_" + tilesetInfo.ColorNames[c] + pictureFileFormat;
-                                pic.Save(file3 + fileString);
+                                using (System.Drawing.Image image = System.Drawing.Image.FromFile(file1 + fileString))
+                                using (Bitmap pic = Utility.RotateOrFlipABitmap(new Bitmap(image), angleString))
+                                {
+                                    fileString = destinationString + "_" + tilesetInfo.ColorNames[c] + pictureFileFormat;
+                                    pic.Save(file3 + fileString);
+                                }
                             }
                             
                             // Shadow files carry no colour, so each one is rebuilt and overwritten
@@ -127,9 +130,12 @@ namespace KnotMaker
                             
                             if (File.Exists(file1 + fileString))
                             {
-                                Bitmap pic = Utility.RotateOrFlipABitmap(new Bitmap(System.Drawing.Image.FromFile(file1 + fileString)), angleString);
-                                fileString = destinationString + "_Shadows" + pictureFileFormat;
-                                pic.Save(file3 + fileString);
+                                using (System.Drawing.Image image = System.Drawing.Image.FromFile(file1 + fileString))
+                                using (Bitmap pic = Utility.RotateOrFlipABitmap(new Bitmap(image), angleString))
+                                {
+                                    fileString = destinationString + "_Shadows" + pictureFileFormat;
+                                    pic.Save(file3 + fileString);
+                                }
                             }
                         }
                     }
@@ -139,9 +145,8 @@ namespace KnotMaker
             }
             catch(Exception)
             {
-                // Image.FromFile keeps its file locked while the image lives, so images of the
-                // loaded tileset cannot be overwritten. Every exception in this block shows this
-                // message, whatever its cause.
+                // Every exception in this block shows this message, whatever its cause, such as
+                // a picture that cannot be read or a folder that cannot be written.
                 MessageBox.Show("Please open a different tileset under the View/Tilesets menu (in order to release the picture files which are loaded into memory), then build your tileset.", "KnotMaker");
 
                 return false;
@@ -308,7 +313,10 @@ namespace KnotMaker
                     // Only slots 0..4 are filled, so IniData.MaxNumberOfLayers must be at least 5,
                     // or the loop throws and the method returns null.
                     tileInfo.UnshadowedBitmaps = new Bitmap[IniData.MaxNumberOfLayers];
-                    blankImage = new Bitmap(System.Drawing.Image.FromFile(filePath));
+                    using (System.Drawing.Image image = System.Drawing.Image.FromFile(filePath))
+                    {
+                        blankImage = new Bitmap(image);
+                    }
                     // Every pixel of the top-left pixel's colour becomes transparent.
                     blankImage.MakeTransparent(blankImage.GetPixel(0, 0));
 
@@ -389,7 +397,10 @@ namespace KnotMaker
                 
                 if (File.Exists(fileName))
                 {
-                    tileInfo.UnshadowedBitmaps[color] = new Bitmap(System.Drawing.Image.FromFile(fileName));
+                    using (System.Drawing.Image image = System.Drawing.Image.FromFile(fileName))
+                    {
+                        tileInfo.UnshadowedBitmaps[color] = new Bitmap(image);
+                    }
                     tileInfo.UnshadowedBitmaps[color].MakeTransparent(tileInfo.UnshadowedBitmaps[color].GetPixel(0, 0));
                 }
                 else
@@ -413,7 +424,10 @@ namespace KnotMaker
 
             if (File.Exists(fileName))
             {
-                tileInfo.ShadowedBitmap = new Bitmap(System.Drawing.Image.FromFile(fileName));
+                using (System.Drawing.Image image = System.Drawing.Image.FromFile(fileName))
+                {
+                    tileInfo.ShadowedBitmap = new Bitmap(image);
+                }
                 tileInfo.ShadowedBitmap.MakeTransparent(tileInfo.ShadowedBitmap.GetPixel(0, 0));
             }
             else
@@ -576,8 +590,9 @@ namespace KnotMaker
 
                 #region Handle missing items in the Tileset_Config.txt file
 
-                // An empty display name or a highest tile number of 0 rejects the file.
-                if (data.DisplayName == "" || data.HighestNonCustomTileNumber == 0 || data.ColorNames[0] == "")
+                // An empty display name, a highest tile number of 0 or an empty Color1 rejects the
+                // file.
+                if (data.DisplayName == "" || data.HighestNonCustomTileNumber == 0 || data.ColorNames[0] == null)
                 {
                     throw new Exception();
                 }
