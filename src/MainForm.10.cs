@@ -47,8 +47,8 @@ namespace KnotMaker
 				Utility.Push(_tuckedCorners, ref StaticLists.UndoTucked);
 				Utility.Push(_canvas.CurrentArrayColumn + "-" + _canvas.CurrentArrayRow, ref StaticLists.UndoCellBorder);
 
-				_canvas.Array = ColorTheSelectedArea_1(_selectionBorder.CellRectangle, buttonNumber);
-				TheSelectedAreaHasBeenModified_2(_selectionBorder);
+				_canvas.Array = ColorTheSelectedArea(_selectionBorder.CellRectangle, buttonNumber);
+				TheSelectedAreaHasBeenModified(_selectionBorder);
 			}
 
 			CanvasPanel.Focus();       // Keep the keyboard input focus on the drawing area

@@ -13,7 +13,7 @@ namespace KnotMaker
 			if ( _mouse.LeftButtonIsDown )
 			{
 				// The offset keeps the grabbed point fixed under the cursor while the panel moves.
-				Point newPanelLocation = GetTheNewPanelLocation_1(e.X, e.Y, _mouse.Offset, DrawingOptionsPanel, false);
+				Point newPanelLocation = GetTheNewPanelLocation(e.X, e.Y, _mouse.Offset, DrawingOptionsPanel, false);
 
 				DrawingOptionsPanel.Left = newPanelLocation.X;
 				DrawingOptionsPanel.Top = newPanelLocation.Y;

@@ -28,27 +28,27 @@ namespace KnotMaker
 			// with no change to the layers.
 			switch (name)
 			{
-			case "LayersPanelPin1CheckBox":  PinALayer_1(_selectionBorder, _canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, 0, ((CheckBox)sender).Checked); break;
-			case "LayersPanelPin2CheckBox":  PinALayer_1(_selectionBorder, _canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, 1, ((CheckBox)sender).Checked); break;
-			case "LayersPanelPin3CheckBox":  PinALayer_1(_selectionBorder, _canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, 2, ((CheckBox)sender).Checked); break;
-			case "LayersPanelPin4CheckBox":  PinALayer_1(_selectionBorder, _canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, 3, ((CheckBox)sender).Checked); break;
-			case "LayersPanelPin5CheckBox":  PinALayer_1(_selectionBorder, _canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, 4, ((CheckBox)sender).Checked); break;
-			case "LayersPanelPin6CheckBox":  PinALayer_1(_selectionBorder, _canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, 5, ((CheckBox)sender).Checked); break;
-			case "LayersPanelPin7CheckBox":  PinALayer_1(_selectionBorder, _canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, 6, ((CheckBox)sender).Checked); break;
-			case "LayersPanelPin8CheckBox":  PinALayer_1(_selectionBorder, _canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, 7, ((CheckBox)sender).Checked); break;
-			case "LayersPanelPin9CheckBox":  PinALayer_1(_selectionBorder, _canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, 8, ((CheckBox)sender).Checked); break;
-			case "LayersPanelPin10CheckBox": PinALayer_1(_selectionBorder, _canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, 9, ((CheckBox)sender).Checked); break;
-			case "LayersPanelPin11CheckBox": PinALayer_1(_selectionBorder, _canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, 10, ((CheckBox)sender).Checked); break;
-			case "LayersPanelPin12CheckBox": PinALayer_1(_selectionBorder, _canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, 11, ((CheckBox)sender).Checked); break;
-			case "LayersPanelPin13CheckBox": PinALayer_1(_selectionBorder, _canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, 12, ((CheckBox)sender).Checked); break;
-			case "LayersPanelPin14CheckBox": PinALayer_1(_selectionBorder, _canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, 13, ((CheckBox)sender).Checked); break;
-			case "LayersPanelPin15CheckBox": PinALayer_1(_selectionBorder, _canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, 14, ((CheckBox)sender).Checked); break;
+			case "LayersPanelPin1CheckBox":  PinALayer(_selectionBorder, _canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, 0, ((CheckBox)sender).Checked); break;
+			case "LayersPanelPin2CheckBox":  PinALayer(_selectionBorder, _canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, 1, ((CheckBox)sender).Checked); break;
+			case "LayersPanelPin3CheckBox":  PinALayer(_selectionBorder, _canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, 2, ((CheckBox)sender).Checked); break;
+			case "LayersPanelPin4CheckBox":  PinALayer(_selectionBorder, _canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, 3, ((CheckBox)sender).Checked); break;
+			case "LayersPanelPin5CheckBox":  PinALayer(_selectionBorder, _canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, 4, ((CheckBox)sender).Checked); break;
+			case "LayersPanelPin6CheckBox":  PinALayer(_selectionBorder, _canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, 5, ((CheckBox)sender).Checked); break;
+			case "LayersPanelPin7CheckBox":  PinALayer(_selectionBorder, _canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, 6, ((CheckBox)sender).Checked); break;
+			case "LayersPanelPin8CheckBox":  PinALayer(_selectionBorder, _canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, 7, ((CheckBox)sender).Checked); break;
+			case "LayersPanelPin9CheckBox":  PinALayer(_selectionBorder, _canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, 8, ((CheckBox)sender).Checked); break;
+			case "LayersPanelPin10CheckBox": PinALayer(_selectionBorder, _canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, 9, ((CheckBox)sender).Checked); break;
+			case "LayersPanelPin11CheckBox": PinALayer(_selectionBorder, _canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, 10, ((CheckBox)sender).Checked); break;
+			case "LayersPanelPin12CheckBox": PinALayer(_selectionBorder, _canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, 11, ((CheckBox)sender).Checked); break;
+			case "LayersPanelPin13CheckBox": PinALayer(_selectionBorder, _canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, 12, ((CheckBox)sender).Checked); break;
+			case "LayersPanelPin14CheckBox": PinALayer(_selectionBorder, _canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, 13, ((CheckBox)sender).Checked); break;
+			case "LayersPanelPin15CheckBox": PinALayer(_selectionBorder, _canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, 14, ((CheckBox)sender).Checked); break;
 			}
-			DisplayTheTiles_3(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, true);
+			DisplayTheTiles(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, true);
 
 			// The title bar is refreshed after the flag is set so it can show the modified state.
 			_flags.DrawingWasModified = true;
-			UpdateTheTitleBar_3();
+			UpdateTheTitleBar();
 			CanvasPanel.Focus();          // Keep the keyboard input focus on the drawing area
 		}
 	}

@@ -12,7 +12,7 @@ namespace KnotMaker
 {
     public partial class MainForm : Form
     {
-        private CellData[,] FillTheSelectedArea_1(Rectangle selectedCells, int tileNumber, int colorNumber, int layer)
+        private CellData[,] FillTheSelectedArea(Rectangle selectedCells, int tileNumber, int colorNumber, int layer)
         {
             // Returns a modified deep copy, so the caller decides whether to commit it to the
             // canvas and the live array is never left half-filled.
@@ -64,7 +64,7 @@ namespace KnotMaker
                         if (LayersPanelInsertRadioButton.Checked && result[col, row2].TileNumber[lay] > 0)
                         {
                             tempLayer--;
-                            result = PushTheLayersDown_3(result, col, row2, ref tempLayer, _canvas.NumberOfLayers - 1);
+                            result = PushTheLayersDown(result, col, row2, ref tempLayer, _canvas.NumberOfLayers - 1);
                         }
 
                         // A target of -1 means no layer is left to receive the tile, so nothing is
@@ -96,7 +96,7 @@ namespace KnotMaker
         /// Turns a drag from the starting cell to the mouse cell into a rectangle in any direction,
         /// with both ends counted; e.g. start column 5 and mouse column 2 give X 2 and width 4.
         /// </summary>
-        private Rectangle GetTheCellDimensionsOfTheSelectionBorder_1(SelectionBorder selectionBorder, int mouseColumn, int mouseRow)
+        private Rectangle GetTheCellDimensionsOfTheSelectionBorder(SelectionBorder selectionBorder, int mouseColumn, int mouseRow)
         {
             int selectedCellX, selectedCellWidth, selectedCellY, selectedCellHeight;
 
@@ -132,7 +132,7 @@ namespace KnotMaker
         /// never left of or above the canvas, and on the right and bottom either within the board's
         /// pixel size or clear of the scroll bars.
         /// </summary>
-        private Point GetTheNewPanelLocation_1(int mouseX, int mouseY, Point mouseOffset, Panel currentPanel, bool stayOnTheCanvas)
+        private Point GetTheNewPanelLocation(int mouseX, int mouseY, Point mouseOffset, Panel currentPanel, bool stayOnTheCanvas)
         {
             Point tempLocation = new Point();
 
@@ -194,7 +194,7 @@ namespace KnotMaker
         /// recorded and the drawing is marked modified, otherwise the canvas and undo history are
         /// reset.
         /// </summary>
-        private void LoadADrawing_1(string filename, bool insertTheFile)
+        private void LoadADrawing(string filename, bool insertTheFile)
         {
             int currentLine;
             bool performACanvasRedraw;
@@ -214,7 +214,7 @@ namespace KnotMaker
 
             // The selection is removed before anything else so it does not refer to cells of the
             // drawing being replaced.
-            RemoveTheSelectionBorder_4();
+            RemoveTheSelectionBorder();
 
             // Unsaved changes are only at risk when replacing, not inserting, so the prompt is
             // limited to that case and Cancel stops the load.
@@ -267,11 +267,11 @@ namespace KnotMaker
                     _cypherString = "";
 
                     doAnInitializeNotUpgrade = true;
-                    DisplayTheCypherString_4(doAnInitializeNotUpgrade);
+                    DisplayTheCypherString(doAnInitializeNotUpgrade);
                 }
 
                 doAnInitializeNotUpgrade = true;
-                RestoreTheColorsAndOptions_4(doAnInitializeNotUpgrade);
+                RestoreTheColorsAndOptions(doAnInitializeNotUpgrade);
 
                 // The undo entries record the state before the inserted file is applied, so undo
                 // can return to it.
@@ -288,7 +288,7 @@ namespace KnotMaker
                     // A full load starts from an initialised array and empty undo and redo lists,
                     // and counts as unmodified.
                     _canvas.Array = Utility.InitializeAnArray(_canvas.Array, _canvas.NumberOfLayers, true);
-                    InitializeTheUndoAndRedoLists_2(false);
+                    InitializeTheUndoAndRedoLists(false);
                     _flags.DrawingWasModified = false;
                     _flags.PinMessageHasBeenDisplayed = false;
                 }
@@ -445,7 +445,7 @@ namespace KnotMaker
                     // afterwards without a redraw, since the redraw happens once the cypher string
                     // is displayed.
                     _currentSettings.CanvasSize = names[currentLine].Replace("Canvas Size=", "");
-                    ChangeTheCanvasSize_2(_currentSettings.CanvasSize);
+                    ChangeTheCanvasSize(_currentSettings.CanvasSize);
                     currentLine++;
                 }
 
@@ -454,10 +454,10 @@ namespace KnotMaker
                 {
                     _currentSettings.CellSize = names[currentLine].Replace("Cell Size=", "");
 
-                    ChangeTheCellSize_3(_currentSettings.CellSize);
+                    ChangeTheCellSize(_currentSettings.CellSize);
 
                     performACanvasRedraw = false;
-                    CreateANewCanvas_3(performACanvasRedraw);
+                    CreateANewCanvas(performACanvasRedraw);
                     currentLine++;
                 }
 
@@ -502,14 +502,14 @@ namespace KnotMaker
                 showTheCypherString = false;
                 libraryTilesetWasLoaded = true;
 
-                DisplayTheCypherString_4(showTheCypherString, libraryTilesetWasLoaded, insertTheFile);
+                DisplayTheCypherString(showTheCypherString, libraryTilesetWasLoaded, insertTheFile);
                 
                 resultingOptions = "ON";
                 pinMessageMustBeDisplayed = false;
                 // The layer inspector is turned on after the drawing is displayed so it shows the
                 // loaded cell.
-                ToggleTheLayerInspector_3(resultingOptions, pinMessageMustBeDisplayed);
-                DrawTheCellBorder_4(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
+                ToggleTheLayerInspector(resultingOptions, pinMessageMustBeDisplayed);
+                DrawTheCellBorder(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
 
                 // The file becomes the current file and its folder the default for the next
                 // dialog, and the recent-files menu is rebuilt. An inserted file leaves the
@@ -518,15 +518,15 @@ namespace KnotMaker
                 {
                     IniData.CurrentKmFilename = filename;
                     IniData.KmFolder = Path.GetDirectoryName(filename);
-                    AddTheMruFilenamesToTheFileMenu_2();
+                    AddTheMruFilenamesToTheFileMenu();
                 }
 
-                UpdateTheTitleBar_3();
+                UpdateTheTitleBar();
 
                 Utility.ValidateTheMaxLayerNumber(_canvas.Array, _canvas.NumberOfLayers);
 
                 // If some of the colors weren't found, use what's here (if anything).
-                resultingOptions = ValidateTheColorsAndOptions_4();
+                resultingOptions = ValidateTheColorsAndOptions();
 
                 if (resultingOptions != "")
                 {
@@ -539,7 +539,7 @@ namespace KnotMaker
                     // panel.
                     if (Path.GetExtension(IniData.CurrentKmFilename).ToUpper() == ".KMA")
                     {
-                        InitializeTheAnimationPanel_3();
+                        InitializeTheAnimationPanel();
                     }
                 }
             }
@@ -554,7 +554,7 @@ namespace KnotMaker
         /// Loads every tileset configuration, selects the one named tilesetName if given, and fills
         /// the nine tileset menu items.
         /// </summary>
-        private List<TilesetData> LoadAllOfTheTilesetConfigFiles_1(string tilesetName)
+        private List<TilesetData> LoadAllOfTheTilesetConfigFiles(string tilesetName)
         {
             List<TilesetData> _infoForAllTilesets = TilesetHandler.LoadAllOfTheTilesetConfigFiles();
 
@@ -658,7 +658,7 @@ namespace KnotMaker
                 }
             }
 
-            CheckTheTilesetsMenuItem_3(_currentSettings.TilesetNumber);
+            CheckTheTilesetsMenuItem(_currentSettings.TilesetNumber);
 
             return _infoForAllTilesets;
         }
@@ -667,7 +667,7 @@ namespace KnotMaker
         /// Rotates the selection a quarter turn into a copy, reading only from the live array so
         /// the writes never overwrite cells still to be read.
         /// </summary>
-        private CellData[,] PerformA90DegreeRotation_1(SelectionBorder selectionBorder)
+        private CellData[,] PerformA90DegreeRotation(SelectionBorder selectionBorder)
         {
             int scrolledStartingSelectionColumn;
             int scrolledStartingSelectionRow;
@@ -725,7 +725,7 @@ namespace KnotMaker
         /// Mirrors the selection left to right into a copy, swapping column pairs from the outside
         /// in and flipping a middle column in place.
         /// </summary>
-        private CellData[,] PerformALeftAndRightFlip_1(SelectionBorder selectionBorder)
+        private CellData[,] PerformALeftAndRightFlip(SelectionBorder selectionBorder)
         {
             int scrolledStartingSelectionColumn;
             int scrolledStartingSelectionRow;
@@ -824,7 +824,7 @@ namespace KnotMaker
         /// Mirrors the selection top to bottom into a copy, swapping row pairs from the outside in
         /// and flipping a middle row in place.
         /// </summary>
-        private CellData[,] PerformATopAndBottomFlip_1(SelectionBorder selectionBorder)
+        private CellData[,] PerformATopAndBottomFlip(SelectionBorder selectionBorder)
         {
             int scrolledStartingSelectionColumn;
             int scrolledStartingSelectionRow;
@@ -921,7 +921,7 @@ namespace KnotMaker
         /// Sets the pin state on the live array: over the whole selection when one is visible, for
         /// whole ropes when the ropes panel is open, otherwise for one cell and layer.
         /// </summary>
-        private void PinALayer_1(SelectionBorder selectionBorder, int column, int row, int layer, bool isChecked)
+        private void PinALayer(SelectionBorder selectionBorder, int column, int row, int layer, bool isChecked)
         {
             int scrolledColumn;
             int scrolledRow;
@@ -969,7 +969,7 @@ namespace KnotMaker
                 performAFullRedraw = false;
                 // The checked state is passed on as the forAllCells argument.
                 forAllCells = isChecked;
-                ChangeEntireRopes_2(performAFullRedraw, forAllCells);
+                ChangeEntireRopes(performAFullRedraw, forAllCells);
             }
             else
             {
@@ -981,7 +981,7 @@ namespace KnotMaker
         /// Places the active tile at one cell and layer, recording an undo step first; tile numbers
         /// of zero or less are ignored.
         /// </summary>
-        private void PlaceATileOntoTheCanvas_1(int tileNumber, int column, int row, int layer)
+        private void PlaceATileOntoTheCanvas(int tileNumber, int column, int row, int layer)
         {
 
             if (tileNumber <= 0)
@@ -997,8 +997,8 @@ namespace KnotMaker
             {
                 _canvas.DisplayedBitmap = (Bitmap)_canvas.ScreenshotBitmap.Clone();
                 CanvasPanel.Refresh();
-                DrawTheCellBorder_4(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
-                DrawTheLayers_3(_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
+                DrawTheCellBorder(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
+                DrawTheLayers(_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
                 return;
             }
 
@@ -1018,7 +1018,7 @@ namespace KnotMaker
             if (LayersPanelInsertRadioButton.Checked && _canvas.Array[column, row].TileNumber[layer] > 0)
             {
                 layer -= 1;
-                _canvas.Array = PushTheLayersDown_3(_canvas.Array, column, row, ref layer, _canvas.NumberOfLayers - 1);
+                _canvas.Array = PushTheLayersDown(_canvas.Array, column, row, ref layer, _canvas.NumberOfLayers - 1);
             }
 
             if (layer > -1)
@@ -1029,10 +1029,10 @@ namespace KnotMaker
             }
 
             // Only the visible part of the canvas is redrawn.
-            DisplayTheTiles_3(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, true);
-            ChangeTheToolboxIcon_4();
+            DisplayTheTiles(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, true);
+            ChangeTheToolboxIcon();
             _flags.DrawingWasModified = true;
-            UpdateTheTitleBar_3();
+            UpdateTheTitleBar();
 
             if (_flags.ShowDebugMessages && _debugIndentation.Length >= 2) _debugIndentation = new string(' ', _debugIndentation.Length - 2);
         }

@@ -41,11 +41,11 @@ namespace KnotMaker
 
 			// SPECIAL CASE
 			if (_flags.SwapColorsWasClicked)
-				ProcessTheUsersInput_1("Swap the colors", oldLayerNumber, _activeTile.Layer, true);
+				ProcessTheUsersInput("Swap the colors", oldLayerNumber, _activeTile.Layer, true);
 			else if (_flags.SwapLayersWasClicked)
-				ProcessTheUsersInput_1("Swap the layers", oldLayerNumber, _activeTile.Layer, true);
+				ProcessTheUsersInput("Swap the layers", oldLayerNumber, _activeTile.Layer, true);
 
-			DrawTheLayers_3(_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
+			DrawTheLayers(_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
 		}
 	}
 }

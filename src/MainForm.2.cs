@@ -17,7 +17,7 @@ namespace KnotMaker
 		/// by the other stored names that still exist on disk, without duplicates and capped at
 		/// nine. Unused slots are left as "".
 		/// </summary>
-		private void AddTheMruFilenamesToTheFileMenu_2()
+		private void AddTheMruFilenamesToTheFileMenu()
 		{
 			int num1 = -1;
 			string[] strArray1 = new string[9];
@@ -83,7 +83,7 @@ namespace KnotMaker
 		/// beginning, the selected area is cleared first. NextRopeIndex is set to -1 so that the
 		/// first tick moves to rope 0.
 		/// </summary>
-		private void AnimateTheIndividualRopes_2(Button startButton)
+		private void AnimateTheIndividualRopes(Button startButton)
 		{
 			int num1;
 			int num2;
@@ -91,11 +91,11 @@ namespace KnotMaker
 
 			if (AnimationFromTheBeginningCheckBox.Checked)
 			{
-				_canvas.Array = FillTheSelectedArea_1(_selectionBorder.CellRectangle, (num3 = 0), (num2 = 0), (num1 = -1));
+				_canvas.Array = FillTheSelectedArea(_selectionBorder.CellRectangle, (num3 = 0), (num2 = 0), (num1 = -1));
 				
 				if (ShowAllPolesCheckBox.Checked)
 				{
-					AddThePoleTiles_1();
+					AddThePoleTiles();
 				}
 				
 				_individualRopes.NextRopeIndex = -1;
@@ -122,7 +122,7 @@ namespace KnotMaker
 		/// redraws those ropes. Nothing happens, including no undo step, when there are no ropes
 		/// and no poles.
 		/// </summary>
-		private void ChangeEntireRopes_2(bool changeColors, bool isPinned)
+		private void ChangeEntireRopes(bool changeColors, bool isPinned)
 		{
 			if (_individualRopes.VisibleRopes.Count > 0 || IndividualRopesHandler.AllOfThePoles.Count > 0)
 			{
@@ -182,7 +182,7 @@ namespace KnotMaker
 					}
 				}
 				
-				DisplayTheTiles_3(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, flag1 = false, (flag2 = false));
+				DisplayTheTiles(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, flag1 = false, (flag2 = false));
 				_individualRopes.CanvasWasModified = true;
 			}
 		}
@@ -191,7 +191,7 @@ namespace KnotMaker
 		/// An unrecognised string unchecks every size and leaves the limits unchanged, but is still
 		/// stored.
 		/// </summary>
-		private string ChangeTheCanvasSize_2(string canvasSize)
+		private string ChangeTheCanvasSize(string canvasSize)
 		{
 			if (_flags.ShowDebugMessages)
 			{
@@ -200,7 +200,7 @@ namespace KnotMaker
 				_debugIndentation += "  ";
 			}
 			
-			RemoveTheSelectionBorder_4();
+			RemoveTheSelectionBorder();
 			
 			View25x25CanvasSizeMenuItem.Checked = false;
 			View50x50CanvasSizeMenuItem.Checked = false;
@@ -237,13 +237,13 @@ namespace KnotMaker
 			// updated.
 			if (_flags.StillLoadingTheForm)
 			{
-				UpdateTheTitleBar_3();
+				UpdateTheTitleBar();
 			}
 			else
 			{
 				bool flag1;
-				CreateANewCanvas_3(flag1 = false);
-				DrawTheCellBorder_4(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
+				CreateANewCanvas(flag1 = false);
+				DrawTheCellBorder(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
 			}
 			
 			if (_flags.ShowDebugMessages && _debugIndentation.Length >= 2)
@@ -258,7 +258,7 @@ namespace KnotMaker
 		/// cypher, pinned and tucked strings that were saved before the animation changed the
 		/// canvas.
 		/// </summary>
-		private void CloseTheAnimationPanel_2()
+		private void CloseTheAnimationPanel()
 		{
 			Timer.Stop();
 			
@@ -284,9 +284,9 @@ namespace KnotMaker
 			_individualRopes.PictureFilename = "";
 			
 			bool flag1;
-			DisplayTheCypherString_4(flag1 = true);
+			DisplayTheCypherString(flag1 = true);
 
-			RemoveTheSelectionBorder_4();
+			RemoveTheSelectionBorder();
 			
 			ToolboxPanel.Visible = true;
 			
@@ -309,13 +309,13 @@ namespace KnotMaker
 			FileMru8MenuItem.Enabled = true;
 			FileMru9MenuItem.Enabled = true;
 			Application.DoEvents();
-			DrawTheToolboxIcons_3();
+			DrawTheToolboxIcons();
 		}
 		/// <summary>
 		/// A new canvas is built before the originals are put back. With undoChanges false, the
 		/// edits made in the panel are kept in the current strings.
 		/// </summary>
-		private void CloseTheIndividualRopesPanel_2(bool undoChanges)
+		private void CloseTheIndividualRopesPanel(bool undoChanges)
 		{
 			Timer.Stop();
 
@@ -323,10 +323,10 @@ namespace KnotMaker
 			IndividualRopesPanel.Visible = false;
 			
 			bool flag1;
-			CreateANewCanvas_3(flag1 = false);
+			CreateANewCanvas(flag1 = false);
 			
 			bool flag2;
-			DisplayTheTiles_3(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, flag1 = false, flag2 = true);
+			DisplayTheTiles(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, flag1 = false, flag2 = true);
 
 			if (undoChanges)
 			{
@@ -343,19 +343,19 @@ namespace KnotMaker
 				}
 				
 				bool flag3;
-				DisplayTheCypherString_4(flag3 = true);
+				DisplayTheCypherString(flag3 = true);
 			}
 
-			ChangeTheEnabledState_1();
+			ChangeTheEnabledState();
 			Application.DoEvents();
-			DrawTheToolboxIcons_3();
+			DrawTheToolboxIcons();
 		}
 		/// <summary>
 		/// Places a tile by dragging across a cell. Each cell is split into a 3x3 grid of zones
 		/// numbered 1 to 9, row by row from the top left. The zone where the drag enters and the
 		/// zone where it leaves together pick the tile.
 		/// </summary>
-		private void DirectDraw_2(int arrayColumn, int arrayRow, int mouseX, int mouseY, int zone)
+		private void DirectDraw(int arrayColumn, int arrayRow, int mouseX, int mouseY, int zone)
 		{
 			// The column limit is read from the number before the "x" in a size such as "50x50".
 			// The same value is used for the row check, which assumes the canvas is square.
@@ -369,20 +369,20 @@ namespace KnotMaker
 			{
 				_canvas.DisplayedBitmap = (Bitmap)_canvas.ScreenshotBitmap.Clone();
 				CanvasPanel.Refresh();
-				DrawTheCellBorder_4(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
-				DrawTheLayers_3(arrayColumn, arrayRow);
+				DrawTheCellBorder(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
+				DrawTheLayers(arrayColumn, arrayRow);
 				return;
 			}
 
 			if (_canvas.CurrentVisibleColumn != _canvas.PreviousColumn || _canvas.CurrentVisibleRow != _canvas.PreviousRow || _activeTile.PanelControl == LayerInspectorPanel)
 			{
-				InitializeTheDirectDrawValues_4();
+				InitializeTheDirectDrawValues();
 			
 				_canvas.DisplayedBitmap = (Bitmap)_canvas.ScreenshotBitmap.Clone();
 				CanvasPanel.Refresh();
-				DrawTheCellBorder_4(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
+				DrawTheCellBorder(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
 
-				DrawTheLayers_3(arrayColumn, arrayRow);
+				DrawTheLayers(arrayColumn, arrayRow);
 				return;
 			}
 			
@@ -471,7 +471,7 @@ namespace KnotMaker
 				_canvas.DirectDrawFirstZone = num3;
 
 				bool flag;
-				DisplayTheTiles_3(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, flag = false, (flag = false));
+				DisplayTheTiles(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, flag = false, (flag = false));
 				return;
 			}
 			
@@ -503,13 +503,13 @@ namespace KnotMaker
 			
 			if (num5 <= 0)
 			{
-				InitializeTheDirectDrawValues_4();
+				InitializeTheDirectDrawValues();
 			
 				_canvas.DisplayedBitmap = (Bitmap)_canvas.ScreenshotBitmap.Clone();
 				CanvasPanel.Refresh();
-				DrawTheCellBorder_4(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
+				DrawTheCellBorder(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
 
-				DrawTheLayers_3(arrayColumn, arrayRow);
+				DrawTheLayers(arrayColumn, arrayRow);
 				return;
 			}
 			
@@ -536,7 +536,7 @@ namespace KnotMaker
 					_canvas.DirectDrawFirstZone = 6;
 					break;
 				case 5:
-					InitializeTheDirectDrawValues_4();
+					InitializeTheDirectDrawValues();
 					break;
 				case 6:
 					_canvas.DirectDrawCell = new Rectangle(arrayColumn + 1, arrayRow, 1, 1);
@@ -555,7 +555,7 @@ namespace KnotMaker
 					_canvas.DirectDrawFirstZone = 1;
 					break;
 				default:
-					InitializeTheDirectDrawValues_4();
+					InitializeTheDirectDrawValues();
 					break;
 			}
 
@@ -575,24 +575,24 @@ namespace KnotMaker
 				if (_canvas.CurrentVisibleColumn < 1)
 				{
 					_canvas.CurrentVisibleColumn = 1;
-					ScrollTheCanvas_3("left", flag2 = false);
+					ScrollTheCanvas("left", flag2 = false);
 				}
 				
 				if (_canvas.CurrentVisibleColumn > _canvas.GameBoardInstance.NumberOfColumns)
 				{
 					_canvas.CurrentVisibleColumn = _canvas.GameBoardInstance.NumberOfColumns;
-					ScrollTheCanvas_3("right", flag2 = false);
+					ScrollTheCanvas("right", flag2 = false);
 				}
 				if (_canvas.CurrentVisibleRow < 1)
 				{
 					_canvas.CurrentVisibleRow = 1;
-					ScrollTheCanvas_3("up", flag2 = false);
+					ScrollTheCanvas("up", flag2 = false);
 				}
 				
 				if (_canvas.CurrentVisibleRow > _canvas.GameBoardInstance.NumberOfRows)
 				{
 					_canvas.CurrentVisibleRow = _canvas.GameBoardInstance.NumberOfRows;
-					ScrollTheCanvas_3("down", flag2 = false);
+					ScrollTheCanvas("down", flag2 = false);
 				}
 
 				flag2 = false;
@@ -602,24 +602,24 @@ namespace KnotMaker
 				flag2 = true;
 			}
 
-			PlaceATileOntoTheCanvas_1(num5, arrayColumn, arrayRow, _activeTile.Layer);
+			PlaceATileOntoTheCanvas(num5, arrayColumn, arrayRow, _activeTile.Layer);
 			
 			if (flag2)
 			{
-				InitializeTheDirectDrawValues_4();
+				InitializeTheDirectDrawValues();
 			
 				_canvas.DisplayedBitmap = (Bitmap)_canvas.ScreenshotBitmap.Clone();
 				CanvasPanel.Refresh();
-				DrawTheCellBorder_4(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
+				DrawTheCellBorder(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
 
-				DrawTheLayers_3(arrayColumn, arrayRow);
+				DrawTheLayers(arrayColumn, arrayRow);
 			}
 		}
 		/// <summary>
 		/// Draws the rectangle both on the screen and into the displayed bitmap, so it survives the
 		/// next repaint from that bitmap.
 		/// </summary>
-		private void DrawARectangle_2(Color penColor, Rectangle rectangle, int numberOfPixels)
+		private void DrawARectangle(Color penColor, Rectangle rectangle, int numberOfPixels)
 		{
 			using (Pen pen1 = new Pen(penColor, (float)numberOfPixels))
 			{
@@ -636,9 +636,9 @@ namespace KnotMaker
 		}
 		/// <summary>
 		/// Bends a rope that is already in a cell, or starts one in an empty cell, using the same
-		/// 3x3 zone grid as DirectDraw_2.
+		/// 3x3 zone grid as DirectDraw.
 		/// </summary>
-		private void DrawByBendingTheRope_2(int arrayColumn, int arrayRow, int mouseX, int mouseY, bool displayAStraightRope)
+		private void DrawByBendingTheRope(int arrayColumn, int arrayRow, int mouseX, int mouseY, bool displayAStraightRope)
 		{
 			_flags.AllowABlackCircle = true;
 
@@ -723,13 +723,13 @@ namespace KnotMaker
 			
 			if (!text1.Contains("," + num3.ToString() + ","))
 			{
-				InitializeTheDirectDrawValues_4();
+				InitializeTheDirectDrawValues();
 			
 				_canvas.DisplayedBitmap = (Bitmap)_canvas.ScreenshotBitmap.Clone();
 				CanvasPanel.Refresh();
-				DrawTheCellBorder_4(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
+				DrawTheCellBorder(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
 
-				DrawTheLayers_3(arrayColumn, arrayRow);
+				DrawTheLayers(arrayColumn, arrayRow);
 			}
 			else
 			{
@@ -752,27 +752,27 @@ namespace KnotMaker
 					
 					if (num5 <= 0)
 					{
-						DrawTheCellBorder_4(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
+						DrawTheCellBorder(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
 
-						DrawTheLayers_3(arrayColumn, arrayRow);
+						DrawTheLayers(arrayColumn, arrayRow);
 						return;
 					}
 				
-					PlaceATileOntoTheCanvas_1(num5, arrayColumn, arrayRow, _activeTile.Layer);
+					PlaceATileOntoTheCanvas(num5, arrayColumn, arrayRow, _activeTile.Layer);
 					
 					return;
 				}
 
 				bool flag2;
 				bool flag3;
-				DisplayTheTiles_3(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, flag2 = false, flag3 = false);
+				DisplayTheTiles(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, flag2 = false, flag3 = false);
 			}
 		}
 		/// <summary>
 		/// Empties all the undo and redo stacks. keepTheCypherString keeps the current design but
 		/// discards its history, while false also clears the design and disables saving.
 		/// </summary>
-		private void InitializeTheUndoAndRedoLists_2(bool keepTheCypherString)
+		private void InitializeTheUndoAndRedoLists(bool keepTheCypherString)
 		{
 			StaticLists.UndoCypherStrings = new List<string>();
 			StaticLists.UndoPinned = new List<string>();
@@ -803,13 +803,13 @@ namespace KnotMaker
 		/// Loads a tileset and shapes the colour controls to fit it. Colour name 0 is always used,
 		/// and names 1 to 4 are shown only when they are not null.
 		/// </summary>
-		private List<TileData> LoadATileset_2(int tilesetNumber)
+		private List<TileData> LoadATileset(int tilesetNumber)
 		{
 			{
 				string text1;
 
 				// All the config files are reloaded each time a tileset is chosen.
-				_infoForAllTilesets = LoadAllOfTheTilesetConfigFiles_1(text1 = "");
+				_infoForAllTilesets = LoadAllOfTheTilesetConfigFiles(text1 = "");
 
 				List<TileData> list1 = TilesetHandler.LoadATileset(tilesetNumber, _infoForAllTilesets);
 				
@@ -902,7 +902,7 @@ namespace KnotMaker
 						break;
 				}
 				
-				CheckTheTilesetsMenuItem_3(tilesetNumber);
+				CheckTheTilesetsMenuItem(tilesetNumber);
 
 				return list1;
 			}

@@ -5,7 +5,7 @@ namespace KnotMaker
 {
     public partial class MainForm
     {
-        void ProcessTheUsersInput_1 (string theUsersInput, int mouseX, int mouseY, bool dontLookForTheFunction)
+        void ProcessTheUsersInput (string theUsersInput, int mouseX, int mouseY, bool dontLookForTheFunction)
         {
             int color, j;
             bool flag;
@@ -95,13 +95,13 @@ namespace KnotMaker
             {
                 case "Change the color of the current layer":
                     {
-                        ChangeTheColorOfTheCurrentLayer_5 (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow,
+                        ChangeTheColorOfTheCurrentLayer (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow,
                             _activeTile.Layer, color);
                         break;
                     }
                 case "Delete the current layer":
                     {
-                        DeleteTheCurrentLayer_5 (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, _activeTile.Layer,
+                        DeleteTheCurrentLayer (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, _activeTile.Layer,
                                                  _canvas.Array [_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow].TileNumber [_activeTile.Layer]);
                         break;
                     }
@@ -113,75 +113,75 @@ namespace KnotMaker
                         if (!DirectDrawRadioButton.Checked) break;
                         // The zone number follows a 3×3 keypad layout: NW 1, N 2, NE 3, W 4,
                         // Center 5, E 6, SW 7, S 8, SE 9.
-                        DirectDraw_2 (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, mouseX = 0, mouseY = 0, j = 2);
+                        DirectDraw (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, mouseX = 0, mouseY = 0, j = 2);
                         break;
                     }
                 case "Draw By Selecting endpoints NE":
                     {
                         if (!DirectDrawRadioButton.Checked) break;
-                        DirectDraw_2 (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, mouseX = 0, mouseY = 0, j = 3);
+                        DirectDraw (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, mouseX = 0, mouseY = 0, j = 3);
                         break;
                     }
                 case "Draw By Selecting endpoints NW":
                     {
                         if (!DirectDrawRadioButton.Checked) break;
-                        DirectDraw_2 (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, mouseX = 0, mouseY = 0, j = 1);
+                        DirectDraw (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, mouseX = 0, mouseY = 0, j = 1);
                         break;
                     }
                 case "Draw By Selecting endpoints S":
                     {
                         if (!DirectDrawRadioButton.Checked) break;
-                        DirectDraw_2 (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, mouseX = 0, mouseY = 0, j = 8);
+                        DirectDraw (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, mouseX = 0, mouseY = 0, j = 8);
                         break;
                     }
                 case "Draw By Selecting endpoints SE":
                     {
                         if (!DirectDrawRadioButton.Checked) break;
-                        DirectDraw_2 (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, mouseX = 0, mouseY = 0, j = 9);
+                        DirectDraw (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, mouseX = 0, mouseY = 0, j = 9);
                         break;
                     }
                 case "Draw By Selecting endpoints SW":
                     {
                         if (!DirectDrawRadioButton.Checked) break;
-                        DirectDraw_2 (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, mouseX = 0, mouseY = 0, j = 7);
+                        DirectDraw (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, mouseX = 0, mouseY = 0, j = 7);
                         break;
                     }
                 case "Draw By Selecting endpoints W":
                     {
                         if (!DirectDrawRadioButton.Checked) break;
-                        DirectDraw_2 (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, mouseX = 0, mouseY = 0, j = 4);
+                        DirectDraw (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, mouseX = 0, mouseY = 0, j = 4);
                         break;
                     }
                 case "Draw By Selecting endpoints Center":
                     {
                         if (!DirectDrawRadioButton.Checked) break;
-                        DirectDraw_2 (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, mouseX = 0, mouseY = 0, j = 5);
+                        DirectDraw (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, mouseX = 0, mouseY = 0, j = 5);
                         break;
                     }
                 case "Draw By Selecting endpoints E":
                     {
                         if (!DirectDrawRadioButton.Checked) break;
-                        DirectDraw_2 (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, mouseX = 0, mouseY = 0, j = 6);
+                        DirectDraw (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, mouseX = 0, mouseY = 0, j = 6);
                         break;
                     }
                 case "Extend the selection border down":
                     {
-                        ExtendTheSelectionBorderDown_5 ();
+                        ExtendTheSelectionBorderDown ();
                         break;
                     }
                 case "Extend the selection border to the left":
                     {
-                        ExtendTheSelectionBorderLeft_5 ();
+                        ExtendTheSelectionBorderLeft ();
                         break;
                     }
                 case "Extend the selection border to the right":
                     {
-                        ExtendTheSelectionBorderRight_5 ();
+                        ExtendTheSelectionBorderRight ();
                         break;
                     }
                 case "Extend the selection border up":
                     {
-                        ExtendTheSelectionBorderUp_5 ();
+                        ExtendTheSelectionBorderUp ();
                         break;
                     }
                 case "Finished bending a tile":
@@ -231,52 +231,52 @@ namespace KnotMaker
                     }
                 case "Scroll down":
                     {
-                        ScrollTheCanvas_3 ("down", flag = true);
+                        ScrollTheCanvas ("down", flag = true);
                         break;
                     }
                 case "Scroll down half a page":
                     {
-                        ScrollTheCanvas_3 ("down half a page", flag = true);
+                        ScrollTheCanvas ("down half a page", flag = true);
                         break;
                     }
                 case "Scroll left":
                     {
-                        ScrollTheCanvas_3 ("left", flag = true);
+                        ScrollTheCanvas ("left", flag = true);
                         break;
                     }
                 case "Scroll left half a page":
                     {
-                        ScrollTheCanvas_3 ("left half a page", flag = true);
+                        ScrollTheCanvas ("left half a page", flag = true);
                         break;
                     }
                 case "Scroll right":
                     {
-                        ScrollTheCanvas_3 ("right", flag = true);
+                        ScrollTheCanvas ("right", flag = true);
                         break;
                     }
                 case "Scroll right half a page":
                     {
-                        ScrollTheCanvas_3 ("right half a page", flag = true);
+                        ScrollTheCanvas ("right half a page", flag = true);
                         break;
                     }
                 case "Scroll to the bottom right corner of the canvas":
                     {
-                        ScrollTheCanvas_3 ("bottom right corner", flag = true);
+                        ScrollTheCanvas ("bottom right corner", flag = true);
                         break;
                     }
                 case "Scroll to the top left corner of the canvas":
                     {
-                        ScrollTheCanvas_3 ("top left corner", flag = true);
+                        ScrollTheCanvas ("top left corner", flag = true);
                         break;
                     }
                 case "Scroll up":
                     {
-                        ScrollTheCanvas_3 ("up", flag = true);
+                        ScrollTheCanvas ("up", flag = true);
                         break;
                     }
                 case "Scroll up half a page":
                     {
-                        ScrollTheCanvas_3 ("up half a page", flag = true);
+                        ScrollTheCanvas ("up half a page", flag = true);
                         break;
                     }
                 case "Select Insert mode":
@@ -292,14 +292,14 @@ namespace KnotMaker
                         // layers is hidden, so its key leaves the active layer as it is.
                         _activeTile.Layer = 0;
                         _canvas.DirectDrawFirstZone = -1;
-                        DrawTheLayers_3 (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
+                        DrawTheLayers (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
                         break;
                     }
                 case "Select layer 2":
                     {
                         _activeTile.Layer = 1;
                         _canvas.DirectDrawFirstZone = -1;
-                        DrawTheLayers_3 (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
+                        DrawTheLayers (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
                         break;
                     }
                 case "Select layer 3":
@@ -307,7 +307,7 @@ namespace KnotMaker
                         if (_canvas.NumberOfLayers < 3) break;
                         _activeTile.Layer = 2;
                         _canvas.DirectDrawFirstZone = -1;
-                        DrawTheLayers_3 (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
+                        DrawTheLayers (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
                         break;
                     }
                 case "Select layer 4":
@@ -315,7 +315,7 @@ namespace KnotMaker
                         if (_canvas.NumberOfLayers < 4) break;
                         _activeTile.Layer = 3;
                         _canvas.DirectDrawFirstZone = -1;
-                        DrawTheLayers_3 (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
+                        DrawTheLayers (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
                         break;
                     }
                 case "Select layer 5":
@@ -323,7 +323,7 @@ namespace KnotMaker
                         if (_canvas.NumberOfLayers < 5) break;
                         _activeTile.Layer = 4;
                         _canvas.DirectDrawFirstZone = -1;
-                        DrawTheLayers_3 (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
+                        DrawTheLayers (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
                         break;
                     }
                 case "Select layer 6":
@@ -331,7 +331,7 @@ namespace KnotMaker
                         if (_canvas.NumberOfLayers < 6) break;
                         _activeTile.Layer = 5;
                         _canvas.DirectDrawFirstZone = -1;
-                        DrawTheLayers_3 (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
+                        DrawTheLayers (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
                         break;
                     }
                 case "Select layer 7":
@@ -339,7 +339,7 @@ namespace KnotMaker
                         if (_canvas.NumberOfLayers < 7) break;
                         _activeTile.Layer = 6;
                         _canvas.DirectDrawFirstZone = -1;
-                        DrawTheLayers_3 (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
+                        DrawTheLayers (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
                         break;
                     }
                 case "Select layer 8":
@@ -347,7 +347,7 @@ namespace KnotMaker
                         if (_canvas.NumberOfLayers < 8) break;
                         _activeTile.Layer = 7;
                         _canvas.DirectDrawFirstZone = -1;
-                        DrawTheLayers_3 (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
+                        DrawTheLayers (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
                         break;
                     }
                 case "Select layer 9":
@@ -355,7 +355,7 @@ namespace KnotMaker
                         if (_canvas.NumberOfLayers < 9) break;
                         _activeTile.Layer = 8;
                         _canvas.DirectDrawFirstZone = -1;
-                        DrawTheLayers_3 (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
+                        DrawTheLayers (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
                         break;
                     }
                 case "Select layer 10":
@@ -363,7 +363,7 @@ namespace KnotMaker
                         if (_canvas.NumberOfLayers < 10) break;
                         _activeTile.Layer = 9;
                         _canvas.DirectDrawFirstZone = -1;
-                        DrawTheLayers_3 (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
+                        DrawTheLayers (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
                         break;
                     }
                 case "Select layer 11":
@@ -371,7 +371,7 @@ namespace KnotMaker
                         if (_canvas.NumberOfLayers < 11) break;
                         _activeTile.Layer = 10;
                         _canvas.DirectDrawFirstZone = -1;
-                        DrawTheLayers_3 (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
+                        DrawTheLayers (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
                         break;
                     }
                 case "Select layer 12":
@@ -379,7 +379,7 @@ namespace KnotMaker
                         if (_canvas.NumberOfLayers < 12) break;
                         _activeTile.Layer = 11;
                         _canvas.DirectDrawFirstZone = -1;
-                        DrawTheLayers_3 (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
+                        DrawTheLayers (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
                         break;
                     }
                 case "Select layer 13":
@@ -387,7 +387,7 @@ namespace KnotMaker
                         if (_canvas.NumberOfLayers < 13) break;
                         _activeTile.Layer = 12;
                         _canvas.DirectDrawFirstZone = -1;
-                        DrawTheLayers_3 (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
+                        DrawTheLayers (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
                         break;
                     }
                 case "Select layer 14":
@@ -395,7 +395,7 @@ namespace KnotMaker
                         if (_canvas.NumberOfLayers < 14) break;
                         _activeTile.Layer = 13;
                         _canvas.DirectDrawFirstZone = -1;
-                        DrawTheLayers_3 (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
+                        DrawTheLayers (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
                         break;
                     }
                 case "Select layer 15":
@@ -403,7 +403,7 @@ namespace KnotMaker
                         if (_canvas.NumberOfLayers < 15) break;
                         _activeTile.Layer = 14;
                         _canvas.DirectDrawFirstZone = -1;
-                        DrawTheLayers_3 (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
+                        DrawTheLayers (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
                         break;
                     }
                 case "Select Overwrite mode":
@@ -413,7 +413,7 @@ namespace KnotMaker
                     }
                 case "Select the Layer Inspector icon":
                     {
-                        ProcessAnIconClick_2 (LayerInspectorPanel);
+                        ProcessAnIconClick (LayerInspectorPanel);
                         break;
                     }
                 case "Select the next layer":
@@ -425,7 +425,7 @@ namespace KnotMaker
                             _activeTile.Layer++;
                         }
                         _canvas.DirectDrawFirstZone = -1;
-                        DrawTheLayers_3 (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
+                        DrawTheLayers (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
                         break;
                     }
                 case "Select the next Toolbox icon":
@@ -441,7 +441,7 @@ namespace KnotMaker
                             _activeTile.Layer--;
                         }
                         _canvas.DirectDrawFirstZone = -1;
-                        DrawTheLayers_3 (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
+                        DrawTheLayers (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
                         break;
                     }
                 case "Select the previous Toolbox icon":
@@ -451,14 +451,14 @@ namespace KnotMaker
                     }
                 case "Spin the current layer":
                     {
-                        SpinATile_2 (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow,
+                        SpinATile (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow,
                                      _canvas.Array [_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow].TileNumber [_activeTile.Layer],
                                      reverse: false, toolboxIconOnly: false);
                         break;
                     }
                 case "Spin the current layer in reverse":
                     {
-                        SpinATile_2 (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow,
+                        SpinATile (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow,
                                      _canvas.Array [_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow].TileNumber [_activeTile.Layer],
                                      reverse: true, toolboxIconOnly: false);
                         break;
@@ -517,7 +517,7 @@ namespace KnotMaker
 
 
 
-        void ReceiveMessagesFromForms_1 (object sender, EventArgs e)
+        void ReceiveMessagesFromForms (object sender, EventArgs e)
         {
             bool newVariable;
             bool anotherNewVariable;
@@ -540,11 +540,11 @@ namespace KnotMaker
                 _currentSettings.CellBorderColor = IniData.CellBorderColor;
                 _currentSettings.LayerInspectorCellBorderColor = IniData.LayerInspectorCellBorderColor;
                 _currentSettings.SelectionBorderColor = IniData.SelectionBorderColor;
-                DisplayTheTiles_3 (_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow,
+                DisplayTheTiles (_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow,
                     newVariable = false, anotherNewVariable = false);
                 // Lets the canvas repaint before the toolbox icons are redrawn.
                 Application.DoEvents ();
-                DrawTheToolboxIcons_3 ();
+                DrawTheToolboxIcons ();
             }
 
 
@@ -558,17 +558,17 @@ namespace KnotMaker
                 IniData.NumberOfLayers = NotifyMainForm.NumberOfLayers;
                 // A different layer count changes the panel size, so the controls are repositioned
                 // before the tiles and layers are redrawn.
-                PositionTheFormControls_2 (false, changeTheLayersScrollPanelHeight: true);
-                DisplayTheTiles_3 (_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow,
+                PositionTheFormControls (false, changeTheLayersScrollPanelHeight: true);
+                DisplayTheTiles (_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow,
                     newVariable = false, anotherNewVariable = false);
-                DrawTheLayers_3 (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
+                DrawTheLayers (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
             }
         }
 
 
 
 
-        CellData[,] RemoveDuplicateTiles_1 (SelectionBorder selectionBorder)
+        CellData[,] RemoveDuplicateTiles (SelectionBorder selectionBorder)
         {
             int arrayX, arrayY;
             // Work on a deep copy so the live canvas stays untouched; the caller receives the
@@ -633,7 +633,7 @@ namespace KnotMaker
             return array;
         }
 
-        CellData[,] ReverseTheLayers_1 (SelectionBorder selectionBorder)
+        CellData[,] ReverseTheLayers (SelectionBorder selectionBorder)
         {
             #region
             // If any of the tiles in the array have tucked corners, then those corners may need to be moved to different cells.

@@ -32,7 +32,7 @@ namespace KnotMaker
 				{
 					// The suffix is dropped; the input processor is passed the bare click name
 					// along with the click coordinates.
-					ProcessTheUsersInput_1(modifierKeysList + "LeftClick", e.X, e.Y, false);
+					ProcessTheUsersInput(modifierKeysList + "LeftClick", e.X, e.Y, false);
 					return;
 				}
 			}
@@ -41,7 +41,7 @@ namespace KnotMaker
 				// LayerIcons_MouseUp is used for the "..." variety of clicks (see naming convention described in "class StaticLists")
 				if (StaticLists.SpinShortcuts.Contains(modifierKeysList + "RightClick-normal") || StaticLists.SpinShortcuts.Contains(modifierKeysList + "RightClick-reverse"))
 				{
-					ProcessTheUsersInput_1(modifierKeysList + "RightClick", e.X, e.Y, false);
+					ProcessTheUsersInput(modifierKeysList + "RightClick", e.X, e.Y, false);
 				}
 			}
 		}

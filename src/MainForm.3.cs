@@ -15,7 +15,7 @@ namespace KnotMaker
         /// Rebuilds the canvas bitmaps for the current board, resets the visible area to start at
         /// column 1 and row 1, and resets both scrollbars.
         /// </summary>
-        private void CreateANewCanvas_3(bool changeTheLayersScrollPanelHeight)
+        private void CreateANewCanvas(bool changeTheLayersScrollPanelHeight)
         {
             // Each traced method adds two spaces of debug indent on entry and removes them on
             // exit.
@@ -36,7 +36,7 @@ namespace KnotMaker
             // UPDATE 2014-06-06:  That was not the solution after all. Keep an eye on it.
             
             var isANewCanvas = true;
-            PositionTheFormControls_2(isANewCanvas, changeTheLayersScrollPanelHeight);
+            PositionTheFormControls(isANewCanvas, changeTheLayersScrollPanelHeight);
 
             // When grid lines are switched off, they are drawn in the background color and so
             // disappear.
@@ -142,7 +142,7 @@ namespace KnotMaker
             // but not updating ActiveTileLabel, which was still showing the None tile.
             // 2010-09-23: added this above the _activeTile.Index = 0 line.
 
-            InitializeTheDirectDrawValues_4();
+            InitializeTheDirectDrawValues();
 
             if (_flags.ShowDebugMessages && _debugIndentation.Length >= 2)
             {
@@ -155,15 +155,15 @@ namespace KnotMaker
         /// <summary>
         /// This overload keeps the custom-tile message off.
         /// </summary>
-        private void DisplayTheTiles_3(int startingColumn, int endingColumn, int startingRow, int endingRow, bool adjustForVisibleCells, bool buildTheCypherString)
+        private void DisplayTheTiles(int startingColumn, int endingColumn, int startingRow, int endingRow, bool adjustForVisibleCells, bool buildTheCypherString)
         {
             // added 2011-04-12
             var checkForInvalidTiles = false;
 
-            DisplayTheTiles_3(startingColumn, endingColumn, startingRow, endingRow, adjustForVisibleCells, buildTheCypherString, checkForInvalidTiles);
+            DisplayTheTiles(startingColumn, endingColumn, startingRow, endingRow, adjustForVisibleCells, buildTheCypherString, checkForInvalidTiles);
         }
 
-        private void DisplayTheTiles_3(int startingColumn, int endingColumn, int startingRow, int endingRow, bool adjustForVisibleCells, bool buildTheCypherString, bool checkForInvalidTiles)
+        private void DisplayTheTiles(int startingColumn, int endingColumn, int startingRow, int endingRow, bool adjustForVisibleCells, bool buildTheCypherString, bool checkForInvalidTiles)
         {
             int bottomRow;
             int rightColumn;
@@ -232,7 +232,7 @@ namespace KnotMaker
             }
 
             // 0.63: took out the adjustForVisibleCells on this DrawAnEmptyGrid call
-            _canvas.HiddenBitmap = DrawAnEmptyGrid_4(1, _canvas.GameBoardInstance.NumberOfColumns, 1, _canvas.GameBoardInstance.NumberOfRows, _canvas.HiddenBitmap);
+            _canvas.HiddenBitmap = DrawAnEmptyGrid(1, _canvas.GameBoardInstance.NumberOfColumns, 1, _canvas.GameBoardInstance.NumberOfRows, _canvas.HiddenBitmap);
 
             // Draw the tiles
             // topLeftPixel = Starting Tile
@@ -277,7 +277,7 @@ namespace KnotMaker
 
                                 // UPDATE 2011-04-12: added replacementTile as last parameter
 
-                                if (!DrawATileOntoTheHiddenBitmap_4(currentColumn, currentRow, myTileNumber, _canvas.Array[currentColumn, currentRow].ColorNumber[layer], layer, replacementTile = "", x, y, tileWidthAndHeight, halfTileWidth, FindTheFirstUsedLayer_4(currentColumn, currentRow)))
+                                if (!DrawATileOntoTheHiddenBitmap(currentColumn, currentRow, myTileNumber, _canvas.Array[currentColumn, currentRow].ColorNumber[layer], layer, replacementTile = "", x, y, tileWidthAndHeight, halfTileWidth, FindTheFirstUsedLayer(currentColumn, currentRow)))
                                 {
                                     break;
                                 }
@@ -336,7 +336,7 @@ namespace KnotMaker
 
                             if (!StaticLists.FullCell.Contains(myTileNumber.ToString()))
                             {
-                                if (DrawATileOntoTheHiddenBitmap_4(currentColumn, currentRow, myTileNumber, _canvas.Array[currentColumn, currentRow].ColorNumber[layer], layer, replacementTile = "", x, y, tileWidthAndHeight, halfTileWidth, FindTheFirstUsedLayer_4(currentColumn, currentRow)))
+                                if (DrawATileOntoTheHiddenBitmap(currentColumn, currentRow, myTileNumber, _canvas.Array[currentColumn, currentRow].ColorNumber[layer], layer, replacementTile = "", x, y, tileWidthAndHeight, halfTileWidth, FindTheFirstUsedLayer(currentColumn, currentRow)))
                                 {
                                     usedACustomTile = true;
                                 }
@@ -347,7 +347,7 @@ namespace KnotMaker
                         // possible full cell tiles.
                         // (i.e., couldn't use "if not a full cell" in the layers loop.
 
-                        TuckTheCorners_2(currentColumn, currentRow, tileWidthAndHeight, halfTileWidth, newX, newY);
+                        TuckTheCorners(currentColumn, currentRow, tileWidthAndHeight, halfTileWidth, newX, newY);
                     }
                 }
             }
@@ -372,7 +372,7 @@ namespace KnotMaker
                     // For the rope number, the layer argument slot carries ropeIndex + 1, so the
                     // numbers start at 1. The inline assignments here also overwrite myTileNumber,
                     // colorNumber and layer.
-                    DrawATileOntoTheHiddenBitmap_4(column, row, myTileNumber = 1, colorNumber = 0, ropeIndex + 1, "show the number", x, y, tileWidthAndHeight, halfTileWidth, layer = 0);
+                    DrawATileOntoTheHiddenBitmap(column, row, myTileNumber = 1, colorNumber = 0, ropeIndex + 1, "show the number", x, y, tileWidthAndHeight, halfTileWidth, layer = 0);
                 }
             }
 
@@ -390,11 +390,11 @@ namespace KnotMaker
             // the selection border will hide the cell border so don't bother showing it.
             if (!SelectionPanel.Visible)
             {
-                DrawTheCellBorder_4(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
+                DrawTheCellBorder(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
             }
 
             // draw the layers
-            DrawTheLayers_3(_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
+            DrawTheLayers(_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
 
             // if there was a custom tile used, display a message to that effect.
 
@@ -405,7 +405,7 @@ namespace KnotMaker
 
             if (buildTheCypherString)
             {
-                BuildTheCypherString_4();
+                BuildTheCypherString();
             }
             if (_flags.ShowDebugMessages && _debugIndentation.Length >= 2)
             {
@@ -417,7 +417,7 @@ namespace KnotMaker
         /// Paints one icon per layer panel for the given cell and sets the layer buttons, pin boxes
         /// and tuck boxes to match that cell. Layer panels 1 to 15 map to layer indexes 0 to 14.
         /// </summary>
-        private void DrawTheLayers_3(int column, int row)
+        private void DrawTheLayers(int column, int row)
         {
             if (_flags.ShowDebugMessages)
             {
@@ -433,21 +433,21 @@ namespace KnotMaker
 
             try
             {
-                Bitmap layer1 = DrawALayerIcon_4(Layer1Panel, column, row, 0);
-                Bitmap layer2 = DrawALayerIcon_4(Layer2Panel, column, row, 1);
-                Bitmap layer3 = DrawALayerIcon_4(Layer3Panel, column, row, 2);
-                Bitmap layer4 = DrawALayerIcon_4(Layer4Panel, column, row, 3);
-                Bitmap layer5 = DrawALayerIcon_4(Layer5Panel, column, row, 4);
-                Bitmap layer6 = DrawALayerIcon_4(Layer6Panel, column, row, 5);
-                Bitmap layer7 = DrawALayerIcon_4(Layer7Panel, column, row, 6);
-                Bitmap layer8 = DrawALayerIcon_4(Layer8Panel, column, row, 7);
-                Bitmap layer9 = DrawALayerIcon_4(Layer9Panel, column, row, 8);
-                Bitmap layer10 = DrawALayerIcon_4(Layer10Panel, column, row, 9);
-                Bitmap layer11 = DrawALayerIcon_4(Layer11Panel, column, row, 10);
-                Bitmap layer12 = DrawALayerIcon_4(Layer12Panel, column, row, 11);
-                Bitmap layer13 = DrawALayerIcon_4(Layer13Panel, column, row, 12);
-                Bitmap layer14 = DrawALayerIcon_4(Layer14Panel, column, row, 13);
-                Bitmap layer15 = DrawALayerIcon_4(Layer15Panel, column, row, 14);
+                Bitmap layer1 = DrawALayerIcon(Layer1Panel, column, row, 0);
+                Bitmap layer2 = DrawALayerIcon(Layer2Panel, column, row, 1);
+                Bitmap layer3 = DrawALayerIcon(Layer3Panel, column, row, 2);
+                Bitmap layer4 = DrawALayerIcon(Layer4Panel, column, row, 3);
+                Bitmap layer5 = DrawALayerIcon(Layer5Panel, column, row, 4);
+                Bitmap layer6 = DrawALayerIcon(Layer6Panel, column, row, 5);
+                Bitmap layer7 = DrawALayerIcon(Layer7Panel, column, row, 6);
+                Bitmap layer8 = DrawALayerIcon(Layer8Panel, column, row, 7);
+                Bitmap layer9 = DrawALayerIcon(Layer9Panel, column, row, 8);
+                Bitmap layer10 = DrawALayerIcon(Layer10Panel, column, row, 9);
+                Bitmap layer11 = DrawALayerIcon(Layer11Panel, column, row, 10);
+                Bitmap layer12 = DrawALayerIcon(Layer12Panel, column, row, 11);
+                Bitmap layer13 = DrawALayerIcon(Layer13Panel, column, row, 12);
+                Bitmap layer14 = DrawALayerIcon(Layer14Panel, column, row, 13);
+                Bitmap layer15 = DrawALayerIcon(Layer15Panel, column, row, 14);
 
                 using (var gr = Layer1Panel.CreateGraphics())
                 {
@@ -524,7 +524,7 @@ namespace KnotMaker
                     gr.DrawImage(layer15, 0, 0, layer15.Width, layer15.Height);
                 }
                 
-                DrawTheBlackAndGrayCircles_4();
+                DrawTheBlackAndGrayCircles();
 
                 // There was a bug where it was possible to remove the bottom layers tile
                 // but still have the dark grey circle in that area.
@@ -717,12 +717,12 @@ namespace KnotMaker
         /// Draws the selection rectangle with a 1 px pen. A pen in the grid-line color becomes the
         /// background color when grid lines are hidden, so it matches the invisible grid.
         /// </summary>
-        private void DrawTheSelectionBorder_3(SelectionBorder selectionBorder, Color penColor)
+        private void DrawTheSelectionBorder(SelectionBorder selectionBorder, Color penColor)
         {
             Color modifiedPenColor;
             int penWidth;
 
-            Rectangle selectionRectangle = GetThePixelDimensionsOfTheSelectionBorder_4(selectionBorder);
+            Rectangle selectionRectangle = GetThePixelDimensionsOfTheSelectionBorder(selectionBorder);
 
             if (!ViewShowGridLinesMenuItem.Checked && penColor == _currentSettings.CanvasGridLineColor)
             {
@@ -736,10 +736,10 @@ namespace KnotMaker
             int defaultPenWidth = 1;
             penWidth = defaultPenWidth;
 
-            DrawARectangle_2(modifiedPenColor, selectionRectangle, penWidth);
+            DrawARectangle(modifiedPenColor, selectionRectangle, penWidth);
         }
 
-        private void DrawTheToolboxIcons_3()
+        private void DrawTheToolboxIcons()
         {
             // The panels are not ready until the form has finished loading.
             if (_flags.StillLoadingTheForm)
@@ -753,15 +753,15 @@ namespace KnotMaker
                 _debugIndentation += "  ";
             }
 
-            Bitmap tailEndIcon = DrawAToolboxIcon_4(TailEndPanel);
-            Bitmap standingPartIcon = DrawAToolboxIcon_4(StandingPartPanel);
-            Bitmap straightIcon = DrawAToolboxIcon_4(StraightPanel);
-            Bitmap wideCurveIcon = DrawAToolboxIcon_4(WideCurvePanel);
-            Bitmap rightAngleCurveIcon = DrawAToolboxIcon_4(RightAngleCurvePanel);
-            Bitmap sharpCurveIcon = DrawAToolboxIcon_4(SharpCurvePanel);
-            Bitmap poleIcon = DrawAToolboxIcon_4(PolePanel);
-            Bitmap customIcon = DrawAToolboxIcon_4(CustomPanel);
-            Bitmap layerInspectorIcon = DrawAToolboxIcon_4(LayerInspectorPanel);
+            Bitmap tailEndIcon = DrawAToolboxIcon(TailEndPanel);
+            Bitmap standingPartIcon = DrawAToolboxIcon(StandingPartPanel);
+            Bitmap straightIcon = DrawAToolboxIcon(StraightPanel);
+            Bitmap wideCurveIcon = DrawAToolboxIcon(WideCurvePanel);
+            Bitmap rightAngleCurveIcon = DrawAToolboxIcon(RightAngleCurvePanel);
+            Bitmap sharpCurveIcon = DrawAToolboxIcon(SharpCurvePanel);
+            Bitmap poleIcon = DrawAToolboxIcon(PolePanel);
+            Bitmap customIcon = DrawAToolboxIcon(CustomPanel);
+            Bitmap layerInspectorIcon = DrawAToolboxIcon(LayerInspectorPanel);
 
             const int destX = 0;
             const int destY = 0;
@@ -816,7 +816,7 @@ namespace KnotMaker
         /// originals, builds the individual ropes, switches the window into animation mode, and
         /// plays.
         /// </summary>
-        private void InitializeTheAnimationPanel_3()
+        private void InitializeTheAnimationPanel()
         {
             // added 2016-03-05
             Cursor.Current = System.Windows.Forms.Cursors.WaitCursor;
@@ -889,19 +889,19 @@ namespace KnotMaker
             //  The user can change them if the user so chooses
             EditMCDAllTilesMenuItem.Checked = true;
 
-            SelectTheIndividualRopesCheckboxes_1(true);
+            SelectTheIndividualRopesCheckboxes(true);
 
             ShowAllPolesCheckBox.Checked = true;
 
             // show all the ropes by default
-            GetTheVisibleRopeIndexes_4();
+            GetTheVisibleRopeIndexes();
 
             AnimationFromTheBeginningCheckBox.Checked = true;
 
             Cursor.Current = System.Windows.Forms.Cursors.Default;
 
             // 1/26/2006: added this in case the user was starting in Direct Draw mode.
-            AnimateTheIndividualRopes_2(AnimationPlayButton);
+            AnimateTheIndividualRopes(AnimationPlayButton);
         }
 
         /// <summary>
@@ -913,7 +913,7 @@ namespace KnotMaker
         /// pin flag, layer 4 is left alone, and highestLayer becomes 3. The array is changed in
         /// place and also returned.
         /// </summary>
-        private CellData[,] PushTheLayersDown_3(CellData[,] array, int column, int row, ref int highestLayer, int lowestLayer)
+        private CellData[,] PushTheLayersDown(CellData[,] array, int column, int row, ref int highestLayer, int lowestLayer)
         {
             // this method is called by DeleteTheSelection
             // it is needed because if the tile is pinned, it must remain in the old layer.
@@ -974,7 +974,7 @@ namespace KnotMaker
         /// <summary>
         /// Returns all nine direct-draw buttons to the configured font color.
         /// </summary>
-        private void ResetTheDirectDrawButtonColors_3()
+        private void ResetTheDirectDrawButtonColors()
         {
             DirectDrawNWButton.ForeColor = IniData.DrawingOptionsPanelFontColor;
             DirectDrawNButton.ForeColor = IniData.DrawingOptionsPanelFontColor;

@@ -13,7 +13,7 @@ namespace KnotMaker
     {
 
         //' This was "Scroll_DirectDraw" in the Visual Basic program.
-        private void ScrollTheCanvas_3(string scrollDirection, bool moveTheCellBorder)
+        private void ScrollTheCanvas(string scrollDirection, bool moveTheCellBorder)
         {
 
             // This routine allows the user to scroll the canvas
@@ -39,7 +39,7 @@ namespace KnotMaker
             
 
             //' Initialize the DirectDraw values, unless a direct draw is carrying on into the next cell.
-            if (moveTheCellBorder) this.InitializeTheDirectDrawValues_4();
+            if (moveTheCellBorder) this.InitializeTheDirectDrawValues();
 
             // Scroll values are 1-based: a value of v shows array rows or columns v to v plus the
             // visible count minus 1. Only the exact strings below do anything; any other direction
@@ -247,7 +247,7 @@ namespace KnotMaker
                     this.VerticalScrollBar.Value = 1;
 
                     //' Then redraw the cell border.
-                    this.DrawTheCellBorder_4(this._canvas.CurrentVisibleColumn, this._canvas.CurrentVisibleRow, this._currentSettings.CellBorderColor);
+                    this.DrawTheCellBorder(this._canvas.CurrentVisibleColumn, this._canvas.CurrentVisibleRow, this._currentSettings.CellBorderColor);
                     
                     break;
                 
@@ -304,7 +304,7 @@ namespace KnotMaker
                     this.VerticalScrollBar.Value = (1 + this._canvas.MaximumNumberOfRows - this._canvas.GameBoardInstance.NumberOfRows);
 
                     //' Then redraw the cell border.
-                    this.DrawTheCellBorder_4(this._canvas.CurrentVisibleColumn, this._canvas.CurrentVisibleRow, this._currentSettings.CellBorderColor);
+                    this.DrawTheCellBorder(this._canvas.CurrentVisibleColumn, this._canvas.CurrentVisibleRow, this._currentSettings.CellBorderColor);
                     
                     break;
                 
@@ -317,7 +317,7 @@ namespace KnotMaker
         /// Any value other than "on", in any letter case, turns the inspector off and restores the
         /// tool panel recorded in PreviousPanelControl.
         /// </summary>
-        private void ToggleTheLayerInspector_3(string onOrOff, bool showTheToolboxIcons)
+        private void ToggleTheLayerInspector(string onOrOff, bool showTheToolboxIcons)
         {
             // ToUpper makes "on", "On" and "ON" behave the same. A null argument throws here.
             switch (onOrOff.ToUpper())
@@ -374,7 +374,7 @@ namespace KnotMaker
 
             // The icons are drawn once before the visibility changes and again after them, so the
             // highlight matches the final panel state.
-            this.DrawTheToolboxIcons_3();
+            this.DrawTheToolboxIcons();
 
             // Enable or disable the labels in the toolbox.
             this.TailEndLabel.Enabled = showTheToolboxIcons;
@@ -402,7 +402,7 @@ namespace KnotMaker
 
             // Highlight the current tile.
             Application.DoEvents();
-            this.DrawTheToolboxIcons_3();
+            this.DrawTheToolboxIcons();
 
             // Draw the "Read-only" indicator.
             this.LayerInspectorLabel3.Text = "Read-only: " + onOrOff;
@@ -416,11 +416,11 @@ namespace KnotMaker
         //' If dimensions to the right of the title bar text appear,
         //' then a rectangle has been drawn.
         //'---------------------------------------------------------------------
-        private void UpdateTheTitleBar_3()
+        private void UpdateTheTitleBar()
         {
             // This converts visible coordinates to array coordinates: visible column 3 with scroll
             // value 10 gives array column 12.
-            this.UpdateTheTitleBar_3(
+            this.UpdateTheTitleBar(
             (this._canvas.CurrentVisibleColumn + this.HorizontalScrollBar.Value - 1),
             (this._canvas.CurrentVisibleRow + this.VerticalScrollBar.Value - 1));
         }
@@ -433,7 +433,7 @@ namespace KnotMaker
         //' If dimensions to the right of the title bar text appear,
         //' then a rectangle has been drawn.
         //'---------------------------------------------------------------------
-        private void UpdateTheTitleBar_3(int arrayColumn, int arrayRow)
+        private void UpdateTheTitleBar(int arrayColumn, int arrayRow)
         {
             // The title is rebuilt in full each time; nothing is kept from the previous text.
             var sb = new StringBuilder();
@@ -510,7 +510,7 @@ namespace KnotMaker
         /// Each call advances the layer's colour to the next one in the tileset and wraps around.
         /// Tilesets with one colour or fewer leave the drawing and the undo stacks unchanged.
         /// </summary>
-        private void ChangeTheColorOfTheCurrentLayer_5(int column, int row, int layer, int colorNumber)
+        private void ChangeTheColorOfTheCurrentLayer(int column, int row, int layer, int colorNumber)
         {
             if (this._infoForAllTilesets[this._currentSettings.TilesetNumber].NumberOfColors > 1)
             {
@@ -547,11 +547,11 @@ namespace KnotMaker
                 this._canvas.Array[column, row].ColorNumber[layer] = colorNumber;
 
                 // The whole visible area is redrawn, not just the changed cell.
-                this.DisplayTheTiles_3(this._canvas.FirstVisibleColumn, this._canvas.LastVisibleColumn, this._canvas.FirstVisibleRow, this._canvas.LastVisibleRow, false, true);
+                this.DisplayTheTiles(this._canvas.FirstVisibleColumn, this._canvas.LastVisibleColumn, this._canvas.FirstVisibleRow, this._canvas.LastVisibleRow, false, true);
 
                 this._flags.DrawingWasModified = true;
                 // This runs after the modified flag is set, so the title gains its asterisk.
-                this.UpdateTheTitleBar_3();
+                this.UpdateTheTitleBar();
             }
         }
 
@@ -560,7 +560,7 @@ namespace KnotMaker
         /// Deletion happens only when no selection border is showing and the layer holds a tile;
         /// tile number 0 means an empty layer.
         /// </summary>
-        private void DeleteTheCurrentLayer_5(int column, int row, int layer, int tileNumber)
+        private void DeleteTheCurrentLayer(int column, int row, int layer, int tileNumber)
         {
             if (!this._selectionBorder.IsVisible && (tileNumber > 0))
             {
@@ -602,10 +602,10 @@ namespace KnotMaker
                     }
                 }
 
-                this.DisplayTheTiles_3(this._canvas.FirstVisibleColumn, this._canvas.LastVisibleColumn, this._canvas.FirstVisibleRow, this._canvas.LastVisibleRow, false, true);
+                this.DisplayTheTiles(this._canvas.FirstVisibleColumn, this._canvas.LastVisibleColumn, this._canvas.FirstVisibleRow, this._canvas.LastVisibleRow, false, true);
 
                 this._flags.DrawingWasModified = true;
-                this.UpdateTheTitleBar_3();
+                this.UpdateTheTitleBar();
             }
         }
 
@@ -614,7 +614,7 @@ namespace KnotMaker
         /// Each call grows the selection one row downward, or shrinks it from the top if it was
         /// first grown upward from the starting cell.
         /// </summary>
-        private void ExtendTheSelectionBorderDown_5()
+        private void ExtendTheSelectionBorderDown()
         {
             Point startingPoint;
             int y, x;
@@ -628,7 +628,7 @@ namespace KnotMaker
                 {
                     // Redrawing the border in the grid line colour erases it before it is drawn at
                     // its new size.
-                    this.DrawTheSelectionBorder_3(this._selectionBorder, this._currentSettings.CanvasGridLineColor);
+                    this.DrawTheSelectionBorder(this._selectionBorder, this._currentSettings.CanvasGridLineColor);
                 }
                 else
                 {
@@ -650,7 +650,7 @@ namespace KnotMaker
                         // Need to initialize the direct draw values so they match
                         // the current visible bitmap in order to restore
                         // the cell border to a clean spot in the current visible bitmap.
-                        this.InitializeTheDirectDrawValues_4();
+                        this.InitializeTheDirectDrawValues();
 
                         // Restore the cell border clean spot by making the
                         // current visible bitmap dirty.
@@ -660,7 +660,7 @@ namespace KnotMaker
                         this.CanvasPanel.Refresh();
 
                         // Finally draw the cell border.
-                        this.DrawTheCellBorder_4(this._canvas.CurrentVisibleColumn, this._canvas.CurrentVisibleRow, this._currentSettings.CellBorderColor);
+                        this.DrawTheCellBorder(this._canvas.CurrentVisibleColumn, this._canvas.CurrentVisibleRow, this._currentSettings.CellBorderColor);
                     }
                 }
 
@@ -700,20 +700,20 @@ namespace KnotMaker
                 }
 
                 // Get the coordinates after the border has expanded/contracted to fit.
-                this._selectionBorder.CellRectangle = this.GetTheCellDimensionsOfTheSelectionBorder_1(this._selectionBorder, x, y);
+                this._selectionBorder.CellRectangle = this.GetTheCellDimensionsOfTheSelectionBorder(this._selectionBorder, x, y);
 
-                this.DrawTheSelectionBorder_3(this._selectionBorder, this._currentSettings.SelectionBorderColor);
+                this.DrawTheSelectionBorder(this._selectionBorder, this._currentSettings.SelectionBorderColor);
 
                 this._selectionBorder.WasJustNowRemoved = false;
                 // IsBeingDrawn is true only during this title update, so the title shows the
                 // selection's size instead of the position.
                 this._selectionBorder.IsBeingDrawn = true;
 
-                this.UpdateTheTitleBar_3(this._canvas.CurrentVisibleColumn, this._canvas.CurrentVisibleRow);
+                this.UpdateTheTitleBar(this._canvas.CurrentVisibleColumn, this._canvas.CurrentVisibleRow);
 
                 this._selectionBorder.IsBeingDrawn = false;
 
-                this.CopyABitmapToSelectionPanel_1();
+                this.CopyABitmapToSelectionPanel();
 
                 // Cell coordinates are 1-based and pixel cells 0-based, hence the subtraction of
                 // 1.
@@ -725,7 +725,7 @@ namespace KnotMaker
                 this.SelectionPanel.Top = startingPoint.Y + this.CanvasPanel.Top;
                 this.SelectionPanel.Visible = true;
 
-                this.ChangeTheEnabledState_1();
+                this.ChangeTheEnabledState();
             }
         }
 
@@ -733,7 +733,7 @@ namespace KnotMaker
         /// Each call grows the selection one column left, or shrinks it from the right if it was
         /// first grown right of the starting cell.
         /// </summary>
-        private void ExtendTheSelectionBorderLeft_5()
+        private void ExtendTheSelectionBorderLeft()
         {
             Point startingPoint;
             int y, x;
@@ -745,7 +745,7 @@ namespace KnotMaker
                 // initial single cell.
                 if (this._selectionBorder.IsVisible)
                 {
-                    this.DrawTheSelectionBorder_3(this._selectionBorder, this._currentSettings.CanvasGridLineColor);
+                    this.DrawTheSelectionBorder(this._selectionBorder, this._currentSettings.CanvasGridLineColor);
                 }
                 else
                 {
@@ -763,7 +763,7 @@ namespace KnotMaker
                         // Need to initialize the direct draw values so they match
                         // the current visible bitmap in order to restore
                         // the cell border to a clean spot in the current visible bitmap.
-                        this.InitializeTheDirectDrawValues_4();
+                        this.InitializeTheDirectDrawValues();
 
                         // Restore the cell border clean spot by making the
                         // current visible bitmap dirty.
@@ -773,7 +773,7 @@ namespace KnotMaker
                         this.CanvasPanel.Refresh();
 
                         // Finally draw the cell border.
-                        this.DrawTheCellBorder_4(this._canvas.CurrentVisibleColumn, this._canvas.CurrentVisibleRow, this._currentSettings.CellBorderColor);
+                        this.DrawTheCellBorder(this._canvas.CurrentVisibleColumn, this._canvas.CurrentVisibleRow, this._currentSettings.CellBorderColor);
                     }
                 }
 
@@ -811,18 +811,18 @@ namespace KnotMaker
                 }
 
                 // Get the coordinates after the border has expanded/contracted to fit.
-                this._selectionBorder.CellRectangle = this.GetTheCellDimensionsOfTheSelectionBorder_1(this._selectionBorder, x, y);
+                this._selectionBorder.CellRectangle = this.GetTheCellDimensionsOfTheSelectionBorder(this._selectionBorder, x, y);
 
-                this.DrawTheSelectionBorder_3(this._selectionBorder, this._currentSettings.SelectionBorderColor);
+                this.DrawTheSelectionBorder(this._selectionBorder, this._currentSettings.SelectionBorderColor);
 
                 this._selectionBorder.WasJustNowRemoved = false;
                 this._selectionBorder.IsBeingDrawn = true;
 
-                this.UpdateTheTitleBar_3(this._canvas.CurrentVisibleColumn, this._canvas.CurrentVisibleRow);
+                this.UpdateTheTitleBar(this._canvas.CurrentVisibleColumn, this._canvas.CurrentVisibleRow);
 
                 this._selectionBorder.IsBeingDrawn = false;
 
-                this.CopyABitmapToSelectionPanel_1();
+                this.CopyABitmapToSelectionPanel();
 
                 startingPoint = this._canvas.GameBoardInstance.GetTheLeftTopPixelOfThisCell(this._selectionBorder.CellRectangle.X - 1, this._selectionBorder.CellRectangle.Y - 1, this._canvas.CellWidthAndHeight, this._canvas.CellWidthAndHeight);
 
@@ -830,7 +830,7 @@ namespace KnotMaker
                 this.SelectionPanel.Top = startingPoint.Y + this.CanvasPanel.Top;
                 this.SelectionPanel.Visible = true;
 
-                this.ChangeTheEnabledState_1();
+                this.ChangeTheEnabledState();
             }
         }
 
@@ -838,7 +838,7 @@ namespace KnotMaker
         /// Each call grows the selection one column right, or shrinks it from the left if it was
         /// first grown left of the starting cell.
         /// </summary>
-        private void ExtendTheSelectionBorderRight_5()
+        private void ExtendTheSelectionBorderRight()
         {
             Point startingPoint;
             int y, x;
@@ -850,7 +850,7 @@ namespace KnotMaker
                 // initial single cell.
                 if (this._selectionBorder.IsVisible)
                 {
-                    this.DrawTheSelectionBorder_3(this._selectionBorder, this._currentSettings.CanvasGridLineColor);
+                    this.DrawTheSelectionBorder(this._selectionBorder, this._currentSettings.CanvasGridLineColor);
                 }
                 else
                 {
@@ -868,7 +868,7 @@ namespace KnotMaker
                         // Need to initialize the direct draw values so they match
                         // the current visible bitmap in order to restore
                         // the cell border to a clean spot in the current visible bitmap.
-                        this.InitializeTheDirectDrawValues_4();
+                        this.InitializeTheDirectDrawValues();
 
                         // Restore the cell border clean spot by making the
                         // current visible bitmap dirty.
@@ -878,7 +878,7 @@ namespace KnotMaker
                         this.CanvasPanel.Refresh();
 
                         // Finally draw the cell border.
-                        this.DrawTheCellBorder_4(this._canvas.CurrentVisibleColumn, this._canvas.CurrentVisibleRow, this._currentSettings.CellBorderColor);
+                        this.DrawTheCellBorder(this._canvas.CurrentVisibleColumn, this._canvas.CurrentVisibleRow, this._currentSettings.CellBorderColor);
                     }
                 }
 
@@ -915,18 +915,18 @@ namespace KnotMaker
                 }
 
                 // Get the coordinates after the border has expanded/contracted to fit.
-                this._selectionBorder.CellRectangle = this.GetTheCellDimensionsOfTheSelectionBorder_1(this._selectionBorder, x, y);
+                this._selectionBorder.CellRectangle = this.GetTheCellDimensionsOfTheSelectionBorder(this._selectionBorder, x, y);
 
-                this.DrawTheSelectionBorder_3(this._selectionBorder, this._currentSettings.SelectionBorderColor);
+                this.DrawTheSelectionBorder(this._selectionBorder, this._currentSettings.SelectionBorderColor);
 
                 this._selectionBorder.WasJustNowRemoved = false;
                 this._selectionBorder.IsBeingDrawn = true;
 
-                this.UpdateTheTitleBar_3(this._canvas.CurrentVisibleColumn, this._canvas.CurrentVisibleRow);
+                this.UpdateTheTitleBar(this._canvas.CurrentVisibleColumn, this._canvas.CurrentVisibleRow);
 
                 this._selectionBorder.IsBeingDrawn = false;
 
-                this.CopyABitmapToSelectionPanel_1();
+                this.CopyABitmapToSelectionPanel();
 
                 startingPoint = this._canvas.GameBoardInstance.GetTheLeftTopPixelOfThisCell(this._selectionBorder.CellRectangle.X - 1, this._selectionBorder.CellRectangle.Y - 1, this._canvas.CellWidthAndHeight, this._canvas.CellWidthAndHeight);
 
@@ -934,7 +934,7 @@ namespace KnotMaker
                 this.SelectionPanel.Top = startingPoint.Y + this.CanvasPanel.Top;
                 this.SelectionPanel.Visible = true;
 
-                this.ChangeTheEnabledState_1();
+                this.ChangeTheEnabledState();
             }
         }
 
@@ -942,7 +942,7 @@ namespace KnotMaker
         /// Each call grows the selection one row up, or shrinks it from the bottom if it was first
         /// grown downward from the starting cell.
         /// </summary>
-        private void ExtendTheSelectionBorderUp_5()
+        private void ExtendTheSelectionBorderUp()
         {
             Point startingPoint;
             int y, x;
@@ -954,7 +954,7 @@ namespace KnotMaker
                 // initial single cell.
                 if (this._selectionBorder.IsVisible)
                 {
-                    this.DrawTheSelectionBorder_3(this._selectionBorder, this._currentSettings.CanvasGridLineColor);
+                    this.DrawTheSelectionBorder(this._selectionBorder, this._currentSettings.CanvasGridLineColor);
                 }
                 else
                 {
@@ -972,7 +972,7 @@ namespace KnotMaker
                         // Need to initialize the direct draw values so they match
                         // the current visible bitmap in order to restore
                         // the cell border to a clean spot in the current visible bitmap.
-                        this.InitializeTheDirectDrawValues_4();
+                        this.InitializeTheDirectDrawValues();
 
                         // Restore the cell border clean spot by making the
                         // current visible bitmap dirty.
@@ -982,7 +982,7 @@ namespace KnotMaker
                         this.CanvasPanel.Refresh();
 
                         // Finally draw the cell border.
-                        this.DrawTheCellBorder_4(this._canvas.CurrentVisibleColumn, this._canvas.CurrentVisibleRow, this._currentSettings.CellBorderColor);
+                        this.DrawTheCellBorder(this._canvas.CurrentVisibleColumn, this._canvas.CurrentVisibleRow, this._currentSettings.CellBorderColor);
                     }
                 }
 
@@ -1020,18 +1020,18 @@ namespace KnotMaker
                 }
 
                 // Get the coordinates after the border has expanded/contracted to fit.
-                this._selectionBorder.CellRectangle = this.GetTheCellDimensionsOfTheSelectionBorder_1(this._selectionBorder, x, y);
+                this._selectionBorder.CellRectangle = this.GetTheCellDimensionsOfTheSelectionBorder(this._selectionBorder, x, y);
 
-                this.DrawTheSelectionBorder_3(this._selectionBorder, this._currentSettings.SelectionBorderColor);
+                this.DrawTheSelectionBorder(this._selectionBorder, this._currentSettings.SelectionBorderColor);
 
                 this._selectionBorder.WasJustNowRemoved = false;
                 this._selectionBorder.IsBeingDrawn = true;
 
-                this.UpdateTheTitleBar_3(this._canvas.CurrentVisibleColumn, this._canvas.CurrentVisibleRow);
+                this.UpdateTheTitleBar(this._canvas.CurrentVisibleColumn, this._canvas.CurrentVisibleRow);
 
                 this._selectionBorder.IsBeingDrawn = false;
 
-                this.CopyABitmapToSelectionPanel_1();
+                this.CopyABitmapToSelectionPanel();
 
                 startingPoint = this._canvas.GameBoardInstance.GetTheLeftTopPixelOfThisCell(this._selectionBorder.CellRectangle.X - 1, this._selectionBorder.CellRectangle.Y - 1, this._canvas.CellWidthAndHeight, this._canvas.CellWidthAndHeight);
 
@@ -1039,7 +1039,7 @@ namespace KnotMaker
                 this.SelectionPanel.Top = startingPoint.Y + this.CanvasPanel.Top;
                 this.SelectionPanel.Visible = true;
 
-                this.ChangeTheEnabledState_1();
+                this.ChangeTheEnabledState();
             }
         }
     }

@@ -14,7 +14,7 @@ namespace KnotMaker
 			{
 				// The coordinates are relative to the label, and the stored offset turns them into
 				// a panel position.
-				Point newPanelLocation = GetTheNewPanelLocation_1(e.X, e.Y, _mouse.Offset, LayersPanel, false);
+				Point newPanelLocation = GetTheNewPanelLocation(e.X, e.Y, _mouse.Offset, LayersPanel, false);
 
 				LayersPanel.Left = newPanelLocation.X;
 				LayersPanel.Top = newPanelLocation.Y;

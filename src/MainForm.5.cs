@@ -151,7 +151,7 @@ namespace KnotMaker
         // The panel's Tag holds the tile number.  It is set before the click is
         // simulated so that ProcessAnIconClick sees the new tile.
         iconPanel.Tag = tileNumber;
-        ProcessAnIconClick_2(iconPanel);
+        ProcessAnIconClick(iconPanel);
       } // End of if the tile belongs to an icon
     } // End of UseTheTileInTheCurrentLayer(tileNumber, colorNumber)
 
@@ -182,7 +182,7 @@ namespace KnotMaker
       // If we're playing the easter egg animation, stop it.
 
       if (EasterEggPanel.Visible)
-        StopTheEasterEggAnimation_2();
+        StopTheEasterEggAnimation();
 
       // If the drawing was modified, ask the user if they want to continue.
 
@@ -373,7 +373,7 @@ namespace KnotMaker
           InitializeSwapping("Colors");
         else
           if (keyString != "Ctrl+U" || LayersPanelUseButton.Enabled)
-            ProcessTheUsersInput_1(keyString, 0, 0, false);
+            ProcessTheUsersInput(keyString, 0, 0, false);
 
       #endregion
 
@@ -513,7 +513,7 @@ namespace KnotMaker
       // Restore the colors and options last used, but as part of the Ini file, and not
       // as part of a .KM or .KMA file.
 
-      RestoreTheColorsAndOptions_4(false);
+      RestoreTheColorsAndOptions(false);
 
       #endregion
 
@@ -522,7 +522,7 @@ namespace KnotMaker
       // Add the most recently used filenames as menu items in the File menu.  These
       // don't actually get loaded until the user clicks on the menu item.
 
-      AddTheMruFilenamesToTheFileMenu_2();
+      AddTheMruFilenamesToTheFileMenu();
 
       #endregion
 
@@ -572,7 +572,7 @@ namespace KnotMaker
       // If the user specified a canvas size in the Knot Maker initialization file,
       // change the canvas size now.
 
-      ChangeTheCanvasSize_2(IniData.CanvasSize);
+      ChangeTheCanvasSize(IniData.CanvasSize);
 
       // Load the application's static lists, which are lists that don't need to ever
       // change, regardless of what file the user opens.
@@ -582,7 +582,7 @@ namespace KnotMaker
       // Initialize the shortcuts for the menu items
       // This needs to happen after the static lists are loaded.
 
-      ApplyTheShortcuts_1();
+      ApplyTheShortcuts();
 
       #endregion
 
@@ -593,7 +593,7 @@ namespace KnotMaker
       // is initialized.  This sets the DirectDrawValue variable based on the
       // IconNumber variable.
 
-      InitializeTheDirectDrawValues_4();
+      InitializeTheDirectDrawValues();
 
       #endregion
 
@@ -604,7 +604,7 @@ namespace KnotMaker
       // comes up, he can undo those changes, even if all of the originally loaded
       // drawing changes fall off the bottom of the can-undo list.
 
-      InitializeTheUndoAndRedoLists_2(false);
+      InitializeTheUndoAndRedoLists(false);
 
       #endregion
 
@@ -693,7 +693,7 @@ namespace KnotMaker
       // Load the attributes of the available tilesets, and then display the selected
       // tileset.
 
-      _infoForAllTilesets = LoadAllOfTheTilesetConfigFiles_1("");
+      _infoForAllTilesets = LoadAllOfTheTilesetConfigFiles("");
       _currentTileset = DisplayATileset(_currentSettings.TilesetNumber);
 
       #endregion
@@ -720,7 +720,7 @@ namespace KnotMaker
 
       // Draw the toolbox icons.
 
-      DrawTheToolboxIcons_3();
+      DrawTheToolboxIcons();
 
       // From here on, Move and Resize events stop returning early and begin recording the form's
       // dimensions.  This has to stay after the form has been moved and sized above; otherwise the
@@ -739,7 +739,7 @@ namespace KnotMaker
       if (IniData.CurrentKmFilename != "" && IniData.CurrentKmFilename != null)
         if (Path.GetExtension(IniData.CurrentKmFilename).ToUpper() == ".KM" || Path.GetExtension(IniData.CurrentKmFilename).ToUpper() == ".KMA")
           if (File.Exists(IniData.CurrentKmFilename))
-            LoadADrawing_1(IniData.CurrentKmFilename, false);
+            LoadADrawing(IniData.CurrentKmFilename, false);
 
       #endregion
     } // End of MainForm_Load
@@ -809,7 +809,7 @@ namespace KnotMaker
       // If the form is resizing, but there's a selection border visible, remove it.
 
       if (_selectionBorder.IsVisible)
-        RemoveTheSelectionBorder_4();
+        RemoveTheSelectionBorder();
 
       // Keep track of where the user has the form, so the next time he opens it, it'll
       // be there, unless he has the form maximized, in which case both the X and Y
@@ -827,8 +827,8 @@ namespace KnotMaker
       {
         // The canvas is rebuilt for the new size.  This is skipped while minimized, when the
         // client area has no usable size.
-        CreateANewCanvas_3(false);
-        DisplayTheTiles_3(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, false);
+        CreateANewCanvas(false);
+        DisplayTheTiles(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, false);
       } // End of if the form hasn't been minimized
     } // End of MainForm_Resize
 

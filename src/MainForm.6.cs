@@ -43,26 +43,26 @@ namespace KnotMaker
 
 				case "EditDeleteMenuItem":
 					PushTheCurrentStateOntoTheUndoLists();
-					_canvas.Array = FillTheSelectedArea_1(_selectionBorder.CellRectangle, 0, 0, -1);
-					TheSelectedAreaHasBeenModified_2(_selectionBorder);
+					_canvas.Array = FillTheSelectedArea(_selectionBorder.CellRectangle, 0, 0, -1);
+					TheSelectedAreaHasBeenModified(_selectionBorder);
 					break;
 
 				case "EditFillWithTheActiveTileMenuItem":
 					PushTheCurrentStateOntoTheUndoLists();
-					_canvas.Array = FillTheSelectedArea_1(_selectionBorder.CellRectangle, _activeTile.TileNumber, _activeTile.ColorNumber, _activeTile.Layer);
-					TheSelectedAreaHasBeenModified_2(_selectionBorder);
+					_canvas.Array = FillTheSelectedArea(_selectionBorder.CellRectangle, _activeTile.TileNumber, _activeTile.ColorNumber, _activeTile.Layer);
+					TheSelectedAreaHasBeenModified(_selectionBorder);
 					break;
 
 				case "EditFlipLeftAndRightMenuItem":
 					PushTheCurrentStateOntoTheUndoLists();
-					_canvas.Array = PerformALeftAndRightFlip_1(_selectionBorder);
-					TheSelectedAreaHasBeenModified_2(_selectionBorder);
+					_canvas.Array = PerformALeftAndRightFlip(_selectionBorder);
+					TheSelectedAreaHasBeenModified(_selectionBorder);
 					break;
 
 				case "EditFlipTopAndBottomMenuItem":
 					PushTheCurrentStateOntoTheUndoLists();
-					_canvas.Array = PerformATopAndBottomFlip_1(_selectionBorder);
-					TheSelectedAreaHasBeenModified_2(_selectionBorder);
+					_canvas.Array = PerformATopAndBottomFlip(_selectionBorder);
+					TheSelectedAreaHasBeenModified(_selectionBorder);
 					break;
 
 				case "EditMCDAllTilesMenuItem":
@@ -95,8 +95,8 @@ namespace KnotMaker
 
 				case "EditPinAllMenuItem":
 					PushTheCurrentStateOntoTheUndoLists();
-					PinALayer_1(_selectionBorder, 0, 0, -1, true);
-					TheSelectedAreaHasBeenModified_2(_selectionBorder);
+					PinALayer(_selectionBorder, 0, 0, -1, true);
+					TheSelectedAreaHasBeenModified(_selectionBorder);
 					break;
 
 				case "EditRedoMenuItem":
@@ -127,13 +127,13 @@ namespace KnotMaker
 						// bar at 10 gives visible column 6.
 						_canvas.CurrentVisibleColumn = _canvas.CurrentArrayColumn - HorizontalScrollBar.Value + 1;
 						_canvas.CurrentVisibleRow = _canvas.CurrentArrayRow - VerticalScrollBar.Value + 1;
-						InitializeTheDirectDrawValues_4();
+						InitializeTheDirectDrawValues();
 					}
-					DisplayTheCypherString_4(true);
+					DisplayTheCypherString(true);
 					if (_selectionBorder.IsVisible)
 					{
-						DrawTheSelectionBorder_3(_selectionBorder, _currentSettings.SelectionBorderColor);
-						CopyABitmapToSelectionPanel_1();
+						DrawTheSelectionBorder(_selectionBorder, _currentSettings.SelectionBorderColor);
+						CopyABitmapToSelectionPanel();
 					}
 					// Redo stays enabled while redo entries remain. Undo is not enabled here,
 					// because only the push above sets it.
@@ -142,36 +142,36 @@ namespace KnotMaker
 						EditRedoMenuItem.Enabled = false;
 					}
 					_flags.DrawingWasModified = true;
-					UpdateTheTitleBar_3();
+					UpdateTheTitleBar();
 					break;
 
 				case "EditRemoveDuplicateTilesMenuItem":
 					PushTheCurrentStateOntoTheUndoLists();
-					_canvas.Array = RemoveDuplicateTiles_1(_selectionBorder);
-					TheSelectedAreaHasBeenModified_2(_selectionBorder);
+					_canvas.Array = RemoveDuplicateTiles(_selectionBorder);
+					TheSelectedAreaHasBeenModified(_selectionBorder);
 					break;
 
 				case "EditRemoveGapsInLayersMenuItem":
 					PushTheCurrentStateOntoTheUndoLists();
-					_canvas.Array = RemoveGapsInLayers_2(_selectionBorder, _canvas.Array, false);
-					TheSelectedAreaHasBeenModified_2(_selectionBorder);
+					_canvas.Array = RemoveGapsInLayers(_selectionBorder, _canvas.Array, false);
+					TheSelectedAreaHasBeenModified(_selectionBorder);
 					break;
 
 				case "EditReverseTheLayersMenuItem":
 					PushTheCurrentStateOntoTheUndoLists();
-					_canvas.Array = ReverseTheLayers_1(_selectionBorder);
-					TheSelectedAreaHasBeenModified_2(_selectionBorder);
+					_canvas.Array = ReverseTheLayers(_selectionBorder);
+					TheSelectedAreaHasBeenModified(_selectionBorder);
 					break;
 
 				case "EditRotate90DegreesMenuItem":
 					PushTheCurrentStateOntoTheUndoLists();
-					_canvas.Array = PerformA90DegreeRotation_1(_selectionBorder);
-					TheSelectedAreaHasBeenModified_2(_selectionBorder);
+					_canvas.Array = PerformA90DegreeRotation(_selectionBorder);
+					TheSelectedAreaHasBeenModified(_selectionBorder);
 					break;
 
 				case "EditSelectAllMenuItem":
-					DrawTheCellBorder_4(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CanvasGridLineColor);
-					RemoveTheSelectionBorder_4();
+					DrawTheCellBorder(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CanvasGridLineColor);
+					RemoveTheSelectionBorder();
 					Rectangle usedArea = Utility.FindTheVisibleUsedArea(_canvas.Array, _canvas.NumberOfLayers, _canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, HorizontalScrollBar.Value, VerticalScrollBar.Value);
 					// A Left of -1 means no used cells were found in the view, and then the whole
 					// board is selected instead.
@@ -186,9 +186,9 @@ namespace KnotMaker
 					// The cell border is drawn in the grid color first and in the cell border
 					// color again here, so the old border is erased before the selection is
 					// redrawn over it.
-					DrawTheCellBorder_4(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
-					DrawTheSelectionBorder_3(_selectionBorder, _currentSettings.SelectionBorderColor);
-					CopyABitmapToSelectionPanel_1();
+					DrawTheCellBorder(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
+					DrawTheSelectionBorder(_selectionBorder, _currentSettings.SelectionBorderColor);
+					CopyABitmapToSelectionPanel();
 					_selectionBorder.StartingColumn = _selectionBorder.CellRectangle.Left;
 					_selectionBorder.StartingRow = _selectionBorder.CellRectangle.Top;
 					// The selection's cell rectangle is 1-based, while the pixel lookup takes
@@ -199,7 +199,7 @@ namespace KnotMaker
 					SelectionPanel.Visible = true;
 					_selectionBorder.IsBeingDrawn = false;
 					_selectionBorder.IsVisible = true;
-					ChangeTheEnabledState_1();
+					ChangeTheEnabledState();
 					break;
 
 				case "EditUndoMenuItem":
@@ -226,13 +226,13 @@ namespace KnotMaker
 						_canvas.CurrentArrayRow = Convert.ToInt32(undoCell[1]);
 						_canvas.CurrentVisibleColumn = _canvas.CurrentArrayColumn - HorizontalScrollBar.Value + 1;
 						_canvas.CurrentVisibleRow = _canvas.CurrentArrayRow - VerticalScrollBar.Value + 1;
-						InitializeTheDirectDrawValues_4();
+						InitializeTheDirectDrawValues();
 					}
-					DisplayTheCypherString_4(true);
+					DisplayTheCypherString(true);
 					if (_selectionBorder.IsVisible)
 					{
-						DrawTheSelectionBorder_3(_selectionBorder, _currentSettings.SelectionBorderColor);
-						CopyABitmapToSelectionPanel_1();
+						DrawTheSelectionBorder(_selectionBorder, _currentSettings.SelectionBorderColor);
+						CopyABitmapToSelectionPanel();
 					}
 					// When the undo lists are empty the drawing is back at its first state, so it
 					// is marked unmodified; otherwise it stays marked modified.
@@ -245,13 +245,13 @@ namespace KnotMaker
 					{
 						_flags.DrawingWasModified = true;
 					}
-					UpdateTheTitleBar_3();
+					UpdateTheTitleBar();
 					break;
 
 				case "EditUnpinAllMenuItem":
 					PushTheCurrentStateOntoTheUndoLists();
-					PinALayer_1(_selectionBorder, 0, 0, -1, false);
-					TheSelectedAreaHasBeenModified_2(_selectionBorder);
+					PinALayer(_selectionBorder, 0, 0, -1, false);
+					TheSelectedAreaHasBeenModified(_selectionBorder);
 					break;
 			}
 		}
@@ -268,14 +268,14 @@ namespace KnotMaker
 					return;
 
 				case "FileInsertMenuItem":
-					LoadADrawing_1("", true);
+					LoadADrawing("", true);
 					return;
 
 				case "FileNewMenuItem":
 					try
 					{
 						this.Cursor = Cursors.WaitCursor;
-						RemoveTheSelectionBorder_4();
+						RemoveTheSelectionBorder();
 						// If the drawing has unsaved changes and the user cancels, nothing is
 						// reset. The finally block still restores the cursor.
 						if (_flags.DrawingWasModified && Utility.PromptTheUser() == DialogResult.Cancel)
@@ -287,20 +287,20 @@ namespace KnotMaker
 						IndividualRopesHandler.AllOfThePoles = null;
 						_knotAttributes.Comments = "";
 						_knotAttributes.KnotNames = "";
-						ToggleTheLayerInspector_3("OFF", true);
-						DrawTheCellBorder_4(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CanvasGridLineColor);
-						InitializeTheDirectDrawValues_4();
+						ToggleTheLayerInspector("OFF", true);
+						DrawTheCellBorder(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CanvasGridLineColor);
+						InitializeTheDirectDrawValues();
 						// The undo and redo lists are cleared before the cypher string is emptied,
 						// so the blank drawing cannot be undone back to the old one.
-						InitializeTheUndoAndRedoLists_2(false);
+						InitializeTheUndoAndRedoLists(false);
 						_cypherString = "";
-						DisplayTheCypherString_4(true);
-						ScrollTheCanvas_3("top left corner", true);
-						RestoreTheColorsAndOptions_4(true);
-						DisplayTheCypherString_4(true);
+						DisplayTheCypherString(true);
+						ScrollTheCanvas("top left corner", true);
+						RestoreTheColorsAndOptions(true);
+						DisplayTheCypherString(true);
 						_flags.PinMessageHasBeenDisplayed = false;
 						_flags.DrawingWasModified = false;
-						UpdateTheTitleBar_3();
+						UpdateTheTitleBar();
 					}
 					finally
 					{
@@ -313,19 +313,19 @@ namespace KnotMaker
 					// drawing does not carry over into the new one.
 					IndividualRopesHandler.AllOfTheIndividualRopes = null;
 					IndividualRopesHandler.AllOfThePoles = null;
-					LoadADrawing_1("", false);
+					LoadADrawing("", false);
 					return;
 
 				case "FileSaveMenuItem":
-					SaveADrawing_1(IniData.CurrentKmFilename, "save");
+					SaveADrawing(IniData.CurrentKmFilename, "save");
 					break;
 
 				case "FileSaveAsMenuItem":
-					SaveADrawing_1(IniData.CurrentKmFilename, "saveas");
+					SaveADrawing(IniData.CurrentKmFilename, "saveas");
 					break;
 
 				case "FileSaveAnimationAsMenuItem":
-					SaveADrawing_1(System.IO.Path.GetFileNameWithoutExtension(IniData.CurrentKmFilename) + ".kma", "saveas");
+					SaveADrawing(System.IO.Path.GetFileNameWithoutExtension(IniData.CurrentKmFilename) + ".kma", "saveas");
 					break;
 
 				case "FileSavePictureAsMenuItem":
@@ -341,7 +341,7 @@ namespace KnotMaker
 							selectionBorderWasAdded = true;
 							_selectionBorder.CellRectangle = new Rectangle(usedArea.Left, usedArea.Top, usedArea.Width, usedArea.Height);
 							_selectionBorder.IsVisible = true;
-							DrawTheSelectionBorder_3(_selectionBorder, _currentSettings.SelectionBorderColor);
+							DrawTheSelectionBorder(_selectionBorder, _currentSettings.SelectionBorderColor);
 						}
 						// Each cell adds its own size plus one grid line, and there is one extra
 						// line at the edge. For example, 5 cells of 20 pixels give 5*20 + 6 = 106
@@ -364,13 +364,13 @@ namespace KnotMaker
 							MessageBox.Show("Canceled.", "Save Picture As");
 							break;
 						}
-						SavePictureAs_1(pictureFilename, _individualRopes.PictureWidth, _individualRopes.PictureHeight);
+						SavePictureAs(pictureFilename, _individualRopes.PictureWidth, _individualRopes.PictureHeight);
 					}
 					finally
 					{
 						if (selectionBorderWasAdded)
 						{
-							RemoveTheSelectionBorder_4();
+							RemoveTheSelectionBorder();
 						}
 					}
 					break;
@@ -383,7 +383,7 @@ namespace KnotMaker
 					IndividualRopesHandler.AllOfTheIndividualRopes = null;
 					IndividualRopesHandler.AllOfThePoles = null;
 					string menuText = sender.ToString();
-					LoadADrawing_1(menuText.Substring(4, menuText.Length - 4), false);
+					LoadADrawing(menuText.Substring(4, menuText.Length - 4), false);
 					break;
 			}
 		}
@@ -443,11 +443,11 @@ namespace KnotMaker
 					// The tilesets are reloaded after the builder closes, so new tilesets appear
 					// in the list. The current tileset is passed by its display name, so it stays
 					// selected.
-					_infoForAllTilesets = LoadAllOfTheTilesetConfigFiles_1(_infoForAllTilesets[_currentSettings.TilesetNumber].DisplayName);
+					_infoForAllTilesets = LoadAllOfTheTilesetConfigFiles(_infoForAllTilesets[_currentSettings.TilesetNumber].DisplayName);
 					break;
 
 				case "ToolsIndividualRopesMenuItem":
-					InitializeTheIndividualRopesPanel_4();
+					InitializeTheIndividualRopesPanel();
 					return;
 
 				case "ToolsKnotAttributesMenuItem":
@@ -461,7 +461,7 @@ namespace KnotMaker
 							_knotAttributes.KnotNames = knotAttributesForm.KnotNames;
 							_knotAttributes.Comments = knotAttributesForm.Comments;
 							_flags.DrawingWasModified = true;
-							UpdateTheTitleBar_3();
+							UpdateTheTitleBar();
 						}
 					}
 					return;
@@ -471,10 +471,10 @@ namespace KnotMaker
 					{
 						// The options form reports changes back through this handler while it is open.
 						// Shortcuts are applied again only if the form returns OK.
-						optionsForm.NotificationEventHandler += new EventHandler(ReceiveMessagesFromForms_1);
+						optionsForm.NotificationEventHandler += new EventHandler(ReceiveMessagesFromForms);
 						if (optionsForm.ShowDialog() == DialogResult.OK)
 						{
-							ApplyTheShortcuts_1();
+							ApplyTheShortcuts();
 						}
 					}
 					break;

@@ -20,56 +20,56 @@ namespace KnotMaker
                 case "View25x25CanvasSizeMenuItem":
                     // The canvas-size cases only redraw the visible range; unlike the cell-size
                     // cases they do not rebuild the canvas first.
-                    IniData.CanvasSize = ChangeTheCanvasSize_2("25x25");
-                    DisplayTheTiles_3(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, false);
+                    IniData.CanvasSize = ChangeTheCanvasSize("25x25");
+                    DisplayTheTiles(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, false);
                     break;
 
                 case "View50x50CanvasSizeMenuItem":
-                    IniData.CanvasSize = ChangeTheCanvasSize_2("50x50");
-                    DisplayTheTiles_3(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, false);
+                    IniData.CanvasSize = ChangeTheCanvasSize("50x50");
+                    DisplayTheTiles(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, false);
                     break;
 
                 case "View75x75CanvasSizeMenuItem":
-                    IniData.CanvasSize = ChangeTheCanvasSize_2("75x75");
-                    DisplayTheTiles_3(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, false);
+                    IniData.CanvasSize = ChangeTheCanvasSize("75x75");
+                    DisplayTheTiles(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, false);
                     break;
 
                 case "View100x100CanvasSizeMenuItem":
-                    IniData.CanvasSize = ChangeTheCanvasSize_2("100x100");
-                    DisplayTheTiles_3(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, false);
+                    IniData.CanvasSize = ChangeTheCanvasSize("100x100");
+                    DisplayTheTiles(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, false);
                     break;
 
                 case "ViewLargeCellSizeMenuItem":
                     // A cell-size change alters pixel geometry, so the canvas is rebuilt before
                     // the tiles are redrawn; redrawing first would paint with the old cell
                     // dimensions.
-                    IniData.CellSize = ChangeTheCellSize_3(ViewLargeCellSizeMenuItem.Text);
-                    CreateANewCanvas_3(false);
-                    DisplayTheTiles_3(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, false);
+                    IniData.CellSize = ChangeTheCellSize(ViewLargeCellSizeMenuItem.Text);
+                    CreateANewCanvas(false);
+                    DisplayTheTiles(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, false);
                     break;
 
                 case "ViewLargerCellSizeMenuItem":
-                    IniData.CellSize = ChangeTheCellSize_3(ViewLargerCellSizeMenuItem.Text);
-                    CreateANewCanvas_3(false);
-                    DisplayTheTiles_3(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, false);
+                    IniData.CellSize = ChangeTheCellSize(ViewLargerCellSizeMenuItem.Text);
+                    CreateANewCanvas(false);
+                    DisplayTheTiles(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, false);
                     break;
 
                 case "ViewLargestCellSizeMenuItem":
-                    IniData.CellSize = ChangeTheCellSize_3(ViewLargestCellSizeMenuItem.Text);
-                    CreateANewCanvas_3(false);
-                    DisplayTheTiles_3(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, false);
+                    IniData.CellSize = ChangeTheCellSize(ViewLargestCellSizeMenuItem.Text);
+                    CreateANewCanvas(false);
+                    DisplayTheTiles(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, false);
                     break;
 
                 case "ViewMediumCellSizeMenuItem":
-                    IniData.CellSize = ChangeTheCellSize_3(ViewMediumCellSizeMenuItem.Text);
-                    CreateANewCanvas_3(false);
-                    DisplayTheTiles_3(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, false);
+                    IniData.CellSize = ChangeTheCellSize(ViewMediumCellSizeMenuItem.Text);
+                    CreateANewCanvas(false);
+                    DisplayTheTiles(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, false);
                     break;
 
                 case "ViewShowCellBorderMenuItem":
                     if (ViewShowCellBorderMenuItem.Checked)
                     {
-                        DrawTheCellBorder_4(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
+                        DrawTheCellBorder(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
                     }
                     else
                     {
@@ -87,7 +87,7 @@ namespace KnotMaker
 
                 case "ViewShowGridLinesMenuItem":
                     IniData.ShowGridLines = ViewShowGridLinesMenuItem.Checked.ToString();
-                    DisplayTheTiles_3(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, false);
+                    DisplayTheTiles(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, false);
                     break;
 
                 case "ViewShowLayersPanelMenuItem":
@@ -98,39 +98,39 @@ namespace KnotMaker
                     if (LayersPanel.Visible)
                     {
                         Application.DoEvents();
-                        DrawTheLayers_3(_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
+                        DrawTheLayers(_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
                     }
                     break;
 
                 case "ViewShowPinnedLayersMenuItem":
-                    DisplayTheTiles_3(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, false);
+                    DisplayTheTiles(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, false);
                     break;
 
                 case "ViewShowShadowingMenuItem":
                     IniData.ShowShadowing = ViewShowShadowingMenuItem.Checked.ToString();
-                    DisplayTheTiles_3(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, false);
+                    DisplayTheTiles(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, false);
                     break;
 
                 case "ViewShowUnpinnedLayersMenuItem":
-                    DisplayTheTiles_3(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, false);
+                    DisplayTheTiles(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, false);
                     break;
 
                 case "ViewSmallCellSizeMenuItem":
-                    IniData.CellSize = ChangeTheCellSize_3(ViewSmallCellSizeMenuItem.Text);
-                    CreateANewCanvas_3(false);
-                    DisplayTheTiles_3(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, false);
+                    IniData.CellSize = ChangeTheCellSize(ViewSmallCellSizeMenuItem.Text);
+                    CreateANewCanvas(false);
+                    DisplayTheTiles(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, false);
                     break;
 
                 case "ViewSmallerCellSizeMenuItem":
-                    IniData.CellSize = ChangeTheCellSize_3(ViewSmallerCellSizeMenuItem.Text);
-                    CreateANewCanvas_3(false);
-                    DisplayTheTiles_3(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, false);
+                    IniData.CellSize = ChangeTheCellSize(ViewSmallerCellSizeMenuItem.Text);
+                    CreateANewCanvas(false);
+                    DisplayTheTiles(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, false);
                     break;
 
                 case "ViewSmallestCellSizeMenuItem":
-                    IniData.CellSize = ChangeTheCellSize_3(ViewSmallestCellSizeMenuItem.Text);
-                    CreateANewCanvas_3(false);
-                    DisplayTheTiles_3(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, false);
+                    IniData.CellSize = ChangeTheCellSize(ViewSmallestCellSizeMenuItem.Text);
+                    CreateANewCanvas(false);
+                    DisplayTheTiles(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, false);
                     break;
 
                 default:
@@ -141,7 +141,7 @@ namespace KnotMaker
                     int tilesetNumber = Convert.ToInt32(sender.ToString().Substring(1, 1)) - 1;
                     _currentTileset = DisplayATileset(tilesetNumber);
                     // A tileset that can't be shown leaves the one shown before ticked and saved.
-                    CheckTheTilesetsMenuItem_3(_currentSettings.TilesetNumber);
+                    CheckTheTilesetsMenuItem(_currentSettings.TilesetNumber);
                     IniData.TilesetNumber = _currentSettings.TilesetNumber;
                     break;
             }
@@ -162,7 +162,7 @@ namespace KnotMaker
                 // The existence check guards against paths that vanished between drag and drop.
                 if (File.Exists(filePath))
                 {
-                    LoadADrawing_1(filePath, false);
+                    LoadADrawing(filePath, false);
                 }
             }
         }
@@ -193,14 +193,14 @@ namespace KnotMaker
             {
                 if (_selectionBorder.IsVisible)
                 {
-                    RemoveTheSelectionBorder_4();
+                    RemoveTheSelectionBorder();
 
                     // This flag makes the matching MouseUp do nothing, so the click that clears an
                     // old selection is not also treated as a tile click.
                     _selectionBorder.WasJustNowRemoved = true;
                 }
 
-                intXY = DetermineWhichCellTheMouseIsPointingTo_1(e.X, e.Y);
+                intXY = DetermineWhichCellTheMouseIsPointingTo(e.X, e.Y);
                 _mouse.CurrentVisibleColumn = intXY[0];
                 _mouse.CurrentVisibleRow = intXY[1];
 
@@ -227,7 +227,7 @@ namespace KnotMaker
         /// </summary>
         private void CanvasPanel_MouseMove(object sender, MouseEventArgs e)
         {
-            var intXY = DetermineWhichCellTheMouseIsPointingTo_1(e.X, e.Y);
+            var intXY = DetermineWhichCellTheMouseIsPointingTo(e.X, e.Y);
             _mouse.CurrentVisibleColumn = intXY[0];
             _mouse.CurrentVisibleRow = intXY[1];
 
@@ -238,7 +238,7 @@ namespace KnotMaker
                     // Visible positions are 1-based and the scroll values are added to them, so
                     // for example visible column 3 with the scroll bar at 10 is shown as column
                     // 12.
-                    UpdateTheTitleBar_3(_mouse.CurrentVisibleColumn + HorizontalScrollBar.Value - 1, (_mouse.CurrentVisibleRow + VerticalScrollBar.Value) - 1);
+                    UpdateTheTitleBar(_mouse.CurrentVisibleColumn + HorizontalScrollBar.Value - 1, (_mouse.CurrentVisibleRow + VerticalScrollBar.Value) - 1);
                 }
             }
 
@@ -273,23 +273,23 @@ namespace KnotMaker
             // cleared by restoring the screenshot and the cell border is drawn again.
             if (_canvas.DirectDrawCell.Left > -1)
             {
-                InitializeTheDirectDrawValues_4();
+                InitializeTheDirectDrawValues();
                 _canvas.DisplayedBitmap = (Bitmap)_canvas.ScreenshotBitmap.Clone();
                 CanvasPanel.Refresh();
 
-                DrawTheCellBorder_4(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
+                DrawTheCellBorder(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
             }
 
             if (_selectionBorder.IsVisible)
             {
                 // The previous border is painted over in the grid-line colour before the new
                 // rectangle is computed, which erases it without a full redraw.
-                DrawTheSelectionBorder_3(_selectionBorder, _currentSettings.CanvasGridLineColor);
+                DrawTheSelectionBorder(_selectionBorder, _currentSettings.CanvasGridLineColor);
             }
 
-            _selectionBorder.CellRectangle = GetTheCellDimensionsOfTheSelectionBorder_1(_selectionBorder, _mouse.CurrentVisibleColumn, _mouse.CurrentVisibleRow);
+            _selectionBorder.CellRectangle = GetTheCellDimensionsOfTheSelectionBorder(_selectionBorder, _mouse.CurrentVisibleColumn, _mouse.CurrentVisibleRow);
 
-            DrawTheSelectionBorder_3(_selectionBorder, _currentSettings.SelectionBorderColor);
+            DrawTheSelectionBorder(_selectionBorder, _currentSettings.SelectionBorderColor);
 
             _selectionBorder.IsBeingDrawn = true;
             _selectionBorder.IsVisible = true;
@@ -361,11 +361,11 @@ namespace KnotMaker
                 {
                     _selectionBorder.IsBeingDrawn = false;
 
-                    DrawTheCellBorder_4(tempColumn, tempRow, _currentSettings.CellBorderColor);
+                    DrawTheCellBorder(tempColumn, tempRow, _currentSettings.CellBorderColor);
 
-                    DrawTheSelectionBorder_3(_selectionBorder, _currentSettings.SelectionBorderColor);
+                    DrawTheSelectionBorder(_selectionBorder, _currentSettings.SelectionBorderColor);
 
-                    CopyABitmapToSelectionPanel_1();
+                    CopyABitmapToSelectionPanel();
 
                     // A drag may run up or left of where it began, so the start becomes the
                     // top-left corner before the panel is placed.
@@ -396,16 +396,16 @@ namespace KnotMaker
 
                     SelectionPanel.Visible = true;
 
-                    ChangeTheEnabledState_1();
+                    ChangeTheEnabledState();
                 }
                 else
                 {
-                    ProcessTheUsersInput_1(tempString + "LeftClick", e.X, e.Y, false);
+                    ProcessTheUsersInput(tempString + "LeftClick", e.X, e.Y, false);
                 }
             }
             else if (e.Button == MouseButtons.Right)
             {
-                ProcessTheUsersInput_1(tempString + "RightClick", e.X, e.Y, false);
+                ProcessTheUsersInput(tempString + "RightClick", e.X, e.Y, false);
             }
         }
 
@@ -422,7 +422,7 @@ namespace KnotMaker
 
             #region " Redraw all of the toolbox icons"
 
-            DrawTheToolboxIcons_3();
+            DrawTheToolboxIcons();
 
             #endregion " Redraw all of the toolbox icons"
         }
@@ -575,7 +575,7 @@ namespace KnotMaker
         {
             if (((Control)sender).Name == "ToolboxAnimateButton")
             {
-                InitializeTheAnimationPanel_3();
+                InitializeTheAnimationPanel();
             }
 
             // Focus returns to the canvas so keyboard shortcuts keep reaching it after a toolbox
@@ -587,19 +587,19 @@ namespace KnotMaker
         {
             bool anythingChanged;
 
-            anythingChanged = ProcessAnIconClick_2((Panel)sender);
+            anythingChanged = ProcessAnIconClick((Panel)sender);
 
             // Only when the click changed something is the direct-draw preview cleared and the
             // border and layers redrawn.
             if (anythingChanged)
             {
-                InitializeTheDirectDrawValues_4();
+                InitializeTheDirectDrawValues();
                 _canvas.DisplayedBitmap = (Bitmap)_canvas.ScreenshotBitmap.Clone();
                 CanvasPanel.Refresh();
 
-                DrawTheCellBorder_4(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
+                DrawTheCellBorder(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
 
-                DrawTheLayers_3(_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
+                DrawTheLayers(_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
             }
         }
 
@@ -663,16 +663,16 @@ namespace KnotMaker
                     }
 
                     // The -1 arguments are passed for the position values in every case here.
-                    SpinATile_2(-1, -1, -1, secondSpin, true);
+                    SpinATile(-1, -1, -1, secondSpin, true);
                 }
             }
         }
 
         private void ToolboxPanel_Click(object sender, EventArgs e)
         {
-            DrawTheToolboxIcons_3();
+            DrawTheToolboxIcons();
 
-            DrawTheLayers_3(_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
+            DrawTheLayers(_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
         }
 
         /// <summary>
@@ -703,7 +703,7 @@ namespace KnotMaker
                 return;
             }
 
-            DrawTheToolboxIcons_3();
+            DrawTheToolboxIcons();
         }
 
         /// <summary>
@@ -746,7 +746,7 @@ namespace KnotMaker
             // further is processed.
             if (tempString != "")
             {
-                ProcessTheUsersInput_1(tempString, 0, 0, true);
+                ProcessTheUsersInput(tempString, 0, 0, true);
             }
 
             CanvasPanel.Focus();

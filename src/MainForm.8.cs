@@ -31,7 +31,7 @@ namespace KnotMaker
 			}
 
 			// The zero coordinates are unused by these keyboard-style actions.
-			ProcessTheUsersInput_1(shortcutName, 0, 0, true);
+			ProcessTheUsersInput(shortcutName, 0, 0, true);
 			CanvasPanel.Focus();             // Keep the keyboard input focus on the drawing area
 		}
 	}

@@ -21,19 +21,19 @@ namespace KnotMaker
 			// NOTE: These Checked events also occur when you call event.PerformClick()
 
 			case "Color1RadioButton":
-				if (Color1RadioButton.Checked) ChangeTheRopeColor_1(0);
+				if (Color1RadioButton.Checked) ChangeTheRopeColor(0);
 				break;
 			case "Color2RadioButton":
-				if (Color2RadioButton.Checked) ChangeTheRopeColor_1(1);
+				if (Color2RadioButton.Checked) ChangeTheRopeColor(1);
 				break;
 			case "Color3RadioButton":
-				if (Color3RadioButton.Checked) ChangeTheRopeColor_1(2);
+				if (Color3RadioButton.Checked) ChangeTheRopeColor(2);
 				break;
 			case "Color4RadioButton":
-				if (Color4RadioButton.Checked) ChangeTheRopeColor_1(3);
+				if (Color4RadioButton.Checked) ChangeTheRopeColor(3);
 				break;
 			case "Color5RadioButton":
-				if (Color5RadioButton.Checked) ChangeTheRopeColor_1(4);
+				if (Color5RadioButton.Checked) ChangeTheRopeColor(4);
 				break;
 			case "DirectDrawRadioButton":
 				// Selecting endpoints mode hides the tile pickers, turns off bending and enables
@@ -87,17 +87,17 @@ namespace KnotMaker
 					DirectDrawSButton.Enabled = true;
 					DirectDrawSEButton.Enabled = true;
 
-					ResetTheDirectDrawButtonColors_3();
-					ToggleTheLayerInspector_3("OFF", false);
-					DrawTheToolboxIcons_3();
+					ResetTheDirectDrawButtonColors();
+					ToggleTheLayerInspector("OFF", false);
+					DrawTheToolboxIcons();
 					// A value of -1 means no first endpoint zone has been chosen yet.
 					_canvas.DirectDrawFirstZone = -1;       // Use a value outside the expected range
 					// The view is restored from the screenshot, which removes any overlay left by
 					// the previous mode.
 					_canvas.DisplayedBitmap = (Bitmap)_canvas.ScreenshotBitmap.Clone();
 					CanvasPanel.Refresh();
-					DrawTheLayers_3(_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
-					DrawTheCellBorder_4(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
+					DrawTheLayers(_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
+					DrawTheCellBorder(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
 
 					_currentSettings.DrawingMethod = "Selecting Endpoints";
 				}
@@ -151,14 +151,14 @@ namespace KnotMaker
 					DirectDrawSButton.Enabled = false;
 					DirectDrawSEButton.Enabled = false;
 
-					ResetTheDirectDrawButtonColors_3();
-					ToggleTheLayerInspector_3("OFF", false);
-					DrawTheToolboxIcons_3();
+					ResetTheDirectDrawButtonColors();
+					ToggleTheLayerInspector("OFF", false);
+					DrawTheToolboxIcons();
 					_canvas.DirectDrawFirstZone = -1;       // Use a value outside the expected range
 					_canvas.DisplayedBitmap = (Bitmap)_canvas.ScreenshotBitmap.Clone();
 					CanvasPanel.Refresh();
-					DrawTheLayers_3(_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
-					DrawTheCellBorder_4(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
+					DrawTheLayers(_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
+					DrawTheCellBorder(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
 
 					_currentSettings.DrawingMethod = "Bending Ropes";
 				}
@@ -225,13 +225,13 @@ namespace KnotMaker
 					PolePanel.Visible = true;
 					CustomPanel.Visible = true;
 
-					DrawTheToolboxIcons_3();
-					ResetTheDirectDrawButtonColors_3();
-					ToggleTheLayerInspector_3("OFF", true);
-					InitializeTheDirectDrawValues_4();
+					DrawTheToolboxIcons();
+					ResetTheDirectDrawButtonColors();
+					ToggleTheLayerInspector("OFF", true);
+					InitializeTheDirectDrawValues();
 					_canvas.DisplayedBitmap = (Bitmap)_canvas.ScreenshotBitmap.Clone();
 					CanvasPanel.Refresh();
-					DrawTheCellBorder_4(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
+					DrawTheCellBorder(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
 
 					_currentSettings.DrawingMethod = "Placing Tiles";
 				}
@@ -258,11 +258,11 @@ namespace KnotMaker
 				}
 
 				// All visible tiles are redrawn because both the neighbours and this cell change.
-				DisplayTheTiles_3(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, true);
+				DisplayTheTiles(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, true);
 
 				// Track changes to the file
 				_flags.DrawingWasModified = true;
-				UpdateTheTitleBar_3();
+				UpdateTheTitleBar();
 				break;
 			// Same as NE, with the shared corner toward the NW neighbour. The NE and SW corners of
 			// the crossing pair are cleared.
@@ -281,11 +281,11 @@ namespace KnotMaker
 					_canvas.Array[_canvas.CurrentArrayColumn - 1, _canvas.CurrentArrayRow].NECornerIsTucked = false;
 				}
 
-				DisplayTheTiles_3(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, true);
+				DisplayTheTiles(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, true);
 
 				// Track changes to the file
 				_flags.DrawingWasModified = true;
-				UpdateTheTitleBar_3();
+				UpdateTheTitleBar();
 				break;
 			// Same as NE, with the shared corner toward the SE neighbour. The NE and SW corners of
 			// the crossing pair are cleared.
@@ -304,11 +304,11 @@ namespace KnotMaker
 					_canvas.Array[_canvas.CurrentArrayColumn + 1, _canvas.CurrentArrayRow].SWCornerIsTucked = false;
 				}
 
-				DisplayTheTiles_3(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, true);
+				DisplayTheTiles(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, true);
 
 				// Track changes to the file
 				_flags.DrawingWasModified = true;
-				UpdateTheTitleBar_3();
+				UpdateTheTitleBar();
 				break;
 			// Same as NE, with the shared corner toward the SW neighbour. The SE and NW corners of
 			// the crossing pair are cleared.
@@ -327,11 +327,11 @@ namespace KnotMaker
 					_canvas.Array[_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow + 1].NWCornerIsTucked = false;
 				}
 
-				DisplayTheTiles_3(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, true);
+				DisplayTheTiles(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, true);
 
 				// Track changes to the file
 				_flags.DrawingWasModified = true;
-				UpdateTheTitleBar_3();
+				UpdateTheTitleBar();
 				break;
 			}
 

@@ -11,12 +11,12 @@ namespace KnotMaker
 
         /// <summary>
         /// Rebuilds _cypherString, _pinnedLayers and _tuckedCorners from the canvas array, in the
-        /// forms that DisplayTheCypherString_4, SetThePinnedFlags_2 and SetTheTuckedFlags_2 read
+        /// forms that DisplayTheCypherString, SetThePinnedFlags and SetTheTuckedFlags read
         /// back: "column-row" plus a tile/color pair per layer from the highest layer down for each
         /// non-empty cell, "column-row-layer" for each pinned layer, and "column-row-ne|x-nw|x" for
         /// each cell with a tucked NE or NW corner (SE and SW are the neighbours' NW and NE).
         /// </summary>
-        private void BuildTheCypherString_4()
+        private void BuildTheCypherString()
         {
             StringBuilder cypherString = new StringBuilder();
             StringBuilder pinnedLayers = new StringBuilder();
@@ -69,15 +69,15 @@ namespace KnotMaker
         /// layer" does, so that the toolbox shows the tile just placed or spun, and redraws the
         /// icons.
         /// </summary>
-        private void ChangeTheToolboxIcon_4()
+        private void ChangeTheToolboxIcon()
         {
             UseTheTileInTheCurrentLayer(_activeTile.TileNumber, _activeTile.ColorNumber);
-            DrawTheToolboxIcons_3();
+            DrawTheToolboxIcons();
         }
 
         /// <summary>
         /// The scroll bar's value is the first visible array column. The current visible column
-        /// stays put, so the current array column follows the scroll (ScrollTheCanvas_3 moves the
+        /// stays put, so the current array column follows the scroll (ScrollTheCanvas moves the
         /// visible column first when the border should stay on its cell). The focus goes back to
         /// the canvas, so that the keys are not taken by the bar as well.
         /// </summary>
@@ -88,13 +88,13 @@ namespace KnotMaker
                 return;
             }
 
-            RemoveTheSelectionBorder_4();
+            RemoveTheSelectionBorder();
 
             _canvas.FirstVisibleColumn = HorizontalScrollBar.Value;
             _canvas.LastVisibleColumn = HorizontalScrollBar.Value + _canvas.GameBoardInstance.NumberOfColumns - 1;
             _canvas.CurrentArrayColumn = _canvas.CurrentVisibleColumn + HorizontalScrollBar.Value - 1;
 
-            DisplayTheTiles_3(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, false);
+            DisplayTheTiles(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, false);
             CanvasPanel.Focus();       // Keep the keyboard input focus on the drawing area
         }
 
@@ -128,7 +128,7 @@ namespace KnotMaker
         {
             if (_mouse.LeftButtonIsDown)
             {
-                SelectionPanel.Location = GetTheNewPanelLocation_1(e.X, e.Y, _mouse.Offset, SelectionPanel, true);
+                SelectionPanel.Location = GetTheNewPanelLocation(e.X, e.Y, _mouse.Offset, SelectionPanel, true);
             }
         }
 
@@ -146,7 +146,7 @@ namespace KnotMaker
 
             _mouse.LeftButtonIsDown = false;
 
-            int[] newCell = DetermineWhichCellTheMouseIsPointingTo_1(SelectionPanel.Left - CanvasPanel.Left, SelectionPanel.Top - CanvasPanel.Top);
+            int[] newCell = DetermineWhichCellTheMouseIsPointingTo(SelectionPanel.Left - CanvasPanel.Left, SelectionPanel.Top - CanvasPanel.Top);
             int originalStartingColumn = _selectionBorder.CellRectangle.Left;
             int originalStartingRow = _selectionBorder.CellRectangle.Top;
 
@@ -158,8 +158,8 @@ namespace KnotMaker
                 _selectionBorder.CellRectangle = new Rectangle(newCell[0], newCell[1], _selectionBorder.CellRectangle.Width, _selectionBorder.CellRectangle.Height);
                 _selectionBorder.StartingColumn += newCell[0] - originalStartingColumn;
                 _selectionBorder.StartingRow += newCell[1] - originalStartingRow;
-                _canvas.Array = CopyTheSelectedCells_1(_selectionBorder, originalStartingColumn, originalStartingRow, deleteTheOriginalCells);
-                TheSelectedAreaHasBeenModified_2(_selectionBorder);
+                _canvas.Array = CopyTheSelectedCells(_selectionBorder, originalStartingColumn, originalStartingRow, deleteTheOriginalCells);
+                TheSelectedAreaHasBeenModified(_selectionBorder);
             }
 
             // The cell lookup takes 0-based indexes, hence the minus one on the 1-based cell.
@@ -171,7 +171,7 @@ namespace KnotMaker
         }
 
         /// <summary>
-        /// Shows the picture of the selected cells that CopyABitmapToSelectionPanel_1 made.
+        /// Shows the picture of the selected cells that CopyABitmapToSelectionPanel made.
         /// </summary>
         private void SelectionPanel_Paint(object sender, PaintEventArgs e)
         {
@@ -191,13 +191,13 @@ namespace KnotMaker
                 return;
             }
 
-            RemoveTheSelectionBorder_4();
+            RemoveTheSelectionBorder();
 
             _canvas.FirstVisibleRow = VerticalScrollBar.Value;
             _canvas.LastVisibleRow = VerticalScrollBar.Value + _canvas.GameBoardInstance.NumberOfRows - 1;
             _canvas.CurrentArrayRow = _canvas.CurrentVisibleRow + VerticalScrollBar.Value - 1;
 
-            DisplayTheTiles_3(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, false);
+            DisplayTheTiles(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, false);
             CanvasPanel.Focus();       // Keep the keyboard input focus on the drawing area
         }
 

@@ -11,7 +11,7 @@ namespace KnotMaker
         private int _nextEasterEggNumber;
 
         /// <summary>
-        /// The reverse of StopTheEasterEggAnimation_2: hides the drawing and plays the next of the
+        /// The reverse of StopTheEasterEggAnimation: hides the drawing and plays the next of the
         /// five easter eggs on EasterEggPanel, laid over the canvas. Each Timer tick draws one
         /// frame.
         /// </summary>
@@ -81,8 +81,8 @@ namespace KnotMaker
         /// </summary>
         private void EasterEggPanel_Click(object sender, EventArgs e)
         {
-            StopTheEasterEggAnimation_2();
-            DrawTheCellBorder_4(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
+            StopTheEasterEggAnimation();
+            DrawTheCellBorder(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
         }
 
         /// <summary>

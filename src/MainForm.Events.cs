@@ -105,29 +105,29 @@ namespace KnotMaker
                 if (_canvas.CurrentVisibleColumn < 1)
                 {
                     _canvas.CurrentVisibleColumn = 1;
-                    ScrollTheCanvas_3("left", false);
+                    ScrollTheCanvas("left", false);
                 }
 
                 if (_canvas.CurrentVisibleColumn > _canvas.GameBoardInstance.NumberOfColumns)
                 {
                     _canvas.CurrentVisibleColumn = _canvas.GameBoardInstance.NumberOfColumns;
-                    ScrollTheCanvas_3("right", false);
+                    ScrollTheCanvas("right", false);
                 }
 
                 if (_canvas.CurrentVisibleRow < 1)
                 {
                     _canvas.CurrentVisibleRow = 1;
-                    ScrollTheCanvas_3("up", false);
+                    ScrollTheCanvas("up", false);
                 }
 
                 if (_canvas.CurrentVisibleRow > _canvas.GameBoardInstance.NumberOfRows)
                 {
                     _canvas.CurrentVisibleRow = _canvas.GameBoardInstance.NumberOfRows;
-                    ScrollTheCanvas_3("down", false);
+                    ScrollTheCanvas("down", false);
                 }
 
                 // The tile goes into the same layer as the tile it continues from.
-                PlaceATileOntoTheCanvas_1(tileNumber, _canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, _activeTile.Layer);
+                PlaceATileOntoTheCanvas(tileNumber, _canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, _activeTile.Layer);
             }
         }
 
@@ -166,14 +166,14 @@ namespace KnotMaker
 
                 if (whatToSwap == "Layers")
                 {
-                    ProcessTheUsersInput_1("Swap the layers", swapLayerFrom, swapLayerTo2, true);
+                    ProcessTheUsersInput("Swap the layers", swapLayerFrom, swapLayerTo2, true);
                 }
                 else
                 {
-                    ProcessTheUsersInput_1("Swap the colors", swapLayerFrom, swapLayerTo2, true);
+                    ProcessTheUsersInput("Swap the colors", swapLayerFrom, swapLayerTo2, true);
                 }
 
-                DrawTheLayers_3(_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
+                DrawTheLayers(_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
             }
             else
             {
@@ -199,7 +199,7 @@ namespace KnotMaker
         /// </summary>
         private void MoveTheCellBorderDown()
         {
-            InitializeTheDirectDrawValues_4();
+            InitializeTheDirectDrawValues();
             _flags.HighlightTheTopLayer = true;
 
             if (_canvas.CurrentVisibleRow < _canvas.GameBoardInstance.NumberOfRows)
@@ -210,26 +210,26 @@ namespace KnotMaker
                 // the ScreenshotBitmap itself is never drawn on.
                 _canvas.DisplayedBitmap = (Bitmap)_canvas.ScreenshotBitmap.Clone();
                 this.CanvasPanel.Refresh();
-                DrawTheCellBorder_4(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
-                DrawTheLayers_3(_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
+                DrawTheCellBorder(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
+                DrawTheLayers(_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
 
                 // The selection border is drawn on the same bitmap, so it has to be repainted
                 // after the refresh.
                 if (_selectionBorder.IsVisible)
                 {
-                    CopyABitmapToSelectionPanel_1();
-                    DrawTheSelectionBorder_3(_selectionBorder, _currentSettings.SelectionBorderColor);
+                    CopyABitmapToSelectionPanel();
+                    DrawTheSelectionBorder(_selectionBorder, _currentSettings.SelectionBorderColor);
                 }
             }
             else
             {
-                ScrollTheCanvas_3("down", false);
+                ScrollTheCanvas("down", false);
             }
         }
 
         private void MoveTheCellBorderLeft()
         {
-            InitializeTheDirectDrawValues_4();
+            InitializeTheDirectDrawValues();
             _flags.HighlightTheTopLayer = true;
 
             if (_canvas.CurrentVisibleColumn > 1)
@@ -238,24 +238,24 @@ namespace KnotMaker
                 _canvas.CurrentArrayColumn--;
                 _canvas.DisplayedBitmap = (Bitmap)_canvas.ScreenshotBitmap.Clone();
                 this.CanvasPanel.Refresh();
-                DrawTheCellBorder_4(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
-                DrawTheLayers_3(_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
+                DrawTheCellBorder(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
+                DrawTheLayers(_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
 
                 if (_selectionBorder.IsVisible)
                 {
-                    CopyABitmapToSelectionPanel_1();
-                    DrawTheSelectionBorder_3(_selectionBorder, _currentSettings.SelectionBorderColor);
+                    CopyABitmapToSelectionPanel();
+                    DrawTheSelectionBorder(_selectionBorder, _currentSettings.SelectionBorderColor);
                 }
             }
             else
             {
-                ScrollTheCanvas_3("left", false);
+                ScrollTheCanvas("left", false);
             }
         }
 
         private void MoveTheCellBorderRight()
         {
-            InitializeTheDirectDrawValues_4();
+            InitializeTheDirectDrawValues();
             _flags.HighlightTheTopLayer = true;
 
             if (_canvas.CurrentVisibleColumn < _canvas.GameBoardInstance.NumberOfColumns)
@@ -264,24 +264,24 @@ namespace KnotMaker
                 _canvas.CurrentArrayColumn++;
                 _canvas.DisplayedBitmap = (Bitmap)_canvas.ScreenshotBitmap.Clone();
                 this.CanvasPanel.Refresh();
-                DrawTheCellBorder_4(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
-                DrawTheLayers_3(_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
+                DrawTheCellBorder(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
+                DrawTheLayers(_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
 
                 if (_selectionBorder.IsVisible)
                 {
-                    CopyABitmapToSelectionPanel_1();
-                    DrawTheSelectionBorder_3(_selectionBorder, _currentSettings.SelectionBorderColor);
+                    CopyABitmapToSelectionPanel();
+                    DrawTheSelectionBorder(_selectionBorder, _currentSettings.SelectionBorderColor);
                 }
             }
             else
             {
-                ScrollTheCanvas_3("right", false);
+                ScrollTheCanvas("right", false);
             }
         }
 
         private void MoveTheCellBorderUp()
         {
-            InitializeTheDirectDrawValues_4();
+            InitializeTheDirectDrawValues();
             _flags.HighlightTheTopLayer = true;
 
             if (_canvas.CurrentVisibleRow > 1)
@@ -290,18 +290,18 @@ namespace KnotMaker
                 _canvas.CurrentArrayRow--;
                 _canvas.DisplayedBitmap = (Bitmap)_canvas.ScreenshotBitmap.Clone();
                 this.CanvasPanel.Refresh();
-                DrawTheCellBorder_4(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
-                DrawTheLayers_3(_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
+                DrawTheCellBorder(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
+                DrawTheLayers(_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
 
                 if (_selectionBorder.IsVisible)
                 {
-                    CopyABitmapToSelectionPanel_1();
-                    DrawTheSelectionBorder_3(_selectionBorder, _currentSettings.SelectionBorderColor);
+                    CopyABitmapToSelectionPanel();
+                    DrawTheSelectionBorder(_selectionBorder, _currentSettings.SelectionBorderColor);
                 }
             }
             else
             {
-                ScrollTheCanvas_3("up", false);
+                ScrollTheCanvas("up", false);
             }
         }
 
@@ -449,13 +449,13 @@ namespace KnotMaker
                 // TheSelectedAreaHasBeenModified.
                 if (_selectionBorder.IsVisible)
                 {
-                    TheSelectedAreaHasBeenModified_2(_selectionBorder);
+                    TheSelectedAreaHasBeenModified(_selectionBorder);
                 }
                 else
                 {
-                    DisplayTheTiles_3(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, true);
+                    DisplayTheTiles(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, true);
                     _flags.DrawingWasModified = true;
-                    UpdateTheTitleBar_3();
+                    UpdateTheTitleBar();
                 }
             }
         }
@@ -593,13 +593,13 @@ namespace KnotMaker
 
                 if (_selectionBorder.IsVisible)
                 {
-                    TheSelectedAreaHasBeenModified_2(_selectionBorder);
+                    TheSelectedAreaHasBeenModified(_selectionBorder);
                 }
                 else
                 {
-                    DisplayTheTiles_3(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, true);
+                    DisplayTheTiles(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, true);
                     _flags.DrawingWasModified = true;
-                    UpdateTheTitleBar_3();
+                    UpdateTheTitleBar();
                 }
             }
         }
@@ -619,24 +619,24 @@ namespace KnotMaker
                     _flags.HighlightTheTopLayer = true;
                     _canvas.DisplayedBitmap = (Bitmap)_canvas.ScreenshotBitmap.Clone();
                     CanvasPanel.Refresh();
-                    DrawTheCellBorder_4(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
-                    DrawTheLayers_3(_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
+                    DrawTheCellBorder(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
+                    DrawTheLayers(_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
                 }
                 else
                 {
                     if (DirectDrawRadioButton.Checked)
                     {
-                        DirectDraw_2(column, row, mouseX, mouseY, 0);
+                        DirectDraw(column, row, mouseX, mouseY, 0);
                     }
                     else if (DrawByBendingRadioButton.Checked)
                     {
-                        DrawByBendingTheRope_2(column, row, mouseX, mouseY, true);
+                        DrawByBendingTheRope(column, row, mouseX, mouseY, true);
                     }
                     else
                     {
                         // Calls the four-argument overload (tile, column, row, layer), which is a
                         // different method from this five-argument one.
-                        PlaceATileOntoTheCanvas_1(_activeTile.TileNumber, column, row, layer);
+                        PlaceATileOntoTheCanvas(_activeTile.TileNumber, column, row, layer);
                     }
                 }
             }
@@ -690,7 +690,7 @@ namespace KnotMaker
                     break;
             }
 
-            ProcessAnIconClick_2(_activeTile.PanelControl);
+            ProcessAnIconClick(_activeTile.PanelControl);
         }
 
         /// <summary>
@@ -740,7 +740,7 @@ namespace KnotMaker
                     break;
             }
 
-            ProcessAnIconClick_2(_activeTile.PanelControl);
+            ProcessAnIconClick(_activeTile.PanelControl);
         }
 
         /// <summary>
@@ -765,9 +765,9 @@ namespace KnotMaker
                     int colorSwap = _canvas.Array[column, row].ColorNumber[swapLayerFrom];
                     _canvas.Array[column, row].ColorNumber[swapLayerFrom] = _canvas.Array[column, row].ColorNumber[swapLayerTo];
                     _canvas.Array[column, row].ColorNumber[swapLayerTo] = colorSwap;
-                    DisplayTheTiles_3(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, true);
+                    DisplayTheTiles(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, true);
                     _flags.DrawingWasModified = true;
-                    UpdateTheTitleBar_3();
+                    UpdateTheTitleBar();
                 }
             }
         }
@@ -797,9 +797,9 @@ namespace KnotMaker
                 _canvas.Array[column, row].TileNumber[swapLayerTo] = tileSwap;
                 _canvas.Array[column, row].ColorNumber[swapLayerTo] = colorSwap;
                 _canvas.Array[column, row].IsPinned[swapLayerTo] = isPinnedSwap;
-                DisplayTheTiles_3(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, true);
+                DisplayTheTiles(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, true);
                 _flags.DrawingWasModified = true;
-                UpdateTheTitleBar_3();
+                UpdateTheTitleBar();
             }
         }
 
@@ -895,21 +895,21 @@ namespace KnotMaker
         {
             if (_selectionBorder.IsVisible)
             {
-                RemoveTheSelectionBorder_4();
-                DrawTheCellBorder_4(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
+                RemoveTheSelectionBorder();
+                DrawTheCellBorder(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
             }
             else if (this.EasterEggPanel.Visible)
             {
-                StopTheEasterEggAnimation_2();
-                UpdateTheTitleBar_3();
-                DrawTheCellBorder_4(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
+                StopTheEasterEggAnimation();
+                UpdateTheTitleBar();
+                DrawTheCellBorder(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
             }
             else if (_canvas.DirectDrawFirstZone > -1)
             {
-                InitializeTheDirectDrawValues_4();
+                InitializeTheDirectDrawValues();
                 _canvas.DisplayedBitmap = (Bitmap)_canvas.ScreenshotBitmap.Clone();
                 CanvasPanel.Refresh();
-                DrawTheCellBorder_4(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
+                DrawTheCellBorder(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
             }
             else if (IndividualRopesPanel.Visible)
             {
@@ -920,7 +920,7 @@ namespace KnotMaker
                 }
                 else
                 {
-                    CloseTheIndividualRopesPanel_2(true);
+                    CloseTheIndividualRopesPanel(true);
                 }
             }
         }

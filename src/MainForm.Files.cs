@@ -10,11 +10,11 @@ namespace KnotMaker
 	public partial class MainForm : Form
 	{
 		/// <summary>
-		/// Writes the drawing in the order LoadADrawing_1 reads it back. "saveas", or a drawing
+		/// Writes the drawing in the order LoadADrawing reads it back. "saveas", or a drawing
 		/// with no filename yet, asks for the filename first; a .KMA filename is offered as an
 		/// animation. When the user cancels, nothing changes.
 		/// </summary>
-		private void SaveADrawing_1(string filename, string saveOrSaveAs)
+		private void SaveADrawing(string filename, string saveOrSaveAs)
 		{
 			string fileFilter;
 			string fileDialogTitle;
@@ -78,9 +78,9 @@ namespace KnotMaker
 
 			IniData.CurrentKmFilename = savedFilename;
 			IniData.KmFolder = Path.GetDirectoryName(savedFilename);
-			AddTheMruFilenamesToTheFileMenu_2();
+			AddTheMruFilenamesToTheFileMenu();
 			_flags.DrawingWasModified = false;
-			UpdateTheTitleBar_3();
+			UpdateTheTitleBar();
 		}
 
 		/// <summary>
@@ -88,9 +88,9 @@ namespace KnotMaker
 		/// the format its extension names. The grid lines around the area are included, and the
 		/// cell and selection borders are not.
 		/// </summary>
-		private void SavePictureAs_1(string filename, int width, int height)
+		private void SavePictureAs(string filename, int width, int height)
 		{
-			Rectangle selectionBorderPixelRectangle = GetThePixelDimensionsOfTheSelectionBorder_4(_selectionBorder);
+			Rectangle selectionBorderPixelRectangle = GetThePixelDimensionsOfTheSelectionBorder(_selectionBorder);
 
 			// The border's rectangle starts on the grid line before the first cell, and one more
 			// pixel takes in the grid line after the last, which is the size the user was shown.

@@ -11,7 +11,7 @@ namespace KnotMaker
 		/// disables the others, and then shows the ticked ropes whole. The program has no sound to
 		/// play, so playTheSound changes nothing.
 		/// </summary>
-		private void SelectTheIndividualRopesCheckboxes_1(bool playTheSound)
+		private void SelectTheIndividualRopesCheckboxes(bool playTheSound)
 		{
 			CheckBox[] ropeCheckBoxes = { Rope1CheckBox, Rope2CheckBox, Rope3CheckBox, Rope4CheckBox, Rope5CheckBox, Rope6CheckBox, Rope7CheckBox, Rope8CheckBox, Rope9CheckBox, Rope10CheckBox };
 			bool ropeWasFound;
@@ -25,12 +25,12 @@ namespace KnotMaker
 			}
 			_flags.IgnoreCheckedChanged = false;
 
-			GetTheVisibleRopeIndexes_4();
+			GetTheVisibleRopeIndexes();
 
 			// Drawing up to the highest index, with no animation running, draws every rope whole.
 			_individualRopes.AnimationIsRunning = false;
 			_individualRopes.NextRopeIndex = _individualRopes.HighestRopeIndex;
-			DisplayTheVisibleRopes_1();
+			DisplayTheVisibleRopes();
 		}
 
 		/// <summary>
@@ -66,7 +66,7 @@ namespace KnotMaker
 				return;
 			}
 
-			DisplayTheVisibleRopes_1();
+			DisplayTheVisibleRopes();
 
 			// The frames are numbered from 1 after the name the user gave, e.g. Knot0001.png,
 			// Knot0002.png and so on.
@@ -75,7 +75,7 @@ namespace KnotMaker
 				string frameFilename = Path.Combine(Path.GetDirectoryName(_individualRopes.PictureFilename),
 					Path.GetFileNameWithoutExtension(_individualRopes.PictureFilename) + (_individualRopes.NextRopeIndex + 1).ToString("0000") + Path.GetExtension(_individualRopes.PictureFilename));
 
-				SavePictureAs_1(frameFilename, _individualRopes.PictureWidth, _individualRopes.PictureHeight);
+				SavePictureAs(frameFilename, _individualRopes.PictureWidth, _individualRopes.PictureHeight);
 			}
 		}
 
@@ -95,7 +95,7 @@ namespace KnotMaker
 					Timer.Stop();
 					_individualRopes.AnimationIsRunning = false;
 					_individualRopes.NextRopeIndex = _individualRopes.HighestRopeIndex;
-					DisplayTheVisibleRopes_1();
+					DisplayTheVisibleRopes();
 
 					IndividualRopesFromTheBeginningCheckBox.Checked = true;
 					IndividualRopesFromTheBeginningCheckBox.Enabled = true;
@@ -105,11 +105,11 @@ namespace KnotMaker
 
 				case "IndividualRopesPinButton":
 					// With the ropes panel open this pins every visible rope.
-					PinALayer_1(_selectionBorder, 0, 0, -1, true);
+					PinALayer(_selectionBorder, 0, 0, -1, true);
 					break;
 
 				case "IndividualRopesUnpinButton":
-					PinALayer_1(_selectionBorder, 0, 0, -1, false);
+					PinALayer(_selectionBorder, 0, 0, -1, false);
 					break;
 
 				case "IndividualRopesHelpButton":
@@ -117,7 +117,7 @@ namespace KnotMaker
 					break;
 
 				case "IndividualRopesCancelButton":
-					CloseTheIndividualRopesPanel_2(true);
+					CloseTheIndividualRopesPanel(true);
 					break;
 
 				case "IndividualRopesOkButton":
@@ -127,7 +127,7 @@ namespace KnotMaker
 					_cypherString = IndividualRopesHandler.OriginalCypherString;
 					_pinnedLayers = IndividualRopesHandler.OriginalPinnedLayers;
 					_tuckedCorners = IndividualRopesHandler.OriginalTuckedCorners;
-					DisplayTheCypherString_4(true);
+					DisplayTheCypherString(true);
 
 					for (int ropeNumber = 0; ropeNumber <= IndividualRopesHandler.AllOfTheIndividualRopes.Length - 1; ropeNumber++)
 					{
@@ -141,12 +141,12 @@ namespace KnotMaker
 
 					// Closing without undoing rebuilds the strings from the canvas, so the changes
 					// are kept. The undo step was pushed when the ropes were first changed.
-					CloseTheIndividualRopesPanel_2(false);
+					CloseTheIndividualRopesPanel(false);
 
 					if (_individualRopes.CanvasWasModified)
 					{
 						_flags.DrawingWasModified = true;
-						UpdateTheTitleBar_3();
+						UpdateTheTitleBar();
 					}
 					break;
 
@@ -180,8 +180,8 @@ namespace KnotMaker
 			if (name == "ShowAllPolesCheckBox")
 			{
 				// This writes the pole tiles when the box is ticked and blanks them when it is not.
-				AddThePoleTiles_1();
-				DisplayTheTiles_3(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, false);
+				AddThePoleTiles();
+				DisplayTheTiles(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, false);
 				return;
 			}
 
@@ -205,17 +205,17 @@ namespace KnotMaker
 			Timer.Stop();
 			IndividualRopesFromTheBeginningCheckBox.Checked = true;
 
-			GetTheVisibleRopeIndexes_4();
+			GetTheVisibleRopeIndexes();
 			_canvas.Array = Utility.InitializeAnArray(_canvas.Array, _canvas.NumberOfLayers, false);
 
 			if (ShowAllPolesCheckBox.Checked)
 			{
-				AddThePoleTiles_1();
+				AddThePoleTiles();
 			}
 
 			_individualRopes.AnimationIsRunning = false;
 			_individualRopes.NextRopeIndex = _individualRopes.HighestRopeIndex;
-			DisplayTheVisibleRopes_1();
+			DisplayTheVisibleRopes();
 		}
 
 		/// <summary>
@@ -226,7 +226,7 @@ namespace KnotMaker
 			if (_flags.IgnoreCheckedChanged || IndividualRopesColorsComboBox.SelectedIndex <= 0) return;
 
 			bool changeColors, isPinned;
-			ChangeEntireRopes_2(changeColors = true, isPinned = false);
+			ChangeEntireRopes(changeColors = true, isPinned = false);
 
 			// The blank entry is shown again, so the same colour can be given to other ropes.
 			_flags.IgnoreCheckedChanged = true;
@@ -239,7 +239,7 @@ namespace KnotMaker
 		/// </summary>
 		private void IndividualRopesXLabel_Click(object sender, EventArgs e)
 		{
-			CloseTheIndividualRopesPanel_2(true);
+			CloseTheIndividualRopesPanel(true);
 		}
 
 		/// <summary>
@@ -253,12 +253,12 @@ namespace KnotMaker
 			switch (name)
 			{
 				case "AnimationCloseButton":
-					CloseTheAnimationPanel_2();
+					CloseTheAnimationPanel();
 					return;
 
 				case "AnimationPlayButton":
 				case "IndividualRopesPlayButton":
-					AnimateTheIndividualRopes_2((Button)sender);
+					AnimateTheIndividualRopes((Button)sender);
 					return;
 			}
 
@@ -297,14 +297,14 @@ namespace KnotMaker
 			}
 
 			// The ropes are drawn again from their first tile up to the new one.
-			_canvas.Array = FillTheSelectedArea_1(_selectionBorder.CellRectangle, 0, 0, -1);
+			_canvas.Array = FillTheSelectedArea(_selectionBorder.CellRectangle, 0, 0, -1);
 
 			if (ShowAllPolesCheckBox.Checked)
 			{
-				AddThePoleTiles_1();
+				AddThePoleTiles();
 			}
 
-			DisplayTheVisibleRopes_1();
+			DisplayTheVisibleRopes();
 		}
 
 		/// <summary>
@@ -386,7 +386,7 @@ namespace KnotMaker
 		/// </summary>
 		private void AnimationXLabel_Click(object sender, EventArgs e)
 		{
-			CloseTheAnimationPanel_2();
+			CloseTheAnimationPanel();
 		}
 	}
 }

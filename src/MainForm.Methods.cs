@@ -14,7 +14,7 @@ namespace KnotMaker
 		/// 0 and unpinned are written to the same layers, so showing and hiding can be toggled
 		/// without leaving stale pole tiles behind.
 		/// </summary>
-		public void AddThePoleTiles_1()
+		public void AddThePoleTiles()
 		{
 			int column;
 			int row;
@@ -56,7 +56,7 @@ namespace KnotMaker
 		/// direct-draw buttons. Menu shortcuts are converted to Keys and assigned to menu items. A
 		/// malformed line only shows a message, and the loop goes on to the next line.
 		/// </summary>
-		private void ApplyTheShortcuts_1()
+		private void ApplyTheShortcuts()
 		{
 			// Apply the drawing shortcut keys that are shown on the Direct Draw drawing tool buttons.
 			int indexOfEqualSign;
@@ -386,7 +386,7 @@ namespace KnotMaker
 		/// individual ropes panel, and normal drawing. Every mode sets each item it cares about,
 		/// because the states left by the previous mode stay in place otherwise.
 		/// </summary>
-		private void ChangeTheEnabledState_1()
+		private void ChangeTheEnabledState()
 		{
 			if (_selectionBorder.IsVisible)
 			{
@@ -600,11 +600,11 @@ namespace KnotMaker
 			}
 		}
 
-		private void ChangeTheRopeColor_1(int colorNumber)
+		private void ChangeTheRopeColor(int colorNumber)
 		{
 			_activeTile.ColorNumber = colorNumber;
 
-			DrawTheToolboxIcons_3();
+			DrawTheToolboxIcons();
 		}
 
 		/// <summary>
@@ -612,7 +612,7 @@ namespace KnotMaker
 		/// layer's color changes, across every cell in the rectangle. The rectangle is in 1-based
 		/// screen cells and is shifted by the scroll position to get array indices.
 		/// </summary>
-		private CellData[,] ColorTheSelectedArea_1(Rectangle selectedCells, int colorNumber)
+		private CellData[,] ColorTheSelectedArea(Rectangle selectedCells, int colorNumber)
 		{
 			int selectedCellLeft;
 			int selectedCellTop;
@@ -640,18 +640,18 @@ namespace KnotMaker
 		/// <summary>
 		/// The default overload draws the red border.
 		/// </summary>
-		private void CopyABitmapToSelectionPanel_1()
+		private void CopyABitmapToSelectionPanel()
 		{
 			bool hideTheRedBorder = false;
 
-			CopyABitmapToSelectionPanel_1(hideTheRedBorder);
+			CopyABitmapToSelectionPanel(hideTheRedBorder);
 		}
 
-		private void CopyABitmapToSelectionPanel_1(bool hideTheRedBorder)
+		private void CopyABitmapToSelectionPanel(bool hideTheRedBorder)
 		{
 			Rectangle sourceRectangle;
 
-			Rectangle selectionBorderPixelRectangle = GetThePixelDimensionsOfTheSelectionBorder_4(_selectionBorder);
+			Rectangle selectionBorderPixelRectangle = GetThePixelDimensionsOfTheSelectionBorder(_selectionBorder);
 
 			// The one-pixel inset skips the border line at the left and top. The width and height
 			// shrink by one so the copy stops before the border's far edge.
@@ -691,7 +691,7 @@ namespace KnotMaker
 		/// cells must already be captured elsewhere before they are deleted. Only layers matching
 		/// the active color are affected unless "all tiles" mode is checked.
 		/// </summary>
-		private CellData[,] CopyTheSelectedCells_1(SelectionBorder selectionBorder, int originalStartingColumn, int originalStartingRow, bool deleteTheOriginalCells)
+		private CellData[,] CopyTheSelectedCells(SelectionBorder selectionBorder, int originalStartingColumn, int originalStartingRow, bool deleteTheOriginalCells)
 		{
 			// Copy the selected cells to a new location (and possibly change the color too).
 
@@ -726,7 +726,7 @@ namespace KnotMaker
 			{
 				// In insert mode, gaps are closed in a copy before anything moves, so the layer
 				// count found below reflects packed layers.
-				arrayWithUpdatedSelectedCells = RemoveGapsInLayers_2(selectionBorder, arrayWithUpdatedSelectedCells, true);
+				arrayWithUpdatedSelectedCells = RemoveGapsInLayers(selectionBorder, arrayWithUpdatedSelectedCells, true);
 			}
 
 			// Clearing the originals first keeps new pole tiles that overlap old ones from being
@@ -889,7 +889,7 @@ namespace KnotMaker
 			return arrayWithUpdatedSelectedCells;
 		}
 
-		private int[] DetermineWhichCellTheMouseIsPointingTo_1(int mouseX, int mouseY)
+		private int[] DetermineWhichCellTheMouseIsPointingTo(int mouseX, int mouseY)
 		{
 			int column;
 			int row;
@@ -918,7 +918,7 @@ namespace KnotMaker
 		/// Adds every visible rope into the canvas array and then redraws the visible area. Returns
 		/// true only if at least one rope matched the color filter.
 		/// </summary>
-		public bool DisplayTheVisibleRopes_1()
+		public bool DisplayTheVisibleRopes()
 		{
 			bool imageDataWasChanged = false;
 			bool bilinearInterpolation = true;
@@ -948,7 +948,7 @@ namespace KnotMaker
 			const bool showMessageIfTileIsOutOfBounds = false;
 			const bool retainPictureBoxLocation = false;
 
-			DisplayTheTiles_3(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, showMessageIfTileIsOutOfBounds, retainPictureBoxLocation);
+			DisplayTheTiles(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, showMessageIfTileIsOutOfBounds, retainPictureBoxLocation);
 
 			return imageDataWasChanged;
 		}

@@ -12,7 +12,7 @@ namespace KnotMaker
         /// </summary>
         private List<TileData> DisplayATileset(int tilesetNumber)
         {
-            List<TileData> tiles = LoadATileset_2(tilesetNumber);
+            List<TileData> tiles = LoadATileset(tilesetNumber);
             if (tiles == null)
             {
                 return _currentTileset;
@@ -53,14 +53,14 @@ namespace KnotMaker
             _canvas.LargestCellWidthAndHeight = tileset.LargestCellWidthAndHeight;
             _canvas.LargestTileWidthAndHeight = tileset.LargestTileWidthAndHeight;
             _canvas.LargestTransparentBorderSize = tileset.LargestTransparentBorderSize;
-            ChangeTheCellSize_3(_currentSettings.CellSize);
+            ChangeTheCellSize(_currentSettings.CellSize);
 
             // The redraw below reads the new tiles, so they are kept before it.
             _currentTileset = tiles;
-            CreateANewCanvas_3(true);
-            DisplayTheTiles_3(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, false, true);
-            DrawTheToolboxIcons_3();
-            DrawTheLayers_3(_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
+            CreateANewCanvas(true);
+            DisplayTheTiles(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, false, false, true);
+            DrawTheToolboxIcons();
+            DrawTheLayers(_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
 
             return tiles;
         }

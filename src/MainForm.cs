@@ -14,7 +14,7 @@ namespace KnotMaker
 
         /// ############################################################################## DISPLAY THE CYPHER STRING ################
 
-        private void DisplayTheCypherString_4(bool initializeTheCanvasArray, bool checkForInvalidTiles = false, bool buildTheCypherString = false)
+        private void DisplayTheCypherString(bool initializeTheCanvasArray, bool checkForInvalidTiles = false, bool buildTheCypherString = false)
         {
             bool useHiddenBitmap;
             int i, j, n;
@@ -75,18 +75,18 @@ namespace KnotMaker
             }
 
             // The pinned and tucked flags must be set before the redraw, because
-            // DrawATileOntoTheHiddenBitmap_4 filters layers by IsPinned.
-            SetThePinnedFlags_2();
-            SetTheTuckedFlags_2();
+            // DrawATileOntoTheHiddenBitmap filters layers by IsPinned.
+            SetThePinnedFlags();
+            SetTheTuckedFlags();
             useHiddenBitmap = false;
-            DisplayTheTiles_3(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn,
+            DisplayTheTiles(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn,
                               _canvas.FirstVisibleRow, _canvas.LastVisibleRow,
                               useHiddenBitmap, buildTheCypherString, checkForInvalidTiles);
         }
 
         /// ############################################################################## DRAW A LAYER ICON ################
 
-        private Bitmap DrawALayerIcon_4(Panel currentPanel, int canvasArrayColumn, int canvasArrayRow, int layer)
+        private Bitmap DrawALayerIcon(Panel currentPanel, int canvasArrayColumn, int canvasArrayRow, int layer)
         {
             int colorNumber;
             Bitmap bitmap;
@@ -147,7 +147,7 @@ namespace KnotMaker
 
         /// ############################################################################## DRAW AN EMPTY GRID ################
 
-        private Bitmap DrawAnEmptyGrid_4(int startingColumn, int endingColumn,
+        private Bitmap DrawAnEmptyGrid(int startingColumn, int endingColumn,
                                       int startingRow, int endingRow, Bitmap bitmap)
         {
             // Each cell takes CellWidthAndHeight pixels plus one pixel of grid line, so there is
@@ -175,7 +175,7 @@ namespace KnotMaker
                         {
                             // Line i sits at i × (CellWidthAndHeight + 1). With 30-pixel cells the
                             // lines fall at x = 0, 31, 62 and so on, matching the cell origins
-                            // used by DrawTheCellBorder_4.
+                            // used by DrawTheCellBorder.
                             graphicsObject.DrawLine(pen, i + (i * _canvas.CellWidthAndHeight), 0, i + (i * _canvas.CellWidthAndHeight), CanvasPanel.Height - 1);
                         }
 
@@ -193,7 +193,7 @@ namespace KnotMaker
 
         /// ############################################################################## DRAW A TILE ONTO THE HIDDEN BITMAP ################
 
-        private bool DrawATileOntoTheHiddenBitmap_4(int canvasArrayColumn, int canvasArrayRow,
+        private bool DrawATileOntoTheHiddenBitmap(int canvasArrayColumn, int canvasArrayRow,
             int tileNumber, int colorNumber, int layer, string quadrant,
             int destinationLeft, int destinationTop, int destinationWidthAndHeight,
             int destinationHalfWidth, int firstUsedLayer)
@@ -329,7 +329,7 @@ namespace KnotMaker
 
         /// ############################################################################## CREATE THE TOOLBOX ICONS ################
 
-        private Bitmap DrawAToolboxIcon_4(Panel currentPanel)
+        private Bitmap DrawAToolboxIcon(Panel currentPanel)
         {
             int tileNumberFromTag;
             Bitmap bitmap;
@@ -398,7 +398,7 @@ namespace KnotMaker
 
         /// ############################################################################## DRAW THE BLACK AND GRAY CIRCLES ################
 
-        private void DrawTheBlackAndGrayCircles_4()
+        private void DrawTheBlackAndGrayCircles()
         {
             int diameter, leftOffset, innerLeftOffset,
                 innerWidthAndHeight, middleRowTop, topOffset, innerTopOffset;
@@ -445,7 +445,7 @@ namespace KnotMaker
                 z = _canvas.DirectDrawFirstZone;
                 _canvas.DirectDrawFirstZone = 999;
                 useHiddenBitmap = false; playTheSound = false;
-                DisplayTheTiles_3(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn,
+                DisplayTheTiles(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn,
                                   _canvas.FirstVisibleRow, _canvas.LastVisibleRow, useHiddenBitmap, playTheSound);
                 _canvas.DirectDrawFirstZone = z;
             }
@@ -577,7 +577,7 @@ namespace KnotMaker
                             }
                             // Only one direct-draw button may be red, so all are reset before
                             // marking this one.
-                            ResetTheDirectDrawButtonColors_3();
+                            ResetTheDirectDrawButtonColors();
                             zzButton.ForeColor = Color.Red;
                         }
                         else if (highlightAGrayCircle)
@@ -606,7 +606,7 @@ namespace KnotMaker
 
         /// ############################################################################## DRAW THE CELL BORDER ################
 
-        private void DrawTheCellBorder_4(int visibleColumn, int visibleRow, Color penColor)
+        private void DrawTheCellBorder(int visibleColumn, int visibleRow, Color penColor)
         {
             if (_flags.ShowDebugMessages)
             {
@@ -626,7 +626,7 @@ namespace KnotMaker
             {
                 // Visible positions are 1-based, so adding the scroll values minus 1 gives the
                 // canvas coordinates shown in the title bar.
-                UpdateTheTitleBar_3(visibleColumn + HorizontalScrollBar.Value - 1, visibleRow + VerticalScrollBar.Value - 1);
+                UpdateTheTitleBar(visibleColumn + HorizontalScrollBar.Value - 1, visibleRow + VerticalScrollBar.Value - 1);
             }
 
             // don't draw the border if the preferences say not to
@@ -662,7 +662,7 @@ namespace KnotMaker
             int top = 1 + (visibleRow - 1) * (_canvas.CellWidthAndHeight + 1);
             Rectangle rectangle = new Rectangle(left, top, _canvas.CellWidthAndHeight + 1, _canvas.CellWidthAndHeight + 1);
             int lineWidth = 2;
-            DrawARectangle_2(color, rectangle, lineWidth);
+            DrawARectangle(color, rectangle, lineWidth);
 
             // The direct-draw cell moves with the pointer only in direct-draw mode or before a
             // first zone is chosen. Otherwise it stays locked on the cell being bent.
@@ -680,7 +680,7 @@ namespace KnotMaker
                     if (_canvas.Array[visibleColumn + HorizontalScrollBar.Value - 1, visibleRow + VerticalScrollBar.Value - 1].TileNumber[ii] > 0)
                     {
                         _activeTile.Layer = ii;
-                        DrawTheLayers_3(visibleColumn + HorizontalScrollBar.Value - 1, visibleRow + VerticalScrollBar.Value - 1);
+                        DrawTheLayers(visibleColumn + HorizontalScrollBar.Value - 1, visibleRow + VerticalScrollBar.Value - 1);
                         break;
                     }
                 }
@@ -695,7 +695,7 @@ namespace KnotMaker
 
         /// ############################################################################## FIND THE FIRST USED LAYER ################
 
-        private int FindTheFirstUsedLayer_4(int column, int row)
+        private int FindTheFirstUsedLayer(int column, int row)
         {
             // NumberOfLayers is returned when no layer holds a valid tile. Tiles past the tileset
             // count are ignored, matching their being skipped when drawn.
@@ -716,7 +716,7 @@ namespace KnotMaker
 
         /// ############################################################################## GET THE PIXEL DIMENSIONS OF THE SELECTION BORDER ################
 
-        private Rectangle GetThePixelDimensionsOfTheSelectionBorder_4(SelectionBorder selectionBorder)
+        private Rectangle GetThePixelDimensionsOfTheSelectionBorder(SelectionBorder selectionBorder)
         {
             int top;
             // Unlike the cell border, these coordinates have no +1 offset, so they start on the
@@ -734,7 +734,7 @@ namespace KnotMaker
 
         /// ############################################################################## GET THE VISIBLE ROPE INDEXES ################
 
-        public void GetTheVisibleRopeIndexes_4()
+        public void GetTheVisibleRopeIndexes()
         {
             // Checkbox k maps to rope index k − 1; the list stays in ascending order.
             _individualRopes.VisibleRopes = new List<int>();
@@ -798,21 +798,21 @@ namespace KnotMaker
 
         /// ############################################################################## INITIALIZE THE DIRECT DRAW VALUES ################
 
-        private void InitializeTheDirectDrawValues_4()
+        private void InitializeTheDirectDrawValues()
         {
-            // −1 throughout means no cell or zone has been chosen yet. DrawTheCellBorder_4 relies
+            // −1 throughout means no cell or zone has been chosen yet. DrawTheCellBorder relies
             // on a zone of −1 to let the direct-draw cell follow the pointer.
             _canvas.DirectDrawCell = new Rectangle(-1, -1, -1, -1);     // cell being drawn upon with directdraw
             _canvas.DirectDrawFirstZone = -1;                       // 1 thru 9, the number buttons sent by the buttondown events, and
             // tells MouseDown to not allow any more processing for the mousedown event
             _flags.AllowABlackCircle = false;     // only allow a black circle if you stay within the changed cell
 
-            ResetTheDirectDrawButtonColors_3();
+            ResetTheDirectDrawButtonColors();
         }
 
         /// ############################################################################## INITIALIZE THE INDIVIDUAL ROPES PANEL ################
 
-        private void InitializeTheIndividualRopesPanel_4()
+        private void InitializeTheIndividualRopesPanel()
         {
             int i;
 
@@ -921,7 +921,7 @@ namespace KnotMaker
 
             // Select the rope checkboxes and redraw the canvas
 
-            SelectTheIndividualRopesCheckboxes_1(playTheSound = true);
+            SelectTheIndividualRopesCheckboxes(playTheSound = true);
 
             // if poles were found, default the "Show All Poles" option to checked and enabled.
             // Otherwise, default it to unchecked and disabled.
@@ -953,8 +953,8 @@ namespace KnotMaker
 
             EditMCDAllTilesMenuItem.Checked = true;
 
-            ChangeTheEnabledState_1();
-            DrawTheLayers_3(_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
+            ChangeTheEnabledState();
+            DrawTheLayers(_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
 
             Cursor.Current = Cursors.Default;
 
@@ -962,45 +962,45 @@ namespace KnotMaker
             if (IniData.CurrentKmFilename != ""
                 && Path.GetExtension(IniData.CurrentKmFilename).ToUpper() == ".KMA")
             {
-                AnimateTheIndividualRopes_2(IndividualRopesPlayButton);
+                AnimateTheIndividualRopes(IndividualRopesPlayButton);
             }
         }
 
         /// ############################################################################## REMOVE THE SELECTION BORDER ################
 
-        private void RemoveTheSelectionBorder_4()
+        private void RemoveTheSelectionBorder()
         {
             if (_selectionBorder.IsVisible)
             {
                 // Redrawing the border in the grid-line color erases it before its rectangle is
                 // reset to −1.
-                DrawTheSelectionBorder_3(_selectionBorder, _currentSettings.CanvasGridLineColor);
+                DrawTheSelectionBorder(_selectionBorder, _currentSettings.CanvasGridLineColor);
                 _selectionBorder.CellRectangle = new Rectangle(-1, -1, -1, -1);
                 _selectionBorder.IsVisible = false;
                 _selectionBorder.WasJustNowRemoved = false;
                 SelectionPanel.Visible = false;
-                UpdateTheTitleBar_3();
-                ChangeTheEnabledState_1();
+                UpdateTheTitleBar();
+                ChangeTheEnabledState();
             }
         }
 
         /// ############################################################################## RESTORE THE COLORS AND OPTIONS ################
 
-        private void RestoreTheColorsAndOptions_4(bool changeTheSettings)
+        private void RestoreTheColorsAndOptions(bool changeTheSettings)
         {
             if (changeTheSettings)
             {
                 // The display isn't redrawn, so the cell's border close to the options panel isn't erased.
                 // So do it manually here.
 
-                DrawTheCellBorder_4(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CanvasGridLineColor);
+                DrawTheCellBorder(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CanvasGridLineColor);
 
                 // If the cell size is different, change the sizes in all the settings variables
                 // and then redraw the display.
 
                 if (_currentSettings.CellSize != IniData.CellSize)
                 {
-                    ChangeTheCellSize_3(IniData.CellSize);
+                    ChangeTheCellSize(IniData.CellSize);
                 }
 
                 // If the canvas size is different, change the sizes in all the settings variables
@@ -1008,7 +1008,7 @@ namespace KnotMaker
 
                 if (_currentSettings.CanvasSize != IniData.CanvasSize)
                 {
-                    ChangeTheCanvasSize_2(IniData.CanvasSize);
+                    ChangeTheCanvasSize(IniData.CanvasSize);
                 }
 
                 // change the initial views to the user's preferences
@@ -1036,7 +1036,7 @@ namespace KnotMaker
 
         /// ############################################################################## VALIDATE THE COLORS ################
 
-        private string ValidateTheColorsAndOptions_4()
+        private string ValidateTheColorsAndOptions()
         {
             // An empty result means nothing differs. Otherwise there is one five-space-indented,
             // newline-terminated line per changed setting.
@@ -1067,7 +1067,7 @@ namespace KnotMaker
                 stringToReturn = stringToReturn + "     Selection Border Color\n";
             }
 
-            // Sizes are compared as text here but directly in RestoreTheColorsAndOptions_4, so
+            // Sizes are compared as text here but directly in RestoreTheColorsAndOptions, so
             // both forms must stay compatible.
             if (_currentSettings.CanvasSize != IniData.CanvasSize.ToString())
             {

@@ -13,7 +13,7 @@ namespace KnotMaker
         /// The canvas is placed right of the toolbox, and the scroll bars and corner button are
         /// placed from the canvas, so the canvas must be sized first.
         /// </summary>
-        private void PositionTheFormControls_2(bool resizeTheCanvasPanel, bool changeTheLayersScrollPanelHeight)
+        private void PositionTheFormControls(bool resizeTheCanvasPanel, bool changeTheLayersScrollPanelHeight)
         {
             // Adds two spaces of debug indentation on entry. The matching removal at the end of
             // this method keeps nested debug output aligned.
@@ -234,13 +234,13 @@ namespace KnotMaker
         /// other icon becomes the active tile, but only when drawing with tiles. This method always
         /// returns false.
         /// </summary>
-        private bool ProcessAnIconClick_2(Panel iconPanel)
+        private bool ProcessAnIconClick(Panel iconPanel)
         {
             if (iconPanel == LayerInspectorPanel)
             {
                 // Toggle the Layer Inspector tool.
 
-                InitializeTheDirectDrawValues_4();
+                InitializeTheDirectDrawValues();
                 // Refreshes from a copy of the screenshot, so later drawing on the displayed
                 // bitmap leaves the screenshot intact.
                 _canvas.DisplayedBitmap = (Bitmap)_canvas.ScreenshotBitmap.Clone();
@@ -253,14 +253,14 @@ namespace KnotMaker
                 // when the inspector is the active tool.
                 if (_activeTile.PanelControl == LayerInspectorPanel)
                 {
-                    ToggleTheLayerInspector_3(inspector = "OFF", currentlyShowingInspector = true);
+                    ToggleTheLayerInspector(inspector = "OFF", currentlyShowingInspector = true);
                 }
                 else
                 {
-                    ToggleTheLayerInspector_3(inspector = "ON", currentlyShowingInspector = false);
+                    ToggleTheLayerInspector(inspector = "ON", currentlyShowingInspector = false);
                 }
 
-                DrawTheCellBorder_4(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
+                DrawTheCellBorder(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
             }
             else
             {
@@ -281,8 +281,8 @@ namespace KnotMaker
                     else { _canvas.PreviousPanelControl = 8; }
                     // Each icon panel's Tag holds the tile number that the icon draws.
                     _activeTile.TileNumber = Convert.ToInt32(_activeTile.PanelControl.Tag);
-                    DrawTheToolboxIcons_3();
-                    DrawTheCellBorder_4(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
+                    DrawTheToolboxIcons();
+                    DrawTheCellBorder(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
                 }
             }
 
@@ -295,7 +295,7 @@ namespace KnotMaker
         /// bounds. For example, a Left of 2 with a horizontal scroll value of 10 gives array column
         /// 11. A width of 3 then makes the right edge 13.
         /// </summary>
-        private CellData[,] RemoveGapsInLayers_2(SelectionBorder selectionBorder, CellData[,] array, bool moveEveryLayer)
+        private CellData[,] RemoveGapsInLayers(SelectionBorder selectionBorder, CellData[,] array, bool moveEveryLayer)
         {
             int left, top;
             left = selectionBorder.CellRectangle.Left + HorizontalScrollBar.Value - 1;
@@ -309,7 +309,7 @@ namespace KnotMaker
         /// as "3-4-1". Null or blank input pins nothing. Each entry must have at least three
         /// numeric fields, or Convert throws.
         /// </summary>
-        private void SetThePinnedFlags_2()
+        private void SetThePinnedFlags()
         {
             if (_pinnedLayers != null && _pinnedLayers.Trim() != "")
             {
@@ -329,7 +329,7 @@ namespace KnotMaker
         /// Restores tucked corners from space separated entries. Each entry's third field is
         /// compared with "ne" and its fourth with "nw". Null or blank input tucks nothing.
         /// </summary>
-        private void SetTheTuckedFlags_2()
+        private void SetTheTuckedFlags()
         {
             if (_tuckedCorners != null && _tuckedCorners.Trim() != "")
             {
@@ -365,7 +365,7 @@ namespace KnotMaker
         /// toolboxIconOnly, only the toolbox icon turns: the busy state checks are skipped and no
         /// undo entry or canvas change is made.
         /// </summary>
-        private void SpinATile_2(int arrayColumn, int arrayRow, int tileNumber, bool reverse, bool toolboxIconOnly)
+        private void SpinATile(int arrayColumn, int arrayRow, int tileNumber, bool reverse, bool toolboxIconOnly)
         {
             // Rotate an already drawn tile to its next position.
 
@@ -388,8 +388,8 @@ namespace KnotMaker
             {
                 // A tile was not spun.
                 bool transparentMode, doNotDrawTheGridAndRedBorder;
-                InitializeTheDirectDrawValues_4();
-                DisplayTheTiles_3(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow,
+                InitializeTheDirectDrawValues();
+                DisplayTheTiles(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow,
                     transparentMode = false, doNotDrawTheGridAndRedBorder = false);
 
                 return;
@@ -444,8 +444,8 @@ namespace KnotMaker
                     {
                         // A tile was not spun.
                         bool transparentMode, doNotDrawTheGridAndRedBorder;
-                        InitializeTheDirectDrawValues_4();
-                        DisplayTheTiles_3(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow,
+                        InitializeTheDirectDrawValues();
+                        DisplayTheTiles(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow,
                             transparentMode = false, doNotDrawTheGridAndRedBorder = false);
 
                         return;
@@ -470,7 +470,7 @@ namespace KnotMaker
 
             // The toolbox icon is updated even when only the canvas tile changes, so the two stay
             // in step.
-            ChangeTheToolboxIcon_4();
+            ChangeTheToolboxIcon();
 
             if (!toolboxIconOnly)
             {
@@ -491,11 +491,11 @@ namespace KnotMaker
 
                     // Redraw the canvas.
                     bool transparentMode, doNotDrawTheGridAndRedBorder;
-                    DisplayTheTiles_3(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow,
+                    DisplayTheTiles(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow,
                         transparentMode = false, doNotDrawTheGridAndRedBorder = true);
 
                     _flags.DrawingWasModified = true;
-                    UpdateTheTitleBar_3();
+                    UpdateTheTitleBar();
                 }
             }
         }
@@ -504,7 +504,7 @@ namespace KnotMaker
         /// Ends the animation and restores the normal view. The options and layers panels come back
         /// only if their View menu items are checked.
         /// </summary>
-        private void StopTheEasterEggAnimation_2()
+        private void StopTheEasterEggAnimation()
         {
             Timer.Stop();
             EasterEggLabel.Visible = false;
@@ -515,48 +515,48 @@ namespace KnotMaker
             LayersPanel.Visible = ViewShowLayersPanelMenuItem.Checked;
             ToolboxPanel.Enabled = true;
             VerticalScrollBar.Enabled = true;
-            UpdateTheTitleBar_3();
+            UpdateTheTitleBar();
             Application.DoEvents();
-            DrawTheToolboxIcons_3();
-            DrawTheLayers_3(_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
+            DrawTheToolboxIcons();
+            DrawTheLayers(_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
             CanvasPanel.Focus();
         }
 
         /// <summary>
         /// Shows the selection border by default.
         /// </summary>
-        private void TheSelectedAreaHasBeenModified_2(SelectionBorder selectionBorder)
+        private void TheSelectedAreaHasBeenModified(SelectionBorder selectionBorder)
         {
-            TheSelectedAreaHasBeenModified_2(selectionBorder, false);
+            TheSelectedAreaHasBeenModified(selectionBorder, false);
         }
 
         /// <summary>
         /// Redraws the visible board after a change to the selected area. Hiding the red border
         /// also skips marking the drawing as modified and the title bar update.
         /// </summary>
-        private void TheSelectedAreaHasBeenModified_2(SelectionBorder selectionBorder, bool hideTheRedBorder)
+        private void TheSelectedAreaHasBeenModified(SelectionBorder selectionBorder, bool hideTheRedBorder)
         {
             // Draw the whole playing board onto the canvas (one cell and tile at a time).
 
             bool transparentMode;
             bool doNotDrawTheGridAndRedBorder;
-            DisplayTheTiles_3(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow,
+            DisplayTheTiles(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow,
                 transparentMode = false, doNotDrawTheGridAndRedBorder = true);
 
             if (!hideTheRedBorder)
             {
-                DrawTheSelectionBorder_3(selectionBorder, _currentSettings.SelectionBorderColor);
+                DrawTheSelectionBorder(selectionBorder, _currentSettings.SelectionBorderColor);
             }
 
-            DrawTheCellBorder_4(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
+            DrawTheCellBorder(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
 
-            CopyABitmapToSelectionPanel_1(hideTheRedBorder);
+            CopyABitmapToSelectionPanel(hideTheRedBorder);
 
             if (!hideTheRedBorder)
             {
                 _flags.DrawingWasModified = true;
                 // The title bar gets the selection's top left cell in array coordinates.
-                UpdateTheTitleBar_3(selectionBorder.CellRectangle.Left + HorizontalScrollBar.Value - 1, selectionBorder.CellRectangle.Top + VerticalScrollBar.Value - 1);
+                UpdateTheTitleBar(selectionBorder.CellRectangle.Left + HorizontalScrollBar.Value - 1, selectionBorder.CellRectangle.Top + VerticalScrollBar.Value - 1);
             }
         }
 
@@ -565,7 +565,7 @@ namespace KnotMaker
         /// cell. The neighbor cells must exist in the array: row - 1 always, and column + 1 or
         /// column - 1 depending on the corner.
         /// </summary>
-        private void TuckTheCorners_2(int column, int row, int destinationWidthAndHeight, int destinationHalfWidth, int visibleColumn, int visibleRow)
+        private void TuckTheCorners(int column, int row, int destinationWidthAndHeight, int destinationHalfWidth, int visibleColumn, int visibleRow)
         {
             int tileNumber, colorNumber, destinationLeft, destinationTop, layer;
             int firstUsedLayerNorth, firstUsedLayerWest;
@@ -574,8 +574,8 @@ namespace KnotMaker
 
             if (_canvas.Array[column, row].NECornerIsTucked)
             {
-                firstUsedLayerNorth = FindTheFirstUsedLayer_4(column, row - 1);
-                firstUsedLayerWest = FindTheFirstUsedLayer_4(column + 1, row);
+                firstUsedLayerNorth = FindTheFirstUsedLayer(column, row - 1);
+                firstUsedLayerWest = FindTheFirstUsedLayer(column + 1, row);
 
                 // Layers are drawn from the highest index down to 0, so layer 0 ends up painted on
                 // top.
@@ -590,7 +590,7 @@ namespace KnotMaker
                     destinationTop = leftTop.Y - _canvas.TransparentBorderSize;
                     // Only the quarter facing the tucked corner is drawn. For an NE tuck, that is
                     // the SE part of the cell above and the NW part of the cell to the right.
-                    DrawATileOntoTheHiddenBitmap_4(column, row - 1, tileNumber, colorNumber, l, directionToDraw = "se",
+                    DrawATileOntoTheHiddenBitmap(column, row - 1, tileNumber, colorNumber, l, directionToDraw = "se",
                         destinationLeft, destinationTop, destinationWidthAndHeight, destinationHalfWidth, firstUsedLayerNorth);
 
                     tileNumber = _canvas.Array[column + 1, row].TileNumber[l];
@@ -598,15 +598,15 @@ namespace KnotMaker
                     leftTop = _canvas.GameBoardInstance.GetTheLeftTopPixelOfThisCell(visibleColumn + 1, visibleRow, _canvas.CellWidthAndHeight, _canvas.CellWidthAndHeight);
                     destinationLeft = leftTop.X - _canvas.TransparentBorderSize;
                     destinationTop = leftTop.Y - _canvas.TransparentBorderSize;
-                    DrawATileOntoTheHiddenBitmap_4(column + 1, row, tileNumber, colorNumber, l, directionToDraw = "nw",
+                    DrawATileOntoTheHiddenBitmap(column + 1, row, tileNumber, colorNumber, l, directionToDraw = "nw",
                         destinationLeft, destinationTop, destinationWidthAndHeight, destinationHalfWidth, firstUsedLayerWest);
                 }
             }
 
             if (_canvas.Array[column, row].NWCornerIsTucked)
             {
-                firstUsedLayerWest = FindTheFirstUsedLayer_4(column - 1, row);
-                firstUsedLayerNorth = FindTheFirstUsedLayer_4(column, row - 1);
+                firstUsedLayerWest = FindTheFirstUsedLayer(column - 1, row);
+                firstUsedLayerNorth = FindTheFirstUsedLayer(column, row - 1);
 
                 for (int l = _canvas.NumberOfLayers - 1; l >= 0; l--)
                 {
@@ -615,7 +615,7 @@ namespace KnotMaker
                     leftTop = _canvas.GameBoardInstance.GetTheLeftTopPixelOfThisCell(visibleColumn - 1, visibleRow, _canvas.CellWidthAndHeight, _canvas.CellWidthAndHeight);
                     destinationLeft = leftTop.X - _canvas.TransparentBorderSize;
                     destinationTop = leftTop.Y - _canvas.TransparentBorderSize;
-                    DrawATileOntoTheHiddenBitmap_4(column - 1, row, tileNumber, colorNumber, l, directionToDraw = "ne",
+                    DrawATileOntoTheHiddenBitmap(column - 1, row, tileNumber, colorNumber, l, directionToDraw = "ne",
                         destinationLeft, destinationTop, destinationWidthAndHeight, destinationHalfWidth, firstUsedLayerWest);
 
                     tileNumber = _canvas.Array[column, row - 1].TileNumber[l];
@@ -623,7 +623,7 @@ namespace KnotMaker
                     leftTop = _canvas.GameBoardInstance.GetTheLeftTopPixelOfThisCell(visibleColumn, visibleRow - 1, _canvas.CellWidthAndHeight, _canvas.CellWidthAndHeight);
                     destinationLeft = leftTop.X - _canvas.TransparentBorderSize;
                     destinationTop = leftTop.Y - _canvas.TransparentBorderSize;
-                    DrawATileOntoTheHiddenBitmap_4(column, row - 1, tileNumber, colorNumber, l, directionToDraw = "sw",
+                    DrawATileOntoTheHiddenBitmap(column, row - 1, tileNumber, colorNumber, l, directionToDraw = "sw",
                         destinationLeft, destinationTop, destinationWidthAndHeight, destinationHalfWidth, firstUsedLayerNorth);
                 }
             }
@@ -633,11 +633,11 @@ namespace KnotMaker
         /// Sets the cell size, tile size and border from the menu text and checks the matching menu
         /// item. It returns the stored size name.
         /// </summary>
-        private string ChangeTheCellSize_3(string cellSize)
+        private string ChangeTheCellSize(string cellSize)
         {
             if (_flags.ShowDebugMessages) { _debugIndentation += "  "; }// Do this first.
 
-            RemoveTheSelectionBorder_4();
+            RemoveTheSelectionBorder();
 
             ViewSmallestCellSizeMenuItem.Checked = false;
             ViewSmallerCellSizeMenuItem.Checked = false;
@@ -723,7 +723,7 @@ namespace KnotMaker
         /// Tileset numbers are zero based, so 0 checks Tileset 1. A number outside 0 to 8 leaves
         /// every tileset item unchecked.
         /// </summary>
-        private void CheckTheTilesetsMenuItem_3(int tilesetNumber)
+        private void CheckTheTilesetsMenuItem(int tilesetNumber)
         {
             ViewTileset1MenuItem.Checked = false;
             ViewTileset2MenuItem.Checked = false;

@@ -52,7 +52,7 @@ namespace KnotMaker
         }
 
         /// <summary>
-        /// Menu shortcuts get only the keys that ApplyTheShortcuts_1 can turn into a Keys value, so
+        /// Menu shortcuts get only the keys that ApplyTheShortcuts can turn into a Keys value, so
         /// no mouse buttons, punctuation or Backspace.
         /// </summary>
         public ShortcutSelectionForm(bool menuShortcuts)

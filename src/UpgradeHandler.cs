@@ -4,7 +4,7 @@ namespace KnotMaker
 {
     /// <summary>
     /// Brings the lines of a drawing written by an earlier version of KnotMaker into the layout
-    /// that LoadADrawing_1 reads.
+    /// that LoadADrawing reads.
     /// </summary>
     public static class UpgradeHandler
     {

@@ -165,7 +165,7 @@ namespace KnotMaker.Tests
             string a = WriteADrawing("a.km", "A");
             Start(a);
 
-            MainFormHarness.Call(_form, "LoadADrawing_1", WriteADrawing("b.km", "B", 10), true);
+            MainFormHarness.Call(_form, "LoadADrawing", WriteADrawing("b.km", "B", 10), true);
 
             Assert.False(Cell(6, 6).IsEmpty);
             Assert.False(Cell(10, 6).IsEmpty);
@@ -231,7 +231,7 @@ namespace KnotMaker.Tests
             Start(WriteADrawing("a.km", "A"));
             MainFormHarness.Click(_form, "EditSelectAllMenuItem");
 
-            MainFormHarness.Call(_form, "SavePictureAs_1", picture, 150, 80);
+            MainFormHarness.Call(_form, "SavePictureAs", picture, 150, 80);
 
             using (Bitmap saved = new Bitmap(picture))
             {

@@ -119,7 +119,7 @@ namespace KnotMaker.Tests
         }
 
         /// <summary>
-        /// The canvas's overload (CreateANewCanvas_3): as many whole cells as fit, lines included,
+        /// The canvas's overload (CreateANewCanvas): as many whole cells as fit, lines included,
         /// and at least one cell when the maximum is smaller than a cell.
         /// </summary>
         [Fact]

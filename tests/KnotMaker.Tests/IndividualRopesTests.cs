@@ -21,7 +21,7 @@ namespace KnotMaker.Tests
             int[,] tiles = { { 4, 3, 32 }, { 4, 4, 2 }, { 4, 5, 48 }, { 4, 6, 2 }, { 4, 7, 44 }, { 2, 5, 30 }, { 3, 5, 4 }, { 5, 5, 4 }, { 6, 5, 42 }, { 7, 3, 5 } };
             for (int i = 0; i < tiles.GetLength(0); i++)
             {
-                Call(form, "PlaceATileOntoTheCanvas_1", tiles[i, 2], tiles[i, 0], tiles[i, 1], 0);
+                Call(form, "PlaceATileOntoTheCanvas", tiles[i, 2], tiles[i, 0], tiles[i, 1], 0);
             }
             return form;
         }
@@ -86,7 +86,7 @@ namespace KnotMaker.Tests
                 int[,] tiles = { { 2, 2, 32, 0 }, { 2, 3, 44, 0 }, { 2, 3, 38, 1 }, { 3, 3, 42, 0 } };
                 for (int i = 0; i < tiles.GetLength(0); i++)
                 {
-                    Call(form, "PlaceATileOntoTheCanvas_1", tiles[i, 2], tiles[i, 0], tiles[i, 1], tiles[i, 3]);
+                    Call(form, "PlaceATileOntoTheCanvas", tiles[i, 2], tiles[i, 0], tiles[i, 1], tiles[i, 3]);
                 }
 
                 CellData[,] canvas = Get<CellData[,]>(form, "_canvas", "Array");
@@ -240,7 +240,7 @@ namespace KnotMaker.Tests
 
                     if (way == "Cancel") Click(form, "IndividualRopesCancelButton");
                     else if (way == "X") Call(form, "IndividualRopesXLabel_Click", null, EventArgs.Empty);
-                    else Call(form, "ProcessTheUsersInput_1", "Escape", 0, 0, false);
+                    else Call(form, "ProcessTheUsersInput", "Escape", 0, 0, false);
 
                     Assert.False(Get<Panel>(form, "IndividualRopesPanel").Visible);
                     Assert.Equal(original, Get<string>(form, "_cypherString"));
@@ -304,7 +304,7 @@ namespace KnotMaker.Tests
             string filename = Path.Combine(Path.GetTempPath(), "KnotMakerRopes.kma");
             using (MainForm form = DrawTheKnot())
             {
-                Call(form, "SaveADrawing_1", filename, "save");
+                Call(form, "SaveADrawing", filename, "save");
             }
 
             using (MainForm form = Start(filename))

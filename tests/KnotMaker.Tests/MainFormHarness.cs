@@ -111,7 +111,7 @@ namespace KnotMaker.Tests
         /// </summary>
         public static void Input(MainForm form, string function, int x = 0, int y = 0)
         {
-            Call(form, "ProcessTheUsersInput_1", function, x, y, true);
+            Call(form, "ProcessTheUsersInput", function, x, y, true);
         }
     }
 }
