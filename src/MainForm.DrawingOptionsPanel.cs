@@ -7,6 +7,36 @@ namespace KnotMaker
 	public partial class MainForm : Form
 	{
 		/// <summary>
+		/// Converts a drawing option button into an action name for the shared input processor.
+		/// </summary>
+		private void DrawingOptionsButtons_Click(object sender, EventArgs e)
+		{
+			// An unknown button leaves this empty, and the empty name is still sent on.
+			string shortcutName = "";       // This will determine what action to perform
+			string buttonName = ((Control)sender).Name;       // The name of the selected control
+
+			switch (buttonName)
+			{
+			case "BendingRopesClockwiseButton":           shortcutName = "Spin the current layer"; break;
+			case "BendingRopesCounterClockwiseButton":    shortcutName = "Spin the current layer in reverse"; break;
+			case "BendingRopesNextButton":                shortcutName = "Finished bending a tile"; break;
+			case "DirectDrawCenterButton":                shortcutName = "Draw By Selecting endpoints Center"; break;
+			case "DirectDrawEButton":                     shortcutName = "Draw By Selecting endpoints E"; break;
+			case "DirectDrawNButton":                     shortcutName = "Draw By Selecting endpoints N"; break;
+			case "DirectDrawNEButton":                    shortcutName = "Draw By Selecting endpoints NE"; break;
+			case "DirectDrawNWButton":                    shortcutName = "Draw By Selecting endpoints NW"; break;
+			case "DirectDrawSButton":                     shortcutName = "Draw By Selecting endpoints S"; break;
+			case "DirectDrawSEButton":                    shortcutName = "Draw By Selecting endpoints SE"; break;
+			case "DirectDrawSWButton":                    shortcutName = "Draw By Selecting endpoints SW"; break;
+			case "DirectDrawWButton":                     shortcutName = "Draw By Selecting endpoints W"; break;
+			}
+
+			// The zero coordinates are unused by these keyboard-style actions.
+			ProcessTheUsersInput(shortcutName, 0, 0, true);
+			CanvasPanel.Focus();             // Keep the keyboard input focus on the drawing area
+		}
+
+		/// <summary>
 		/// Shared handler for the colour choices, the three drawing method choices and the four
 		/// tucked corner check boxes.
 		/// </summary>
@@ -337,6 +367,105 @@ namespace KnotMaker
 
 			// Focus returns for every control, including unchecked radio buttons.
 			CanvasPanel.Focus();       // Keep the keyboard input focus on the drawing area
+		}
+
+		/// <summary>
+		/// Recolours the selected area when a colour is clicked while a selection is visible.
+		/// </summary>
+		private void DrawingOptionsControls_Click(object sender, EventArgs e)
+		{
+			// Stays 0 when nothing applies, but it is only used after changesHaveBeenMade is set.
+			int buttonNumber = 0;           // 0-4, one for each color button
+			string buttonName = ((Control)sender).Name;       // The name of the selected control
+			bool changesHaveBeenMade = false;
+
+			switch (buttonName)
+			{
+			// NOTE: These Click events also occur when you press the keyboard shortcut, or if you call event.PerformClick()
+			case "Color1RadioButton":
+				// Click fires even when the radio button was already checked, which lets the same
+				// colour be applied again to a new selection.
+				if (Color1RadioButton.Checked && _selectionBorder.IsVisible) { buttonNumber = 0; changesHaveBeenMade = true; }
+				break;
+			case "Color2RadioButton":
+				if (Color2RadioButton.Checked && _selectionBorder.IsVisible) { buttonNumber = 1; changesHaveBeenMade = true; }
+				break;
+			case "Color3RadioButton":
+				if (Color3RadioButton.Checked && _selectionBorder.IsVisible) { buttonNumber = 2; changesHaveBeenMade = true; }
+				break;
+			case "Color4RadioButton":
+				if (Color4RadioButton.Checked && _selectionBorder.IsVisible) { buttonNumber = 3; changesHaveBeenMade = true; }
+				break;
+			case "Color5RadioButton":
+				if (Color5RadioButton.Checked && _selectionBorder.IsVisible) { buttonNumber = 4; changesHaveBeenMade = true; }
+				break;
+			}
+
+			// Undo snapshots are taken only when a recolour actually happens, before the array is
+			// replaced.
+			if (changesHaveBeenMade)
+			{
+				// Track changes to the file
+				EditUndoMenuItem.Enabled = Utility.Push(_cypherString, ref StaticLists.UndoCypherStrings, EditUndoMenuItem.Enabled);
+				Utility.Push(_pinnedLayers, ref StaticLists.UndoPinned);
+				Utility.Push(_tuckedCorners, ref StaticLists.UndoTucked);
+				Utility.Push(_canvas.CurrentArrayColumn + "-" + _canvas.CurrentArrayRow, ref StaticLists.UndoCellBorder);
+
+				_canvas.Array = ColorTheSelectedArea(_selectionBorder.CellRectangle, buttonNumber);
+				TheSelectedAreaHasBeenModified(_selectionBorder);
+			}
+
+			CanvasPanel.Focus();       // Keep the keyboard input focus on the drawing area
+		}
+
+		/// <summary>
+		/// Starts dragging the drawing options panel from its title label.
+		/// </summary>
+		private void DrawingOptionsPanelTitleLabel_MouseDown(object sender, MouseEventArgs e)
+		{
+			// NOTE: The DrawingOptionsPanelTitleLabel_MouseDown and DrawingOptionsPanelTitleLabel_MouseUp methods go together
+
+			_mouse.Offset.X = e.X;
+			// The grab point is stored so the panel moves relative to where it was grabbed.
+			_mouse.Offset.Y = e.Y;
+
+			if (e.Button == MouseButtons.Left) _mouse.LeftButtonIsDown = true;
+		}
+
+		/// <summary>
+		/// Moves the drawing options panel only while a left-button drag is active.
+		/// </summary>
+		private void DrawingOptionsPanelTitleLabel_MouseMove(object sender, MouseEventArgs e)
+		{
+			if ( _mouse.LeftButtonIsDown )
+			{
+				// The offset keeps the grabbed point fixed under the cursor while the panel moves.
+				Point newPanelLocation = GetTheNewPanelLocation(e.X, e.Y, _mouse.Offset, DrawingOptionsPanel, false);
+
+				DrawingOptionsPanel.Left = newPanelLocation.X;
+				DrawingOptionsPanel.Top = newPanelLocation.Y;
+			}
+		}
+
+		/// <summary>
+		/// Ends any panel drag.
+		/// </summary>
+		private void DrawingOptionsPanelTitleLabel_MouseUp(object sender, MouseEventArgs e)
+		{
+			// NOTE: The DrawingOptionsPanelTitleLabel_MouseDown and DrawingOptionsPanelTitleLabel_MouseUp methods go together
+
+			_mouse.LeftButtonIsDown = false;   // Releasing the left mouse button stops the forms from being moved, no matter which one of them is active
+			// The right-button flag is also cleared, so no drag survives the release.
+			_mouse.RightButtonIsDown = false;  // Releasing the right mouse button stops the forms from being moved, no matter which one of them is active
+		}
+
+		/// <summary>
+		/// Hides the drawing options panel and unticks its View menu item to match.
+		/// </summary>
+		private void DrawingOptionsPanelXLabel_Click(object sender, EventArgs e)
+		{
+			ViewShowDrawingOptionsPanelMenuItem.Checked = false;
+			DrawingOptionsPanel.Visible = false;
 		}
 	}
 }
