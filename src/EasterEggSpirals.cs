@@ -633,9 +633,9 @@ namespace KnotMaker
         /// </summary>
         private void LoadTheCombobox()
         {
-            string temp1Text = "";
-            string temp2Text = "";
-            string temp3Text = "";
+            string dialogFilter = "";
+            string dialogInitialDirectory = "";
+            string dialogTitle = "";
 
             _spiralsCombobox.Items.Clear();
             // Clearing the selection and rebuilding the list keeps the combo box items and
@@ -644,17 +644,17 @@ namespace KnotMaker
             _spiralsComboboxList = new List<string>();
 
             _spiralsCombobox.Items.Add("Random Patterns");
-            string fileNameMiscellaneous = Path.Combine(Application.StartupPath, "SavedSpirals.txt");
+            string savedSpiralsFilename = Path.Combine(Application.StartupPath, "SavedSpirals.txt");
 
             try
             {
-                if(File.Exists(fileNameMiscellaneous))
+                if(File.Exists(savedSpiralsFilename))
                 {
                     // The loaded lines are kept, because SaveTheCurrentPattern writes them back
                     // out when a pattern is saved.
-                    _savedSpiralsList = FileHandler.ReadATextFile(ref fileNameMiscellaneous, temp1Text, temp2Text, temp3Text, true);
+                    _savedSpiralsList = FileHandler.ReadATextFile(ref savedSpiralsFilename, dialogFilter, dialogInitialDirectory, dialogTitle, true);
                     int colorCounter;
-                    int existingNumber;
+                    int hashIndex;
                     int formulaNumber;
                     int largestThetaValue;
                     int numberOfPixelsPerMillisecond;
@@ -704,10 +704,10 @@ namespace KnotMaker
                         // + 1 and does not reuse a name.
                         if(patternName.ToLower().StartsWith("unnamed pattern") == true)
                         {
-                            existingNumber = patternName.IndexOf("#");
-                            if(Convert.ToInt32(patternName.Substring(existingNumber + 1, patternName.Length - existingNumber - 1)) > _unnamedPatternNumber)
+                            hashIndex = patternName.IndexOf("#");
+                            if(Convert.ToInt32(patternName.Substring(hashIndex + 1, patternName.Length - hashIndex - 1)) > _unnamedPatternNumber)
                             {
-                                _unnamedPatternNumber = Convert.ToInt32(patternName.Substring(existingNumber + 1, patternName.Length - existingNumber - 1));
+                                _unnamedPatternNumber = Convert.ToInt32(patternName.Substring(hashIndex + 1, patternName.Length - hashIndex - 1));
                             }
                         }
                     }
@@ -755,9 +755,9 @@ namespace KnotMaker
         {
             try
             {
-                string temp1Text = "";
-                string temp2Text = "";
-                string temp3Text = "";
+                string dialogFilter = "";
+                string dialogInitialDirectory = "";
+                string dialogTitle = "";
 
                 // Zeroing first means that if the file is missing, or a value is absent, every
                 // value is picked at random.
@@ -766,21 +766,21 @@ namespace KnotMaker
                 _variableB = 0;
                 _variableC = 0;
                 _warpFactor = 0;
-                string fileNameMiscellaneous = Path.Combine(Application.StartupPath, "Spirals.txt");
+                string spiralsFilename = Path.Combine(Application.StartupPath, "Spirals.txt");
 
-                if(File.Exists(fileNameMiscellaneous))
+                if(File.Exists(spiralsFilename))
                 {
                     // The file is read by line position, with 8 lines in the order shown. Any
                     // missing or badly formed line ends in the catch.
-                    List<string> listStrings = FileHandler.ReadATextFile(ref fileNameMiscellaneous, temp1Text, temp2Text, temp3Text, true);
-                    _formulaNumber = Convert.ToInt32(listStrings[0].Replace("Formula Number=", ""));
-                    _variableA = Convert.ToDouble(listStrings[1].Replace("A=", ""), CultureInfo.InvariantCulture);
-                    _variableB = Convert.ToDouble(listStrings[2].Replace("B=", ""), CultureInfo.InvariantCulture);
-                    _variableC = Convert.ToDouble(listStrings[3].Replace("C=", ""), CultureInfo.InvariantCulture);
-                    _warpFactor = Convert.ToDouble(listStrings[4].Replace("Warp Factor=", ""), CultureInfo.InvariantCulture);
-                    _largestThetaValue = Convert.ToInt32(listStrings[5].Replace("Largest Theta Value=", ""));
-                    _numberOfPixelsPerMillisecond = Convert.ToInt32(listStrings[6].Replace("Number of Pixels Per Millisecond=", ""));
-                    _largestColorCounter = Convert.ToInt32(listStrings[7].Replace("Color Counter=", ""));
+                    List<string> spiralsFileLines = FileHandler.ReadATextFile(ref spiralsFilename, dialogFilter, dialogInitialDirectory, dialogTitle, true);
+                    _formulaNumber = Convert.ToInt32(spiralsFileLines[0].Replace("Formula Number=", ""));
+                    _variableA = Convert.ToDouble(spiralsFileLines[1].Replace("A=", ""), CultureInfo.InvariantCulture);
+                    _variableB = Convert.ToDouble(spiralsFileLines[2].Replace("B=", ""), CultureInfo.InvariantCulture);
+                    _variableC = Convert.ToDouble(spiralsFileLines[3].Replace("C=", ""), CultureInfo.InvariantCulture);
+                    _warpFactor = Convert.ToDouble(spiralsFileLines[4].Replace("Warp Factor=", ""), CultureInfo.InvariantCulture);
+                    _largestThetaValue = Convert.ToInt32(spiralsFileLines[5].Replace("Largest Theta Value=", ""));
+                    _numberOfPixelsPerMillisecond = Convert.ToInt32(spiralsFileLines[6].Replace("Number of Pixels Per Millisecond=", ""));
+                    _largestColorCounter = Convert.ToInt32(spiralsFileLines[7].Replace("Color Counter=", ""));
 
                     if(_formulaNumber > _numberOfFormulas)
                     {
@@ -809,9 +809,9 @@ namespace KnotMaker
         /// </summary>
         private void SaveTheCurrentPattern()
         {
-            String name1 = "";
-            String name2 = "";
-            String name3 = "";
+            String dialogFilter = "";
+            String dialogInitialDirectory = "";
+            String dialogTitle = "";
             List<string> savedPatternList = new List<string>();
 
             try
@@ -847,7 +847,7 @@ namespace KnotMaker
                 savedPatternList.Add("Number of Pixels Per Millisecond=" + _numberOfPixelsPerMillisecond.ToString());
                 savedPatternList.Add("Color Counter=" + _largestColorCounter.ToString());
 
-                FileHandler.WriteATextFile(Path.Combine(Application.StartupPath, "SavedSpirals.txt"), "save", savedPatternList, name1, name2, name3);
+                FileHandler.WriteATextFile(Path.Combine(Application.StartupPath, "SavedSpirals.txt"), "save", savedPatternList, dialogFilter, dialogInitialDirectory, dialogTitle);
 
                 // The new entry is added to the combo box and the list without reading the file
                 // again, so its index still matches. Selecting it shows it as the current pattern.
