@@ -49,13 +49,13 @@ namespace KnotMaker
 
             using(Graphics graphics = _animationPanel.CreateGraphics())
             {
-                for(int outerX = 0; outerX <= _numberOfCells - 1; outerX++)
+                for(int column = 0; column <= _numberOfCells - 1; column++)
                 {
-                    cellBaseX = outerX * _cellWidth;
+                    cellBaseX = column * _cellWidth;
 
-                    for(int outerY = 0; outerY <= _numberOfCells - 1; outerY++)
+                    for(int row = 0; row <= _numberOfCells - 1; row++)
                     {
-                        cellBaseY = outerY * _cellHeight;
+                        cellBaseY = row * _cellHeight;
 
                         // The same offset is mirrored around each cell's center on both axes.
                         // Every cell gets the same four dots, in one color for each tick.
