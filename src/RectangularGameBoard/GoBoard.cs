@@ -26,14 +26,14 @@ namespace RectangularGameBoard
         /// </summary>
         private Bitmap DrawAStarPoint(Bitmap bitmap, int column, int row, int cellWidth, int cellHeight)
         {
-            int standOffForPolygonVertex = 3;
+            int starPointStandOff = 3;
             Point leftTopPixel = GetTheLeftTopPixelOfThisCell(column, row, cellWidth, cellHeight);
 
             using (Graphics graphics = Graphics.FromImage(bitmap))
             {
                 using (Brush brush = new SolidBrush(Color.Black))
                 {
-                    graphics.FillEllipse(brush, leftTopPixel.X - standOffForPolygonVertex * 2, leftTopPixel.Y - standOffForPolygonVertex * 2, 10, 10);
+                    graphics.FillEllipse(brush, leftTopPixel.X - starPointStandOff * 2, leftTopPixel.Y - starPointStandOff * 2, 10, 10);
                 } 
             }
 
