@@ -418,7 +418,7 @@ namespace KnotMaker
 
             // DisplayedBitmap is blitted at its own size each paint; the canvas panel never draws
             // tiles itself.
-            e.Graphics.DrawImage(_canvas.DisplayedBitmap, 0, 0, Convert.ToInt32(_canvas.DisplayedBitmap.Width), Convert.ToInt32(_canvas.DisplayedBitmap.Height));
+            e.Graphics.DrawImage(_canvas.DisplayedBitmap, 0, 0, _canvas.DisplayedBitmap.Width, _canvas.DisplayedBitmap.Height);
 
             #region " Redraw all of the toolbox icons"
 

@@ -38,11 +38,11 @@ namespace KnotMaker
 			saveItems.Add("Comments=" + _knotAttributes.Comments);
 			saveItems.Add("Tileset Name=" + _infoForAllTilesets[_currentSettings.TilesetNumber].DisplayName);
 			saveItems.Add("Rope Color=" + ropeColor);
-			saveItems.Add("Canvas Background Color=" + new ColorConverter().ConvertToString((object)_currentSettings.CanvasBackgroundColor));
-			saveItems.Add("Canvas Grid Line Color=" + new ColorConverter().ConvertToString((object)_currentSettings.CanvasGridLineColor));
-			saveItems.Add("Cell Border Color=" + new ColorConverter().ConvertToString((object)_currentSettings.CellBorderColor));
-			saveItems.Add("Layer Inspector Cell Border Color=" + new ColorConverter().ConvertToString((object)_currentSettings.LayerInspectorCellBorderColor));
-			saveItems.Add("Selection Border Color=" + new ColorConverter().ConvertToString((object)_currentSettings.SelectionBorderColor));
+			saveItems.Add("Canvas Background Color=" + new ColorConverter().ConvertToString(_currentSettings.CanvasBackgroundColor));
+			saveItems.Add("Canvas Grid Line Color=" + new ColorConverter().ConvertToString(_currentSettings.CanvasGridLineColor));
+			saveItems.Add("Cell Border Color=" + new ColorConverter().ConvertToString(_currentSettings.CellBorderColor));
+			saveItems.Add("Layer Inspector Cell Border Color=" + new ColorConverter().ConvertToString(_currentSettings.LayerInspectorCellBorderColor));
+			saveItems.Add("Selection Border Color=" + new ColorConverter().ConvertToString(_currentSettings.SelectionBorderColor));
 			saveItems.Add("Show Grid Lines=" + ViewShowGridLinesMenuItem.Checked.ToString());
 			saveItems.Add("Show Shadowing=" + ViewShowShadowingMenuItem.Checked.ToString());
 			saveItems.Add("Animation Speed=" + AnimationSpeedScrollBar.Value.ToString());
