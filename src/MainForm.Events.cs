@@ -21,18 +21,18 @@ namespace KnotMaker
 
             _flags.AllowABlackCircle = false;
 
-            string[] directDrawStringArray1 = StaticLists.DrawByBendingTheRope[_activeTile.TileNumber].Split(',');
+            string[] bendingEntry = StaticLists.DrawByBendingTheRope[_activeTile.TileNumber].Split(',');
             int directDrawSecondZone;
 
             // If the rope entered through the zone at index 1, it leaves through the zone at index
             // 3, and the other way round.
-            if (_canvas.DirectDrawFirstZone == Convert.ToInt32(directDrawStringArray1[1]))
+            if (_canvas.DirectDrawFirstZone == Convert.ToInt32(bendingEntry[1]))
             {
-                directDrawSecondZone = Convert.ToInt32(directDrawStringArray1[3]);
+                directDrawSecondZone = Convert.ToInt32(bendingEntry[3]);
             }
             else
             {
-                directDrawSecondZone = Convert.ToInt32(directDrawStringArray1[1]);
+                directDrawSecondZone = Convert.ToInt32(bendingEntry[1]);
             }
 
             // Zones are numbered like a phone keypad around the cell: 1-3 across the top, 4 and 6
@@ -85,8 +85,8 @@ namespace KnotMaker
 
             // Looks up the bending entry for the new entry zone; its index 1 gives the tile number
             // to place in the neighbouring cell.
-            directDrawStringArray1 = StaticLists.DrawByBendingTheRope[_canvas.DirectDrawFirstZone].Split(',');
-            int tileNumber = Convert.ToInt32(directDrawStringArray1[1]);
+            bendingEntry = StaticLists.DrawByBendingTheRope[_canvas.DirectDrawFirstZone].Split(',');
+            int tileNumber = Convert.ToInt32(bendingEntry[1]);
 
             // Array columns and rows are 1-based, so the neighbour is used only if it lies within
             // 1..MaximumNumberOfColumns and 1..MaximumNumberOfRows. Otherwise nothing moves and
@@ -141,7 +141,7 @@ namespace KnotMaker
             int swapLayerFrom;
             int numberOfLayersFound = 0;
             swapLayerFrom = -1;
-            int swapLayerTo2 = -1;
+            int swapLayerTo = -1;
 
             // Any argument other than "Layers" is handled as a colour swap.
             for (int loopTop = 0; loopTop <= _canvas.NumberOfLayers - 1; loopTop++)
@@ -153,9 +153,9 @@ namespace KnotMaker
                     {
                         swapLayerFrom = loopTop;
                     }
-                    else if (swapLayerTo2 == -1)
+                    else if (swapLayerTo == -1)
                     {
-                        swapLayerTo2 = loopTop;
+                        swapLayerTo = loopTop;
                     }
                 }
             }
@@ -166,11 +166,11 @@ namespace KnotMaker
 
                 if (whatToSwap == "Layers")
                 {
-                    ProcessTheUsersInput("Swap the layers", swapLayerFrom, swapLayerTo2, true);
+                    ProcessTheUsersInput("Swap the layers", swapLayerFrom, swapLayerTo, true);
                 }
                 else
                 {
-                    ProcessTheUsersInput("Swap the colors", swapLayerFrom, swapLayerTo2, true);
+                    ProcessTheUsersInput("Swap the colors", swapLayerFrom, swapLayerTo, true);
                 }
 
                 DrawTheLayers(_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
