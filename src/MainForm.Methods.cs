@@ -60,7 +60,7 @@ namespace KnotMaker
 		{
 			// Apply the drawing shortcut keys that are shown on the Direct Draw drawing tool buttons.
 			int indexOfEqualSign;
-			string indexOfShortcutDestination;
+			string shortcutDestination;
 			string letterAsString;
 
 			KeysConverter keysConverter = new KeysConverter();
@@ -72,12 +72,12 @@ namespace KnotMaker
 					// A line without "=" gives -1, so Substring(0, -1) throws and the catch
 					// reports the line.
 					indexOfEqualSign = StaticLists.KeyboardAndMouse[shortcutLine].IndexOf("=");
-					indexOfShortcutDestination = StaticLists.KeyboardAndMouse[shortcutLine].Substring(indexOfEqualSign + 1, StaticLists.KeyboardAndMouse[shortcutLine].Length - indexOfEqualSign - 1);
+					shortcutDestination = StaticLists.KeyboardAndMouse[shortcutLine].Substring(indexOfEqualSign + 1, StaticLists.KeyboardAndMouse[shortcutLine].Length - indexOfEqualSign - 1);
 					letterAsString = StaticLists.KeyboardAndMouse[shortcutLine].Substring(0, indexOfEqualSign);
 
-					if (indexOfShortcutDestination.StartsWith("Draw By Selecting endpoints"))
+					if (shortcutDestination.StartsWith("Draw By Selecting endpoints"))
 					{
-						switch (indexOfShortcutDestination)
+						switch (shortcutDestination)
 						{
 							case "Draw By Selecting endpoints Center":
 								// Only the last character is shown, so any modifier prefix is
@@ -126,7 +126,7 @@ namespace KnotMaker
 					bool shiftIsPressed = false;
 
 					indexOfEqualSign = StaticLists.MenuShortcuts[line].IndexOf("=");
-					indexOfShortcutDestination = StaticLists.MenuShortcuts[line].Substring(indexOfEqualSign + 1, StaticLists.MenuShortcuts[line].Length - indexOfEqualSign - 1);
+					shortcutDestination = StaticLists.MenuShortcuts[line].Substring(indexOfEqualSign + 1, StaticLists.MenuShortcuts[line].Length - indexOfEqualSign - 1);
 					letterAsString = StaticLists.MenuShortcuts[line].Substring(0, indexOfEqualSign);
 
 					// Modifiers are stripped from the text before conversion, so KeysConverter
@@ -193,7 +193,7 @@ namespace KnotMaker
 					}
 
 					// A destination with no matching case is ignored without any message.
-					switch (indexOfShortcutDestination)
+					switch (shortcutDestination)
 					{
 						case "Edit/Copy Image":
 							EditCopyImageMenuItem.ShortcutKeys = shortcut;
@@ -709,13 +709,12 @@ namespace KnotMaker
 			bool moveContainsAnyPinnedTiles = false;
 
 			// Screen cell positions are 1-based, so adding the scroll offset and subtracting one
-			// gives the array index. Despite the names, the "Top" values hold columns and the
-			// "Left" values hold rows.
-			int originalTopOfCopiedAreaInViewCoordinates = originalStartingColumn + HorizontalScrollBar.Value - 1;
-			int originalLeftOfCopiedAreaInViewCoordinates = originalStartingRow + VerticalScrollBar.Value - 1;
+			// gives the array index.
+			int originalFirstColumn = originalStartingColumn + HorizontalScrollBar.Value - 1;
+			int originalFirstRow = originalStartingRow + VerticalScrollBar.Value - 1;
 
-			int newTopOfCopiedAreaInViewCoordinates = selectionBorder.CellRectangle.Left + HorizontalScrollBar.Value - 1;
-			int newLeftOfCopiedAreaInViewCoordinates = selectionBorder.CellRectangle.Top + VerticalScrollBar.Value - 1;
+			int newFirstColumn = selectionBorder.CellRectangle.Left + HorizontalScrollBar.Value - 1;
+			int newFirstRow = selectionBorder.CellRectangle.Top + VerticalScrollBar.Value - 1;
 
 			// All edits go into a deep copy, and the loops below keep reading source tiles from
 			// _canvas.Array. Clearing the original cells first therefore never loses the data that
@@ -742,8 +741,8 @@ namespace KnotMaker
 				{
 					for (int verticalCell = 0; verticalCell <= selectionBorder.CellRectangle.Height - 1; verticalCell++)
 					{
-						originalColumn = originalTopOfCopiedAreaInViewCoordinates + horizontalCell;
-						originalRow = originalLeftOfCopiedAreaInViewCoordinates + verticalCell;
+						originalColumn = originalFirstColumn + horizontalCell;
+						originalRow = originalFirstRow + verticalCell;
 
 						for (int layer = 0; layer <= _canvas.NumberOfLayers - 1; layer++)
 						{
@@ -781,11 +780,11 @@ namespace KnotMaker
 				{
 					for (int verticalCell = 0; verticalCell <= selectionBorder.CellRectangle.Height - 1; verticalCell++)
 					{
-						originalColumn = originalTopOfCopiedAreaInViewCoordinates + horizontalCell;
-						originalRow = originalLeftOfCopiedAreaInViewCoordinates + verticalCell;
+						originalColumn = originalFirstColumn + horizontalCell;
+						originalRow = originalFirstRow + verticalCell;
 						
-						newColumn = newTopOfCopiedAreaInViewCoordinates + horizontalCell;
-						newRow = newLeftOfCopiedAreaInViewCoordinates + verticalCell;
+						newColumn = newFirstColumn + horizontalCell;
+						newRow = newFirstRow + verticalCell;
 
 						numberOfLayersToMove = 99999;
 
@@ -817,9 +816,9 @@ namespace KnotMaker
 								// Repeating it numberOfLayersToMove times opens that many free
 								// layers at the bottom, and whatever sat on the top layer falls
 								// off.
-								for (int untucking = 1; untucking <= numberOfLayersToMove; untucking++)
+								for (int shift = 1; shift <= numberOfLayersToMove; shift++)
 								{
-									for (int layer = _canvas.NumberOfLayers - 1; layer >= 1; layer += -1)
+									for (int layer = _canvas.NumberOfLayers - 1; layer >= 1; layer--)
 									{
 										arrayWithUpdatedSelectedCells[newColumn, newRow].TileNumber[layer] = arrayWithUpdatedSelectedCells[newColumn, newRow].TileNumber[layer - 1];
 										arrayWithUpdatedSelectedCells[newColumn, newRow].ColorNumber[layer] = arrayWithUpdatedSelectedCells[newColumn, newRow].ColorNumber[layer - 1];
@@ -848,11 +847,11 @@ namespace KnotMaker
 			{
 				for (int verticalCell = 0; verticalCell <= selectionBorder.CellRectangle.Height - 1; verticalCell++)
 				{
-					originalColumn = originalTopOfCopiedAreaInViewCoordinates + horizontalCell;
-					originalRow = originalLeftOfCopiedAreaInViewCoordinates + verticalCell;
+					originalColumn = originalFirstColumn + horizontalCell;
+					originalRow = originalFirstRow + verticalCell;
 
-					newColumn = newTopOfCopiedAreaInViewCoordinates + horizontalCell;
-					newRow = newLeftOfCopiedAreaInViewCoordinates + verticalCell;
+					newColumn = newFirstColumn + horizontalCell;
+					newRow = newFirstRow + verticalCell;
 
 					for (var layer = 0; layer <= _canvas.NumberOfLayers - 1; layer++)
 					{
