@@ -302,8 +302,8 @@ namespace KnotMaker
         /// </summary>
         private void CanvasPanel_MouseUp(object sender, MouseEventArgs e)
         {
-            Point tempPoint = new Point();
-            string tempString = "";
+            Point leftTopPixel = new Point();
+            string modifierKeysList = "";
 
             // A release with no recorded press, such as one whose press happened outside the
             // canvas, is ignored.
@@ -326,23 +326,23 @@ namespace KnotMaker
             // Find the shortcut key, if any...
             if ((ModifierKeys & Keys.Alt) == Keys.Alt)
             {
-                tempString += "Alt+";
+                modifierKeysList += "Alt+";
             }
 
             if ((ModifierKeys & Keys.Control) == Keys.Control)
             {
-                tempString += "Ctrl+";
+                modifierKeysList += "Ctrl+";
             }
 
             if ((ModifierKeys & Keys.Shift) == Keys.Shift)
             {
-                tempString += "Shift+";
+                modifierKeysList += "Shift+";
             }
 
             // The old current cell is kept so its border can be redrawn after a selection replaces
             // it.
-            int tempColumn = _canvas.CurrentVisibleColumn;
-            int tempRow = _canvas.CurrentVisibleRow;
+            int oldColumn = _canvas.CurrentVisibleColumn;
+            int oldRow = _canvas.CurrentVisibleRow;
 
             if (_selectionBorder.IsVisible == false)
             {
@@ -361,7 +361,7 @@ namespace KnotMaker
                 {
                     _selectionBorder.IsBeingDrawn = false;
 
-                    DrawTheCellBorder(tempColumn, tempRow, _currentSettings.CellBorderColor);
+                    DrawTheCellBorder(oldColumn, oldRow, _currentSettings.CellBorderColor);
 
                     DrawTheSelectionBorder(_selectionBorder, _currentSettings.SelectionBorderColor);
 
@@ -383,15 +383,15 @@ namespace KnotMaker
                     {
                         // The cell lookup takes 0-based indexes, hence the minus one on the
                         // 1-based start cell.
-                        tempPoint = _canvas.GameBoardInstance.GetTheLeftTopPixelOfThisCell(_selectionBorder.StartingColumn - 1, _selectionBorder.StartingRow - 1, _canvas.CellWidthAndHeight, _canvas.CellWidthAndHeight);
+                        leftTopPixel = _canvas.GameBoardInstance.GetTheLeftTopPixelOfThisCell(_selectionBorder.StartingColumn - 1, _selectionBorder.StartingRow - 1, _canvas.CellWidthAndHeight, _canvas.CellWidthAndHeight);
                     }
 
                     checked
                     {
                         // The pixel is relative to the canvas panel, so the panel's own offset is
                         // added to position the selection panel on the form.
-                        SelectionPanel.Left = tempPoint.X + CanvasPanel.Left;
-                        SelectionPanel.Top = tempPoint.Y + CanvasPanel.Top;
+                        SelectionPanel.Left = leftTopPixel.X + CanvasPanel.Left;
+                        SelectionPanel.Top = leftTopPixel.Y + CanvasPanel.Top;
                     }
 
                     SelectionPanel.Visible = true;
@@ -400,12 +400,12 @@ namespace KnotMaker
                 }
                 else
                 {
-                    ProcessTheUsersInput(tempString + "LeftClick", e.X, e.Y, false);
+                    ProcessTheUsersInput(modifierKeysList + "LeftClick", e.X, e.Y, false);
                 }
             }
             else if (e.Button == MouseButtons.Right)
             {
-                ProcessTheUsersInput(tempString + "RightClick", e.X, e.Y, false);
+                ProcessTheUsersInput(modifierKeysList + "RightClick", e.X, e.Y, false);
             }
         }
 
@@ -610,33 +610,33 @@ namespace KnotMaker
         private void ToolboxIcons_MouseUp(object sender, MouseEventArgs e)
         {
             bool secondSpin;
-            string tempString = "";
+            string modifierKeysList = "";
 
             // Find the shortcut key, if any...
             if ((ModifierKeys & Keys.Alt) == Keys.Alt)
             {
-                tempString += "Alt+";
+                modifierKeysList += "Alt+";
             }
 
             if ((ModifierKeys & Keys.Control) == Keys.Control)
             {
-                tempString += "Ctrl+";
+                modifierKeysList += "Ctrl+";
             }
 
             if ((ModifierKeys & Keys.Shift) == Keys.Shift)
             {
-                tempString += "Shift+";
+                modifierKeysList += "Shift+";
             }
 
             string mouseClick;
 
             if (e.Button == MouseButtons.Left)
             {
-                mouseClick = tempString + "LeftClick";
+                mouseClick = modifierKeysList + "LeftClick";
             }
             else if (e.Button == MouseButtons.Right)
             {
-                mouseClick = tempString + "RightClick";
+                mouseClick = modifierKeysList + "RightClick";
             }
             else
             {
@@ -647,7 +647,7 @@ namespace KnotMaker
             // Matching is by prefix and the loop does not stop at the first match, so every
             // shortcut starting with the click name triggers its own spin; "LeftClick" also
             // matches entries written as "LeftClick..." with longer text.
-            for (int x = 0; x <= StaticLists.SpinShortcuts.Count - 1; x = checked(x + 1))
+            for (int x = 0; x <= StaticLists.SpinShortcuts.Count - 1; x++)
             {
                 if (StaticLists.SpinShortcuts[x].StartsWith(mouseClick))
                 {
@@ -713,16 +713,16 @@ namespace KnotMaker
         private void LayerButtons_Click(object sender, EventArgs e)
         {
             string passedButtonName = ((Control)sender).Name;
-            string tempString = "";
+            string shortcutName = "";
 
             switch (passedButtonName)
             {
                 case "LayersPanelDeleteButton":
-                    tempString = "Delete the current layer";
+                    shortcutName = "Delete the current layer";
                     break;
 
                 case "LayersPanelDownButton":
-                    tempString = "Move the current layer down";
+                    shortcutName = "Move the current layer down";
                     break;
 
                 case "LayersPanelSwapColorsButton":
@@ -734,19 +734,19 @@ namespace KnotMaker
                     break;
 
                 case "LayersPanelUpButton":
-                    tempString = "Move the current layer up";
+                    shortcutName = "Move the current layer up";
                     break;
 
                 case "LayersPanelUseButton":
-                    tempString = "Use the tile in the current layer";
+                    shortcutName = "Use the tile in the current layer";
                     break;
             }
 
             // An empty command means the button was a swap button or an unknown name, so nothing
             // further is processed.
-            if (tempString != "")
+            if (shortcutName != "")
             {
-                ProcessTheUsersInput(tempString, 0, 0, true);
+                ProcessTheUsersInput(shortcutName, 0, 0, true);
             }
 
             CanvasPanel.Focus();
