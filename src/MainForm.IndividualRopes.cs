@@ -225,8 +225,7 @@ namespace KnotMaker
 		{
 			if (_flags.IgnoreCheckedChanged || IndividualRopesColorsComboBox.SelectedIndex <= 0) return;
 
-			bool changeColors, isPinned;
-			ChangeEntireRopes(changeColors = true, isPinned = false);
+			ChangeEntireRopes(changeColors: true, isPinned: false);
 
 			// The blank entry is shown again, so the same colour can be given to other ropes.
 			_flags.IgnoreCheckedChanged = true;
