@@ -920,7 +920,7 @@ namespace KnotMaker
 		public bool DisplayTheVisibleRopes()
 		{
 			bool imageDataWasChanged = false;
-			bool bilinearInterpolation = true;
+			bool showTheRope = true;
 			int ropeColor;
 
 			for (int visibleRopeIndexListing = 0; visibleRopeIndexListing <= _individualRopes.VisibleRopes.Count - 1; visibleRopeIndexListing++)
@@ -934,13 +934,13 @@ namespace KnotMaker
 				// ropes advance NextRopeIndex while animating. The rest are drawn with -1.
 				if (AnimationColorComboBox.SelectedIndex == 0 || AnimationColorComboBox.SelectedIndex == ropeColor + 1)
 				{
-					_canvas.Array = IndividualRopesHandler.AddARope(_canvas.Array, _individualRopes.VisibleRopes[visibleRopeIndexListing], bilinearInterpolation, ref _individualRopes.NextRopeIndex, _individualRopes.AnimationIsRunning);
+					_canvas.Array = IndividualRopesHandler.AddARope(_canvas.Array, _individualRopes.VisibleRopes[visibleRopeIndexListing], showTheRope, ref _individualRopes.NextRopeIndex, _individualRopes.AnimationIsRunning);
 
 					imageDataWasChanged = true;
 				}
 				else
 				{
-					_canvas.Array = IndividualRopesHandler.AddARope(_canvas.Array, _individualRopes.VisibleRopes[visibleRopeIndexListing], bilinearInterpolation, -1);
+					_canvas.Array = IndividualRopesHandler.AddARope(_canvas.Array, _individualRopes.VisibleRopes[visibleRopeIndexListing], showTheRope, -1);
 				}
 			}
 
