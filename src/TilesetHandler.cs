@@ -23,15 +23,15 @@ namespace KnotMaker
             TilesetData tilesetInfo;
             string[] info;
             string currentFilePath = "";
-            string errorString = "";
-            string warningString = "";
-            string infoString = "";
+            string fileDialogTitle = "";
+            string initialDirectory = "";
+            string fileFilter = "";
             string fileString = "";
             string destinationString;
             string sourceString;
             string angleString;
-            string file1;
-            string file3;
+            string baseImagesFolder;
+            string tilesetImagesFolder;
 
             #endregion //Variable declarations
 
@@ -68,7 +68,7 @@ namespace KnotMaker
             {
                 currentFilePath = Path.Combine(baseFolder, "Tileset Config", "BuildInstructions.txt");
                 // Replaces the shared StaticLists.BuildInstructions list on every build.
-                StaticLists.BuildInstructions = FileHandler.ReadATextFile(ref currentFilePath, infoString, warningString, errorString, true);
+                StaticLists.BuildInstructions = FileHandler.ReadATextFile(ref currentFilePath, fileFilter, initialDirectory, fileDialogTitle, true);
             }
             catch (Exception ex)
             {
@@ -83,18 +83,18 @@ namespace KnotMaker
 
             try
             {
-                file1 = Path.Combine(baseFolder, "Base Images") + Path.DirectorySeparatorChar;
-                file3 = Path.Combine(baseFolder, "Tileset Images") + Path.DirectorySeparatorChar;
+                baseImagesFolder = Path.Combine(baseFolder, "Base Images") + Path.DirectorySeparatorChar;
+                tilesetImagesFolder = Path.Combine(baseFolder, "Tileset Images") + Path.DirectorySeparatorChar;
                 
-                if (Directory.Exists(file3) == false)
+                if (Directory.Exists(tilesetImagesFolder) == false)
                 {
-                    Directory.CreateDirectory(file3);
+                    Directory.CreateDirectory(tilesetImagesFolder);
                 }
                 
                 // Blank tiles are copied unrotated, overwriting earlier copies. If either is
                 // missing, this throws into the catch below.
-                File.Copy(file1 + "BlankTile" + pictureFileFormat, file3 + "BlankTile" + pictureFileFormat, true);
-                File.Copy(file1 + "BlankTileWithGridLines" + pictureFileFormat, file3 + "BlankTileWithGridLines" + pictureFileFormat, true);
+                File.Copy(baseImagesFolder + "BlankTile" + pictureFileFormat, tilesetImagesFolder + "BlankTile" + pictureFileFormat, true);
+                File.Copy(baseImagesFolder + "BlankTileWithGridLines" + pictureFileFormat, tilesetImagesFolder + "BlankTileWithGridLines" + pictureFileFormat, true);
                 
                 for (int c = 0; c < tilesetInfo.ColorNames.Length; c++)
                 {
@@ -114,13 +114,13 @@ namespace KnotMaker
                             fileString = sourceString + "_" + tilesetInfo.ColorNames[c] + pictureFileFormat;
 
                             // A missing source image for this colour is skipped without a message.
-                            if (File.Exists(file1 + fileString))
+                            if (File.Exists(baseImagesFolder + fileString))
                             {
-                                using (System.Drawing.Image image = System.Drawing.Image.FromFile(file1 + fileString))
+                                using (System.Drawing.Image image = System.Drawing.Image.FromFile(baseImagesFolder + fileString))
                                 using (Bitmap pic = Utility.RotateOrFlipABitmap(new Bitmap(image), angleString))
                                 {
                                     fileString = destinationString + "_" + tilesetInfo.ColorNames[c] + pictureFileFormat;
-                                    pic.Save(file3 + fileString);
+                                    pic.Save(tilesetImagesFolder + fileString);
                                 }
                             }
                             
@@ -128,13 +128,13 @@ namespace KnotMaker
                             // once per colour.
                             fileString = sourceString + "_Shadows" + pictureFileFormat;
                             
-                            if (File.Exists(file1 + fileString))
+                            if (File.Exists(baseImagesFolder + fileString))
                             {
-                                using (System.Drawing.Image image = System.Drawing.Image.FromFile(file1 + fileString))
+                                using (System.Drawing.Image image = System.Drawing.Image.FromFile(baseImagesFolder + fileString))
                                 using (Bitmap pic = Utility.RotateOrFlipABitmap(new Bitmap(image), angleString))
                                 {
                                     fileString = destinationString + "_Shadows" + pictureFileFormat;
-                                    pic.Save(file3 + fileString);
+                                    pic.Save(tilesetImagesFolder + fileString);
                                 }
                             }
                         }
@@ -452,9 +452,9 @@ namespace KnotMaker
         public static TilesetData ReadATilesetConfigFile(string tilesetFolder)
         {
             string file;
-            string infoString = "";
-            string warningString = "";
-            string errorString = "";
+            string fileFilter = "";
+            string initialDirectory = "";
+            string fileDialogTitle = "";
             TilesetData data = new TilesetData();
             int index;
             List<string> sizesFileInfo = new List<string>();
@@ -476,7 +476,7 @@ namespace KnotMaker
 
                 #region First attempt to read the file
                 
-                FileHandler.ReadATextFile(ref file, infoString, warningString, errorString, false);
+                FileHandler.ReadATextFile(ref file, fileFilter, initialDirectory, fileDialogTitle, false);
 
               
                 #endregion //First attempt to read the file
@@ -484,7 +484,7 @@ namespace KnotMaker
                 #region Second attempt to read the file
 
                 // Only the lines from this second read are used.
-                tilesetConfigFileInfo = FileHandler.ReadATextFile(ref file, infoString, warningString, errorString, true);
+                tilesetConfigFileInfo = FileHandler.ReadATextFile(ref file, fileFilter, initialDirectory, fileDialogTitle, true);
 
                 #endregion //Second attempt to read the file
 
@@ -531,7 +531,7 @@ namespace KnotMaker
 
                 try
                 {
-                    sizesFileInfo = FileHandler.ReadATextFile(ref file, infoString, warningString, errorString, true);
+                    sizesFileInfo = FileHandler.ReadATextFile(ref file, fileFilter, initialDirectory, fileDialogTitle, true);
                     
                     data.LargestCellWidthAndHeight = Convert.ToInt32(sizesFileInfo[0].Replace("LargestCellWidthAndHeight=", ""));
                     data.LargestTileWidthAndHeight = Convert.ToInt32(sizesFileInfo[1].Replace("LargestTileWidthAndHeight=", ""));
