@@ -85,13 +85,13 @@ namespace KnotMaker
 
         private void OptionsForm_Load(object sender, EventArgs e)
         {
-            bool displaySize = true;
+            bool dontSplit = true;
             string label;
             int index;
-            string pathType;
+            string shortcut;
             List<string> contents = new List<string>();
 
-            contents = Utility.LoadAStaticList(_tilesetFolder, "KeyboardAndMouse.txt", displaySize);
+            contents = Utility.LoadAStaticList(_tilesetFolder, "KeyboardAndMouse.txt", dontSplit);
 
             // Each line is "shortcut=label"; the part before the first "=" goes to the shortcut
             // list and the rest to the list box, so both stay index-aligned. A line with no "="
@@ -99,46 +99,46 @@ namespace KnotMaker
             for (int i = 0; i <= contents.Count - 1; i++)
             {
                 index = contents[i].IndexOf("=");
-                pathType = contents[i].Substring(0, index);
+                shortcut = contents[i].Substring(0, index);
                 label = contents[i].Substring(index + 1, contents[i].Length - index - 1);
 
-                _currentKeyboardShortcuts.Add(pathType);
+                _currentKeyboardShortcuts.Add(shortcut);
                 KeyboardFunctionsListBox.Items.Add(label);
             }
 
-            contents = Utility.LoadAStaticList(_tilesetFolder, "KeyboardAndMouse - Defaults.txt", displaySize);
+            contents = Utility.LoadAStaticList(_tilesetFolder, "KeyboardAndMouse - Defaults.txt", dontSplit);
 
             // The defaults file must list the functions in the same order and count as the current
             // file, since both are read by the same list box index.
             for (int i = 0; i <= contents.Count - 1; i++)
             {
                 index = contents[i].IndexOf("=");
-                pathType = contents[i].Substring(0, index);
+                shortcut = contents[i].Substring(0, index);
 
-                _defaultKeyboardShortcuts.Add(pathType);
+                _defaultKeyboardShortcuts.Add(shortcut);
             }
 
-            contents = Utility.LoadAStaticList(_tilesetFolder, "MenuShortcuts.txt", displaySize);
+            contents = Utility.LoadAStaticList(_tilesetFolder, "MenuShortcuts.txt", dontSplit);
 
             for (int i = 0; i <= contents.Count - 1; i++)
             {
                 index = contents[i].IndexOf("=");
-                pathType = contents[i].Substring(0, index);
+                shortcut = contents[i].Substring(0, index);
                 label = contents[i].Substring(index + 1, contents[i].Length - index - 1);
 
-                _currentMenuShortcuts.Add(pathType);
+                _currentMenuShortcuts.Add(shortcut);
                 MenuItemsListBox.Items.Add(label);
             }
 
-            contents = Utility.LoadAStaticList(_tilesetFolder, "MenuShortcuts - Defaults.txt", displaySize);
+            contents = Utility.LoadAStaticList(_tilesetFolder, "MenuShortcuts - Defaults.txt", dontSplit);
 
             // Same index-alignment rule as for the keyboard defaults.
             for (int i = 0; i <= contents.Count - 1; i++)
             {
                 index = contents[i].IndexOf("=");
-                pathType = contents[i].Substring(0, index);
+                shortcut = contents[i].Substring(0, index);
 
-                _defaultMenuShortcuts.Add(pathType);
+                _defaultMenuShortcuts.Add(shortcut);
             }
 
             // These seventeen names, _currentColorNames, _defaultColorNames and the assignments in
@@ -231,7 +231,7 @@ namespace KnotMaker
         private void CurrentShortcutsAddButton_Click(object sender, EventArgs e)
         {
             int index;
-            string pathType, label, keyValidity;
+            string label, keyValidity;
 
             ShortcutSelectionForm form = new ShortcutSelectionForm(false);
             if (form.ShowDialog() == DialogResult.OK)
@@ -274,7 +274,7 @@ namespace KnotMaker
         private void CurrentShortcutsReplaceButton_Click(object sender, EventArgs e)
         {
             int index;
-            string pathType, label, keyValidity;
+            string label, keyValidity;
 
             ShortcutSelectionForm form = new ShortcutSelectionForm(false);
             if (form.ShowDialog() == DialogResult.OK)
@@ -333,7 +333,7 @@ namespace KnotMaker
         private string ValidateTheKeyCombination(bool altChecked, bool ctrlChecked, bool shiftChecked, string key)
         {
             int index;
-            string compareTo, pathType, label, keyValidity = "";
+            string compareTo, label, keyValidity = "";
 
             // An empty key means nothing was picked in the selection dialog; returning "" makes
             // every caller treat it like a rejected conflict and change nothing.
@@ -417,7 +417,7 @@ namespace KnotMaker
         private void CurrentMenuShortcutReplaceButton_Click(object sender, EventArgs e)
         {
             int index;
-            string pathType, label, keyValidity;
+            string label, keyValidity;
 
             // The selection dialog is opened with true for menu shortcuts and false for keyboard
             // and mouse shortcuts.
@@ -461,7 +461,7 @@ namespace KnotMaker
         {
             // Passing true with a layer count of -1 asks the main window to redraw with the new
             // colors without changing the layers.
-            bool drawTheGrid = true;
+            bool applyTheColors = true;
 
             int index = -1;
 
@@ -522,7 +522,7 @@ namespace KnotMaker
             if (NotificationEventHandler != null)
             {
                 int newLayerCount = -1;
-                NotificationEventHandler(this, new NotifyMainForm(drawTheGrid, newLayerCount));
+                NotificationEventHandler(this, new NotifyMainForm(applyTheColors, newLayerCount));
             }
         }
 
@@ -745,13 +745,13 @@ namespace KnotMaker
 
         private void OKButton_Click(object sender, EventArgs e)
         {
-            bool drawTheGrid = false;
-            string displaySize = "", saveSize = "", saveThePath = "";
+            bool applyTheColors = false;
+            string initialDirectory = "", fileFilter = "", fileDialogTitle = "";
 
             // The shortcut files are written under the startup folder, while they were read from
             // the tileset folder passed in the constructor.
-            FileHandler.WriteATextFile(Path.Combine(Application.StartupPath, "KeyboardAndMouse.txt"), "save", StaticLists.KeyboardAndMouse, saveSize, displaySize, saveThePath);
-            FileHandler.WriteATextFile(Path.Combine(Application.StartupPath, "MenuShortcuts.txt"), "save", StaticLists.MenuShortcuts, saveSize, displaySize, saveThePath);
+            FileHandler.WriteATextFile(Path.Combine(Application.StartupPath, "KeyboardAndMouse.txt"), "save", StaticLists.KeyboardAndMouse, fileFilter, initialDirectory, fileDialogTitle);
+            FileHandler.WriteATextFile(Path.Combine(Application.StartupPath, "MenuShortcuts.txt"), "save", StaticLists.MenuShortcuts, fileFilter, initialDirectory, fileDialogTitle);
 
             // The combined list is rebuilt from keyboard, menu and reserved shortcuts in that
             // order, so it reflects the edits made here.
@@ -766,7 +766,7 @@ namespace KnotMaker
 
             if (NotificationEventHandler != null)
             {
-                NotificationEventHandler(this, new NotifyMainForm(drawTheGrid, NumberOfLayersCombobox.SelectedIndex + 2));
+                NotificationEventHandler(this, new NotifyMainForm(applyTheColors, NumberOfLayersCombobox.SelectedIndex + 2));
             }
 
             this.Close();
