@@ -17,67 +17,67 @@ namespace KnotMaker
         /// no entry keeps its number. Example: with "7,12" in the conversions, the token
         /// "3-4-0-0-...-7-0" becomes "3-4-0-0-...-12-0".
         /// </summary>
-        public static List<string> UpgradeADrawing(List<string> names, string tilesetFolder)
+        public static List<string> UpgradeADrawing(List<string> drawingLines, string tilesetFolder)
         {
             string version;
             string[] tokens;
-            string[] cypherLine;
+            string[] tokenParts;
             int tileNumber;
 
-            version = names[0].Replace("KnotMaker v", "").Trim();
+            version = drawingLines[0].Replace("KnotMaker v", "").Trim();
 
             // A drawing written by this version of KnotMaker is already in the current layout.
             if (version == IniData.Version)
             {
-                return names;
+                return drawingLines;
             }
 
             // The loader reads the knot names and the comments by position, so they are added
             // (empty) when the drawing does not have them.
-            if (names.Count < 2 || !names[1].StartsWith("Knot Names="))
+            if (drawingLines.Count < 2 || !drawingLines[1].StartsWith("Knot Names="))
             {
-                names.Insert(1, "Knot Names=");
+                drawingLines.Insert(1, "Knot Names=");
             }
 
-            if (names.Count < 3 || !names[2].StartsWith("Comments="))
+            if (drawingLines.Count < 3 || !drawingLines[2].StartsWith("Comments="))
             {
-                names.Insert(2, "Comments=");
+                drawingLines.Insert(2, "Comments=");
             }
 
             //version 1.x tile conversions
             if (version.StartsWith("1."))
             {
-                for (int line = 3; line <= names.Count - 1; line++)
+                for (int line = 3; line <= drawingLines.Count - 1; line++)
                 {
                     // Only the cypher lines hold no "=", and only they hold tile numbers.
-                    if (names[line].Contains("="))
+                    if (drawingLines[line].Contains("="))
                     {
                         continue;
                     }
 
-                    tokens = names[line].Split(' ');
+                    tokens = drawingLines[line].Split(' ');
                     for (int token = 0; token <= tokens.GetLength(0) - 1; token++)
                     {
                         // "col-row-tile-color-tile-color-...": the tiles are at 2, 4, 6 ...
-                        cypherLine = tokens[token].Split('-');
-                        for (int n = 2; n <= cypherLine.GetLength(0) - 1; n += 2)
+                        tokenParts = tokens[token].Split('-');
+                        for (int n = 2; n <= tokenParts.GetLength(0) - 1; n += 2)
                         {
-                            if (int.TryParse(cypherLine[n], out tileNumber)
+                            if (int.TryParse(tokenParts[n], out tileNumber)
                                 && tileNumber < StaticLists.TileConversions_v1x.Count
                                 && StaticLists.TileConversions_v1x[tileNumber] != "")
                             {
-                                cypherLine[n] = StaticLists.TileConversions_v1x[tileNumber];
+                                tokenParts[n] = StaticLists.TileConversions_v1x[tileNumber];
                             }
                         }
 
-                        tokens[token] = string.Join("-", cypherLine);
+                        tokens[token] = string.Join("-", tokenParts);
                     }
 
-                    names[line] = string.Join(" ", tokens);
+                    drawingLines[line] = string.Join(" ", tokens);
                 }
             }
 
-            return names;
+            return drawingLines;
         }
     }
 }
