@@ -245,7 +245,6 @@ namespace KnotMaker
                 tileNumber = _allOfTheIndividualRopes[i][0].TileNumber;
                 colorNumber = _allOfTheIndividualRopes[i][0].ColorNumber;
                 layerNumber = _allOfTheIndividualRopes[i][0].Layer;
-                bool pinned = _allOfTheIndividualRopes[i][0].IsPinned;
                 column = _allOfTheIndividualRopes[i][0].Column;
                 row = _allOfTheIndividualRopes[i][0].Row;
 
@@ -646,9 +645,9 @@ namespace KnotMaker
             List<string> fileText = new List<string>();
             string messageToUser = "";
 
-            string findText = "";
-            string replaceText = "";
-            string otherText = "";
+            string fileFilter = "";
+            string initialDirectory = "";
+            string fileDialogTitle = "";
 
             BuildTheIndividualRopes(canvasArray, numberOfLayers);
 
@@ -779,7 +778,7 @@ namespace KnotMaker
 
             // The output is always written to the same file name in KmFolder, replacing any
             // earlier export.
-            return FileHandler.WriteATextFile(Path.Combine(IniData.KmFolder, "From_KnotMaker.kt3"), "save", fileText, findText, replaceText, otherText);
+            return FileHandler.WriteATextFile(Path.Combine(IniData.KmFolder, "From_KnotMaker.kt3"), "save", fileText, fileFilter, initialDirectory, fileDialogTitle);
         }
         #endregion
     }
