@@ -20,7 +20,7 @@ namespace KnotMaker //2011.11.17 - Check for Updates
       string releaseVersion = "0.0";
       string testVersion = "0.0.0";
 
-      int applicationDate, applicationMajorMinor, drawingsDateInt, tilesetsDateInt;
+      int applicationDate, drawingsDateInt, tilesetsDateInt;
 
       int currentVersionInt, releaseVersionInt, testVersionInt;
 
@@ -66,8 +66,6 @@ namespace KnotMaker //2011.11.17 - Check for Updates
         // The build date comes from the executable's last-write time in yyyyMMdd form, for example
         // 20120715. It is compared against the feed's drawing and tileset dates.
         applicationDate = Convert.ToInt32(System.IO.File.GetLastWriteTime(Application.ExecutablePath).ToString("yyyyMMdd"));
-        // Tilesets are compared against this same executable date.
-        applicationMajorMinor = applicationDate;
 
         // Defaults are set here so a feed that leaves out an element still compares as "nothing
         // newer". 0.0 and 0.0.0 rank below any real version.
@@ -93,10 +91,10 @@ namespace KnotMaker //2011.11.17 - Check for Updates
             {
               if (reader.NodeType == XmlNodeType.Text && reader.HasValue)
               {
-                if (currName == "Release_Version") { releaseVersion = reader.Value.ToString(); }
-                else if (currName == "Test_Version") { testVersion = reader.Value.ToString(); }
-                else if (currName == "Drawings_Date") { drawingsDateInt = Convert.ToInt32(reader.Value.ToString()); }
-                else if (currName == "Tilesets_Date") { tilesetsDateInt = Convert.ToInt32(reader.Value.ToString()); }
+                if (currName == "Release_Version") { releaseVersion = reader.Value; }
+                else if (currName == "Test_Version") { testVersion = reader.Value; }
+                else if (currName == "Drawings_Date") { drawingsDateInt = Convert.ToInt32(reader.Value); }
+                else if (currName == "Tilesets_Date") { tilesetsDateInt = Convert.ToInt32(reader.Value); }
               }
             }
             
@@ -125,7 +123,7 @@ namespace KnotMaker //2011.11.17 - Check for Updates
         
         // Both dates are checked against the executable's write date, so rebuilding or copying the
         // executable can hide or reveal the drawing and tileset notices.
-        if (currentVersionInt >= releaseVersionInt && currentVersionInt >= testVersionInt && applicationDate >= drawingsDateInt && applicationMajorMinor >= tilesetsDateInt)
+        if (currentVersionInt >= releaseVersionInt && currentVersionInt >= testVersionInt && applicationDate >= drawingsDateInt && applicationDate >= tilesetsDateInt)
         {
           CheckingForUpdatesLabel.Text = "There are no updates available.";
           CheckingForUpdatesLabel.Left = 108;
@@ -187,7 +185,7 @@ namespace KnotMaker //2011.11.17 - Check for Updates
             UpperLinkLabel.Visible = true;
           }
           
-          if (noUpdates && applicationMajorMinor < tilesetsDateInt)
+          if (noUpdates && applicationDate < tilesetsDateInt)
           {
             IsNowAvailableAtLabel.Text = "One or more new tilesets are now available at:";
             // The tileset notice reuses the release download link text. Its click handler is still
