@@ -231,17 +231,17 @@ namespace KnotMaker
         private void CurrentShortcutsAddButton_Click(object sender, EventArgs e)
         {
             int index;
-            string label, keyValidity;
+            string label, keyCombination;
 
             ShortcutSelectionForm form = new ShortcutSelectionForm(false);
             if (form.ShowDialog() == DialogResult.OK)
             {
-                keyValidity = ValidateTheKeyCombination(form.AltSelected, form.CtrlSelected, form.ShiftSelected, form.SelectedKeys);
-                if (keyValidity != "")
+                keyCombination = ValidateTheKeyCombination(form.AltSelected, form.CtrlSelected, form.ShiftSelected, form.SelectedKeys);
+                if (keyCombination != "")
                 {
                     // A "None" result would clear the shortcut; adding it as a second alternative
                     // makes no sense, so the add is dropped.
-                    if (keyValidity.Contains("None"))
+                    if (keyCombination.Contains("None"))
                     {
                         return;
                     }
@@ -250,7 +250,7 @@ namespace KnotMaker
                         // A function holds at most two combinations joined by " OR "; after the
                         // second is added the Add button is disabled until a function without " OR
                         // " is selected.
-                        CurrentShortcutsTextBox.Text += (" OR " + keyValidity);
+                        CurrentShortcutsTextBox.Text += (" OR " + keyCombination);
 
                         _currentKeyboardShortcuts[KeyboardFunctionsListBox.SelectedIndex] = CurrentShortcutsTextBox.Text;
 
@@ -274,24 +274,24 @@ namespace KnotMaker
         private void CurrentShortcutsReplaceButton_Click(object sender, EventArgs e)
         {
             int index;
-            string label, keyValidity;
+            string label, keyCombination;
 
             ShortcutSelectionForm form = new ShortcutSelectionForm(false);
             if (form.ShowDialog() == DialogResult.OK)
             {
-                keyValidity = ValidateTheKeyCombination(form.AltSelected, form.CtrlSelected, form.ShiftSelected, form.SelectedKeys);
-                if (keyValidity != "")
+                keyCombination = ValidateTheKeyCombination(form.AltSelected, form.CtrlSelected, form.ShiftSelected, form.SelectedKeys);
+                if (keyCombination != "")
                 {
                     // Choosing "None" clears the shortcut and stores an entry of the form
                     // "=label", which no later conflict check can match.
-                    if (keyValidity.Contains("None"))
+                    if (keyCombination.Contains("None"))
                     {
                         CurrentShortcutsTextBox.Text = "";
                         CurrentShortcutsAddButton.Enabled = false;
                     }
                     else
                     {
-                        CurrentShortcutsTextBox.Text = keyValidity;
+                        CurrentShortcutsTextBox.Text = keyCombination;
                         // With a single combination in place a second one may be added again.
                         CurrentShortcutsAddButton.Enabled = true;
                     }
@@ -333,7 +333,7 @@ namespace KnotMaker
         private string ValidateTheKeyCombination(bool altChecked, bool ctrlChecked, bool shiftChecked, string key)
         {
             int index;
-            string compareTo, label, keyValidity = "";
+            string compareTo, label, keyCombination = "";
 
             // An empty key means nothing was picked in the selection dialog; returning "" makes
             // every caller treat it like a rejected conflict and change nothing.
@@ -341,18 +341,18 @@ namespace KnotMaker
                 return "";
 
             if (altChecked)
-                keyValidity += "Alt+";
+                keyCombination += "Alt+";
 
             if (ctrlChecked)
-                keyValidity += "Ctrl+";
+                keyCombination += "Ctrl+";
 
             if (shiftChecked)
-                keyValidity += "Shift+";
+                keyCombination += "Shift+";
 
             // Modifiers are always added in Alt, Ctrl, Shift order, so stored entries must use the
             // same order for the string matches below to find them. Example: Ctrl and Shift with
             // key S gives "Ctrl+Shift+S".
-            keyValidity += key;
+            keyCombination += key;
 
             for (int i = 0; i <= StaticLists.KeyboardAndMouse.Count - 1; i++)
             {
@@ -362,7 +362,7 @@ namespace KnotMaker
                 // matching "Ctrl+Alt" style prefixes. A hit on the function's own label is not a
                 // conflict when the request comes from the keyboard tab, so reassigning the same
                 // key to the selected item passes.
-                if (compareTo.StartsWith(keyValidity + "=") || (compareTo.StartsWith(keyValidity + " OR ") || (compareTo.Contains(" OR " + keyValidity + "="))))
+                if (compareTo.StartsWith(keyCombination + "=") || (compareTo.StartsWith(keyCombination + " OR ") || (compareTo.Contains(" OR " + keyCombination + "="))))
                 {
                     index = compareTo.IndexOf("=");
                     label = compareTo.Substring(index + 1, compareTo.Length - index - 1);
@@ -371,7 +371,7 @@ namespace KnotMaker
                     // combination without a warning.
                     if (label != KeyboardFunctionsListBox.SelectedItem.ToString() || OptionsTabControl.SelectedTab != KeyboardAndMouseTabPage)
                     {
-                        MessageBox.Show("'" + keyValidity + "' is assigned to the following function:" + "\n\n'" + label + "'", "KnotMaker");
+                        MessageBox.Show("'" + keyCombination + "' is assigned to the following function:" + "\n\n'" + label + "'", "KnotMaker");
                         return "";
                     }
                 }
@@ -382,14 +382,14 @@ namespace KnotMaker
                 compareTo = StaticLists.MenuShortcuts[i];
                 // A match on the selected menu item's label is treated as its own and passes only
                 // when the request comes from the menu tab.
-                if (compareTo.StartsWith(keyValidity + "=") || (compareTo.StartsWith(keyValidity + " OR ") || (compareTo.Contains(" OR " + keyValidity + "="))))
+                if (compareTo.StartsWith(keyCombination + "=") || (compareTo.StartsWith(keyCombination + " OR ") || (compareTo.Contains(" OR " + keyCombination + "="))))
                 {
                     index = compareTo.IndexOf("=");
                     label = compareTo.Substring(index + 1, compareTo.Length - index - 1);
 
                     if (label != MenuItemsListBox.SelectedItem.ToString() || OptionsTabControl.SelectedTab != MenuShortcutsTabPage)
                     {
-                        MessageBox.Show("'" + keyValidity + "' is assigned to the following menu item:" + "\n\n'" + label + "'", "KnotMaker");
+                        MessageBox.Show("'" + keyCombination + "' is assigned to the following menu item:" + "\n\n'" + label + "'", "KnotMaker");
                         return "";
                     }
                 }
@@ -401,39 +401,39 @@ namespace KnotMaker
                 // Reserved entries only match a whole single combination before "=", and no label
                 // is exempt, so a reserved combination is refused for every function and menu
                 // item.
-                if (compareTo.StartsWith(keyValidity + "="))
+                if (compareTo.StartsWith(keyCombination + "="))
                 {
                     index = compareTo.IndexOf("=");
                     label = compareTo.Substring(index + 1, compareTo.Length - index - 1);
 
-                    MessageBox.Show("'" + keyValidity + "' is assigned to" + "\n\n" + label, "KnotMaker");
+                    MessageBox.Show("'" + keyCombination + "' is assigned to" + "\n\n" + label, "KnotMaker");
                     return "";
                 }
             }
 
-            return keyValidity;
+            return keyCombination;
         }
 
         private void CurrentMenuShortcutReplaceButton_Click(object sender, EventArgs e)
         {
             int index;
-            string label, keyValidity;
+            string label, keyCombination;
 
             // The selection dialog is opened with true for menu shortcuts and false for keyboard
             // and mouse shortcuts.
             ShortcutSelectionForm form = new ShortcutSelectionForm(true);
             if (form.ShowDialog() == DialogResult.OK)
             {
-                keyValidity = ValidateTheKeyCombination(form.AltSelected, form.CtrlSelected, form.ShiftSelected, form.SelectedKeys);
-                if (keyValidity != "")
+                keyCombination = ValidateTheKeyCombination(form.AltSelected, form.CtrlSelected, form.ShiftSelected, form.SelectedKeys);
+                if (keyCombination != "")
                 {
-                    if (keyValidity.Contains("None"))
+                    if (keyCombination.Contains("None"))
                     {
                         CurrentMenuShortcutTextBox.Text = "";
                     }
                     else
                     {
-                        CurrentMenuShortcutTextBox.Text = keyValidity;
+                        CurrentMenuShortcutTextBox.Text = keyCombination;
                     }
 
                     // Like the keyboard list, StaticLists.MenuShortcuts is index-aligned with the
