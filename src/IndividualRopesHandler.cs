@@ -152,7 +152,7 @@ namespace KnotMaker
             int canvasSize;
             IndividualRopeData individualRopeDataItem;
 
-            string[] IndividualRope;
+            string[] ropeFields;
             string direction;
             string directionIn;
             string ropeEnd0Direction, ropeEnd1Direction, ropeEnd2Direction, ropeEnd3Direction;
@@ -250,11 +250,11 @@ namespace KnotMaker
 
                 // A tail end has just one open end. Its direction is read from field 2, and the
                 // walk starts in that direction.
-                IndividualRope = StaticLists.IndividualRopes[tileNumber].Split(',');
-                nextRopeEnd1Direction = IndividualRope[1];
-                nextRopeEnd0Direction = IndividualRope[2];
-                nextRopeEnd3Direction = IndividualRope[3];
-                nextRopeEnd2Direction = IndividualRope[4];
+                ropeFields = StaticLists.IndividualRopes[tileNumber].Split(',');
+                nextRopeEnd1Direction = ropeFields[1];
+                nextRopeEnd0Direction = ropeFields[2];
+                nextRopeEnd3Direction = ropeFields[3];
+                nextRopeEnd2Direction = ropeFields[4];
                 directionIn = nextRopeEnd0Direction;
                 _allOfTheIndividualRopes[i][0].DirectionIn = directionIn;
                 _allOfTheIndividualRopes[i][0].DirectionOut = directionIn;
@@ -327,17 +327,17 @@ namespace KnotMaker
 
                                     if (tileNumber > 0)
                                     {
-                                        IndividualRope = StaticLists.IndividualRopes[tileNumber].Split(',');
-                                        ropeEnd1Direction = IndividualRope[1];
-                                        ropeEnd3Direction = IndividualRope[3];
+                                        ropeFields = StaticLists.IndividualRopes[tileNumber].Split(',');
+                                        ropeEnd1Direction = ropeFields[1];
+                                        ropeEnd3Direction = ropeFields[3];
 
                                         // Tiles with more than 5 fields carry a second strand, as
                                         // at crossings. "0" never equals a real direction, so
                                         // single-strand tiles do not match there.
-                                        if (IndividualRope.GetLength(0) > 5)
+                                        if (ropeFields.GetLength(0) > 5)
                                         {
-                                            ropeEnd0Direction = IndividualRope[5];
-                                            ropeEnd2Direction = IndividualRope[7];
+                                            ropeEnd0Direction = ropeFields[5];
+                                            ropeEnd2Direction = ropeFields[7];
                                         }
                                         else
                                         {
@@ -423,18 +423,18 @@ namespace KnotMaker
                                 // The field roles are read here from the tile that entered. Odd
                                 // fields are the end the rope comes in by, and the even field
                                 // after each one is where it leaves.
-                                IndividualRope = StaticLists.IndividualRopes[tileNumber].Split(',');
-                                ropeEnd0Direction = IndividualRope[1];
-                                nextRopeEnd1Direction = IndividualRope[2];
-                                ropeEnd2Direction = IndividualRope[3];
-                                nextRopeEnd3Direction = IndividualRope[4];
+                                ropeFields = StaticLists.IndividualRopes[tileNumber].Split(',');
+                                ropeEnd0Direction = ropeFields[1];
+                                nextRopeEnd1Direction = ropeFields[2];
+                                ropeEnd2Direction = ropeFields[3];
+                                nextRopeEnd3Direction = ropeFields[4];
 
-                                if (IndividualRope.GetLength(0) > 5)
+                                if (ropeFields.GetLength(0) > 5)
                                 {
-                                    ropeEnd1Direction = IndividualRope[5];
-                                    nextRopeEnd0Direction = IndividualRope[6];
-                                    ropeEnd3Direction = IndividualRope[7];
-                                    nextRopeEnd2Direction = IndividualRope[8];
+                                    ropeEnd1Direction = ropeFields[5];
+                                    nextRopeEnd0Direction = ropeFields[6];
+                                    ropeEnd3Direction = ropeFields[7];
+                                    nextRopeEnd2Direction = ropeFields[8];
                                 }
                                 else
                                 {
@@ -493,11 +493,11 @@ namespace KnotMaker
                                                 backupLayerNumber = layerNumber + 1;
                                                 backupColorNumber = canvasArray[column, row].ColorNumber[backupLayerNumber];
 
-                                                IndividualRope = StaticLists.IndividualRopes[candidateTileNumber].Split(',');
-                                                ropeEnd0Direction = IndividualRope[1];
-                                                nextRopeEnd1Direction = IndividualRope[2];
-                                                ropeEnd2Direction = IndividualRope[3];
-                                                nextRopeEnd3Direction = IndividualRope[4];
+                                                ropeFields = StaticLists.IndividualRopes[candidateTileNumber].Split(',');
+                                                ropeEnd0Direction = ropeFields[1];
+                                                nextRopeEnd1Direction = ropeFields[2];
+                                                ropeEnd2Direction = ropeFields[3];
+                                                nextRopeEnd3Direction = ropeFields[4];
                                             }
                                             else
                                             {
@@ -529,11 +529,11 @@ namespace KnotMaker
                                             DirectionIn = directionIn
                                         };
 
-                                        IndividualRope = StaticLists.IndividualRopes[tileNumber].Split(',');
-                                        ropeEnd0Direction = IndividualRope[1];
-                                        nextRopeEnd1Direction = IndividualRope[2];
-                                        ropeEnd2Direction = IndividualRope[3];
-                                        nextRopeEnd3Direction = IndividualRope[4];
+                                        ropeFields = StaticLists.IndividualRopes[tileNumber].Split(',');
+                                        ropeEnd0Direction = ropeFields[1];
+                                        nextRopeEnd1Direction = ropeFields[2];
+                                        ropeEnd2Direction = ropeFields[3];
+                                        nextRopeEnd3Direction = ropeFields[4];
                                     }
                                     else
                                     {
@@ -568,7 +568,7 @@ namespace KnotMaker
                                 // Only single-strand tiles are claimed. Crossing tiles stay free,
                                 // so a second pass, maybe by another rope, can use the other
                                 // strand.
-                                if (IndividualRope.GetLength(0) <= 5)
+                                if (ropeFields.GetLength(0) <= 5)
                                 {
                                     canvasArray[column, row].InARope[layerNumber] = true;
                                 }
