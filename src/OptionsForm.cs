@@ -257,9 +257,9 @@ namespace KnotMaker
                         // StaticLists.KeyboardAndMouse is kept in the same order as the list box,
                         // so the selected index picks the matching "shortcut=label" entry; only
                         // the part before "=" is rewritten and the label is kept.
-                        string CurrentShortcut = StaticLists.KeyboardAndMouse[KeyboardFunctionsListBox.SelectedIndex];
-                        index = CurrentShortcut.IndexOf("=");
-                        label = CurrentShortcut.Substring(index + 1, CurrentShortcut.Length - index - 1);
+                        string currentShortcut = StaticLists.KeyboardAndMouse[KeyboardFunctionsListBox.SelectedIndex];
+                        index = currentShortcut.IndexOf("=");
+                        label = currentShortcut.Substring(index + 1, currentShortcut.Length - index - 1);
 
                         StaticLists.KeyboardAndMouse[KeyboardFunctionsListBox.SelectedIndex] = CurrentShortcutsTextBox.Text + "=" + label;
 
@@ -298,9 +298,9 @@ namespace KnotMaker
 
                     _currentKeyboardShortcuts[KeyboardFunctionsListBox.SelectedIndex] = CurrentShortcutsTextBox.Text;
 
-                    string CurrentShortcut = StaticLists.KeyboardAndMouse[KeyboardFunctionsListBox.SelectedIndex];
-                    index = CurrentShortcut.IndexOf("=");
-                    label = CurrentShortcut.Substring(index + 1, CurrentShortcut.Length - index - 1);
+                    string currentShortcut = StaticLists.KeyboardAndMouse[KeyboardFunctionsListBox.SelectedIndex];
+                    index = currentShortcut.IndexOf("=");
+                    label = currentShortcut.Substring(index + 1, currentShortcut.Length - index - 1);
 
                     StaticLists.KeyboardAndMouse[KeyboardFunctionsListBox.SelectedIndex] = CurrentShortcutsTextBox.Text + "=" + label;
                 }
@@ -440,9 +440,9 @@ namespace KnotMaker
                     // menu list box.
                     _currentMenuShortcuts[MenuItemsListBox.SelectedIndex] = CurrentMenuShortcutTextBox.Text;
 
-                    string CurrentShortcut = StaticLists.MenuShortcuts[MenuItemsListBox.SelectedIndex];
-                    index = CurrentShortcut.IndexOf("=");
-                    label = CurrentShortcut.Substring(index + 1, CurrentShortcut.Length - index - 1);
+                    string currentShortcut = StaticLists.MenuShortcuts[MenuItemsListBox.SelectedIndex];
+                    index = currentShortcut.IndexOf("=");
+                    label = currentShortcut.Substring(index + 1, currentShortcut.Length - index - 1);
 
                     StaticLists.MenuShortcuts[MenuItemsListBox.SelectedIndex] = CurrentMenuShortcutTextBox.Text + "=" + label;
                 }
