@@ -85,13 +85,13 @@ namespace KnotMaker
 
         private void OptionsForm_Load(object sender, EventArgs e)
         {
-            bool displaySize = true;
+            bool dontSplit = true;
             string label;
             int index;
-            string pathType;
+            string shortcut;
             List<string> contents = new List<string>();
 
-            contents = Utility.LoadAStaticList(_tilesetFolder, "KeyboardAndMouse.txt", displaySize);
+            contents = Utility.LoadAStaticList(_tilesetFolder, "KeyboardAndMouse.txt", dontSplit);
 
             // Each line is "shortcut=label"; the part before the first "=" goes to the shortcut
             // list and the rest to the list box, so both stay index-aligned. A line with no "="
@@ -99,46 +99,46 @@ namespace KnotMaker
             for (int i = 0; i <= contents.Count - 1; i++)
             {
                 index = contents[i].IndexOf("=");
-                pathType = contents[i].Substring(0, index);
+                shortcut = contents[i].Substring(0, index);
                 label = contents[i].Substring(index + 1, contents[i].Length - index - 1);
 
-                _currentKeyboardShortcuts.Add(pathType);
+                _currentKeyboardShortcuts.Add(shortcut);
                 KeyboardFunctionsListBox.Items.Add(label);
             }
 
-            contents = Utility.LoadAStaticList(_tilesetFolder, "KeyboardAndMouse - Defaults.txt", displaySize);
+            contents = Utility.LoadAStaticList(_tilesetFolder, "KeyboardAndMouse - Defaults.txt", dontSplit);
 
             // The defaults file must list the functions in the same order and count as the current
             // file, since both are read by the same list box index.
             for (int i = 0; i <= contents.Count - 1; i++)
             {
                 index = contents[i].IndexOf("=");
-                pathType = contents[i].Substring(0, index);
+                shortcut = contents[i].Substring(0, index);
 
-                _defaultKeyboardShortcuts.Add(pathType);
+                _defaultKeyboardShortcuts.Add(shortcut);
             }
 
-            contents = Utility.LoadAStaticList(_tilesetFolder, "MenuShortcuts.txt", displaySize);
+            contents = Utility.LoadAStaticList(_tilesetFolder, "MenuShortcuts.txt", dontSplit);
 
             for (int i = 0; i <= contents.Count - 1; i++)
             {
                 index = contents[i].IndexOf("=");
-                pathType = contents[i].Substring(0, index);
+                shortcut = contents[i].Substring(0, index);
                 label = contents[i].Substring(index + 1, contents[i].Length - index - 1);
 
-                _currentMenuShortcuts.Add(pathType);
+                _currentMenuShortcuts.Add(shortcut);
                 MenuItemsListBox.Items.Add(label);
             }
 
-            contents = Utility.LoadAStaticList(_tilesetFolder, "MenuShortcuts - Defaults.txt", displaySize);
+            contents = Utility.LoadAStaticList(_tilesetFolder, "MenuShortcuts - Defaults.txt", dontSplit);
 
             // Same index-alignment rule as for the keyboard defaults.
             for (int i = 0; i <= contents.Count - 1; i++)
             {
                 index = contents[i].IndexOf("=");
-                pathType = contents[i].Substring(0, index);
+                shortcut = contents[i].Substring(0, index);
 
-                _defaultMenuShortcuts.Add(pathType);
+                _defaultMenuShortcuts.Add(shortcut);
             }
 
             // These seventeen names, _currentColorNames, _defaultColorNames and the assignments in
@@ -231,17 +231,17 @@ namespace KnotMaker
         private void CurrentShortcutsAddButton_Click(object sender, EventArgs e)
         {
             int index;
-            string pathType, label, keyValidity;
+            string label, keyCombination;
 
             ShortcutSelectionForm form = new ShortcutSelectionForm(false);
             if (form.ShowDialog() == DialogResult.OK)
             {
-                keyValidity = ValidateTheKeyCombination(form.AltSelected, form.CtrlSelected, form.ShiftSelected, form.SelectedKeys);
-                if (keyValidity != "")
+                keyCombination = ValidateTheKeyCombination(form.AltSelected, form.CtrlSelected, form.ShiftSelected, form.SelectedKeys);
+                if (keyCombination != "")
                 {
                     // A "None" result would clear the shortcut; adding it as a second alternative
                     // makes no sense, so the add is dropped.
-                    if (keyValidity.Contains("None"))
+                    if (keyCombination.Contains("None"))
                     {
                         return;
                     }
@@ -250,16 +250,16 @@ namespace KnotMaker
                         // A function holds at most two combinations joined by " OR "; after the
                         // second is added the Add button is disabled until a function without " OR
                         // " is selected.
-                        CurrentShortcutsTextBox.Text += (" OR " + keyValidity);
+                        CurrentShortcutsTextBox.Text += (" OR " + keyCombination);
 
                         _currentKeyboardShortcuts[KeyboardFunctionsListBox.SelectedIndex] = CurrentShortcutsTextBox.Text;
 
                         // StaticLists.KeyboardAndMouse is kept in the same order as the list box,
                         // so the selected index picks the matching "shortcut=label" entry; only
                         // the part before "=" is rewritten and the label is kept.
-                        string CurrentShortcut = StaticLists.KeyboardAndMouse[KeyboardFunctionsListBox.SelectedIndex];
-                        index = CurrentShortcut.IndexOf("=");
-                        label = CurrentShortcut.Substring(index + 1, CurrentShortcut.Length - index - 1);
+                        string currentShortcut = StaticLists.KeyboardAndMouse[KeyboardFunctionsListBox.SelectedIndex];
+                        index = currentShortcut.IndexOf("=");
+                        label = currentShortcut.Substring(index + 1, currentShortcut.Length - index - 1);
 
                         StaticLists.KeyboardAndMouse[KeyboardFunctionsListBox.SelectedIndex] = CurrentShortcutsTextBox.Text + "=" + label;
 
@@ -274,33 +274,33 @@ namespace KnotMaker
         private void CurrentShortcutsReplaceButton_Click(object sender, EventArgs e)
         {
             int index;
-            string pathType, label, keyValidity;
+            string label, keyCombination;
 
             ShortcutSelectionForm form = new ShortcutSelectionForm(false);
             if (form.ShowDialog() == DialogResult.OK)
             {
-                keyValidity = ValidateTheKeyCombination(form.AltSelected, form.CtrlSelected, form.ShiftSelected, form.SelectedKeys);
-                if (keyValidity != "")
+                keyCombination = ValidateTheKeyCombination(form.AltSelected, form.CtrlSelected, form.ShiftSelected, form.SelectedKeys);
+                if (keyCombination != "")
                 {
                     // Choosing "None" clears the shortcut and stores an entry of the form
                     // "=label", which no later conflict check can match.
-                    if (keyValidity.Contains("None"))
+                    if (keyCombination.Contains("None"))
                     {
                         CurrentShortcutsTextBox.Text = "";
                         CurrentShortcutsAddButton.Enabled = false;
                     }
                     else
                     {
-                        CurrentShortcutsTextBox.Text = keyValidity;
+                        CurrentShortcutsTextBox.Text = keyCombination;
                         // With a single combination in place a second one may be added again.
                         CurrentShortcutsAddButton.Enabled = true;
                     }
 
                     _currentKeyboardShortcuts[KeyboardFunctionsListBox.SelectedIndex] = CurrentShortcutsTextBox.Text;
 
-                    string CurrentShortcut = StaticLists.KeyboardAndMouse[KeyboardFunctionsListBox.SelectedIndex];
-                    index = CurrentShortcut.IndexOf("=");
-                    label = CurrentShortcut.Substring(index + 1, CurrentShortcut.Length - index - 1);
+                    string currentShortcut = StaticLists.KeyboardAndMouse[KeyboardFunctionsListBox.SelectedIndex];
+                    index = currentShortcut.IndexOf("=");
+                    label = currentShortcut.Substring(index + 1, currentShortcut.Length - index - 1);
 
                     StaticLists.KeyboardAndMouse[KeyboardFunctionsListBox.SelectedIndex] = CurrentShortcutsTextBox.Text + "=" + label;
                 }
@@ -333,7 +333,7 @@ namespace KnotMaker
         private string ValidateTheKeyCombination(bool altChecked, bool ctrlChecked, bool shiftChecked, string key)
         {
             int index;
-            string compareTo, pathType, label, keyValidity = "";
+            string compareTo, label, keyCombination = "";
 
             // An empty key means nothing was picked in the selection dialog; returning "" makes
             // every caller treat it like a rejected conflict and change nothing.
@@ -341,18 +341,18 @@ namespace KnotMaker
                 return "";
 
             if (altChecked)
-                keyValidity += "Alt+";
+                keyCombination += "Alt+";
 
             if (ctrlChecked)
-                keyValidity += "Ctrl+";
+                keyCombination += "Ctrl+";
 
             if (shiftChecked)
-                keyValidity += "Shift+";
+                keyCombination += "Shift+";
 
             // Modifiers are always added in Alt, Ctrl, Shift order, so stored entries must use the
             // same order for the string matches below to find them. Example: Ctrl and Shift with
             // key S gives "Ctrl+Shift+S".
-            keyValidity += key;
+            keyCombination += key;
 
             for (int i = 0; i <= StaticLists.KeyboardAndMouse.Count - 1; i++)
             {
@@ -362,7 +362,7 @@ namespace KnotMaker
                 // matching "Ctrl+Alt" style prefixes. A hit on the function's own label is not a
                 // conflict when the request comes from the keyboard tab, so reassigning the same
                 // key to the selected item passes.
-                if (compareTo.StartsWith(keyValidity + "=") || (compareTo.StartsWith(keyValidity + " OR ") || (compareTo.Contains(" OR " + keyValidity + "="))))
+                if (compareTo.StartsWith(keyCombination + "=") || (compareTo.StartsWith(keyCombination + " OR ") || (compareTo.Contains(" OR " + keyCombination + "="))))
                 {
                     index = compareTo.IndexOf("=");
                     label = compareTo.Substring(index + 1, compareTo.Length - index - 1);
@@ -371,7 +371,7 @@ namespace KnotMaker
                     // combination without a warning.
                     if (label != KeyboardFunctionsListBox.SelectedItem.ToString() || OptionsTabControl.SelectedTab != KeyboardAndMouseTabPage)
                     {
-                        MessageBox.Show("'" + keyValidity + "' is assigned to the following function:" + "\n\n'" + label + "'", "KnotMaker");
+                        MessageBox.Show("'" + keyCombination + "' is assigned to the following function:" + "\n\n'" + label + "'", "KnotMaker");
                         return "";
                     }
                 }
@@ -382,14 +382,14 @@ namespace KnotMaker
                 compareTo = StaticLists.MenuShortcuts[i];
                 // A match on the selected menu item's label is treated as its own and passes only
                 // when the request comes from the menu tab.
-                if (compareTo.StartsWith(keyValidity + "=") || (compareTo.StartsWith(keyValidity + " OR ") || (compareTo.Contains(" OR " + keyValidity + "="))))
+                if (compareTo.StartsWith(keyCombination + "=") || (compareTo.StartsWith(keyCombination + " OR ") || (compareTo.Contains(" OR " + keyCombination + "="))))
                 {
                     index = compareTo.IndexOf("=");
                     label = compareTo.Substring(index + 1, compareTo.Length - index - 1);
 
                     if (label != MenuItemsListBox.SelectedItem.ToString() || OptionsTabControl.SelectedTab != MenuShortcutsTabPage)
                     {
-                        MessageBox.Show("'" + keyValidity + "' is assigned to the following menu item:" + "\n\n'" + label + "'", "KnotMaker");
+                        MessageBox.Show("'" + keyCombination + "' is assigned to the following menu item:" + "\n\n'" + label + "'", "KnotMaker");
                         return "";
                     }
                 }
@@ -401,48 +401,48 @@ namespace KnotMaker
                 // Reserved entries only match a whole single combination before "=", and no label
                 // is exempt, so a reserved combination is refused for every function and menu
                 // item.
-                if (compareTo.StartsWith(keyValidity + "="))
+                if (compareTo.StartsWith(keyCombination + "="))
                 {
                     index = compareTo.IndexOf("=");
                     label = compareTo.Substring(index + 1, compareTo.Length - index - 1);
 
-                    MessageBox.Show("'" + keyValidity + "' is assigned to" + "\n\n" + label, "KnotMaker");
+                    MessageBox.Show("'" + keyCombination + "' is assigned to" + "\n\n" + label, "KnotMaker");
                     return "";
                 }
             }
 
-            return keyValidity;
+            return keyCombination;
         }
 
         private void CurrentMenuShortcutReplaceButton_Click(object sender, EventArgs e)
         {
             int index;
-            string pathType, label, keyValidity;
+            string label, keyCombination;
 
             // The selection dialog is opened with true for menu shortcuts and false for keyboard
             // and mouse shortcuts.
             ShortcutSelectionForm form = new ShortcutSelectionForm(true);
             if (form.ShowDialog() == DialogResult.OK)
             {
-                keyValidity = ValidateTheKeyCombination(form.AltSelected, form.CtrlSelected, form.ShiftSelected, form.SelectedKeys);
-                if (keyValidity != "")
+                keyCombination = ValidateTheKeyCombination(form.AltSelected, form.CtrlSelected, form.ShiftSelected, form.SelectedKeys);
+                if (keyCombination != "")
                 {
-                    if (keyValidity.Contains("None"))
+                    if (keyCombination.Contains("None"))
                     {
                         CurrentMenuShortcutTextBox.Text = "";
                     }
                     else
                     {
-                        CurrentMenuShortcutTextBox.Text = keyValidity;
+                        CurrentMenuShortcutTextBox.Text = keyCombination;
                     }
 
                     // Like the keyboard list, StaticLists.MenuShortcuts is index-aligned with the
                     // menu list box.
                     _currentMenuShortcuts[MenuItemsListBox.SelectedIndex] = CurrentMenuShortcutTextBox.Text;
 
-                    string CurrentShortcut = StaticLists.MenuShortcuts[MenuItemsListBox.SelectedIndex];
-                    index = CurrentShortcut.IndexOf("=");
-                    label = CurrentShortcut.Substring(index + 1, CurrentShortcut.Length - index - 1);
+                    string currentShortcut = StaticLists.MenuShortcuts[MenuItemsListBox.SelectedIndex];
+                    index = currentShortcut.IndexOf("=");
+                    label = currentShortcut.Substring(index + 1, currentShortcut.Length - index - 1);
 
                     StaticLists.MenuShortcuts[MenuItemsListBox.SelectedIndex] = CurrentMenuShortcutTextBox.Text + "=" + label;
                 }
@@ -461,7 +461,7 @@ namespace KnotMaker
         {
             // Passing true with a layer count of -1 asks the main window to redraw with the new
             // colors without changing the layers.
-            bool drawTheGrid = true;
+            bool applyTheColors = true;
 
             int index = -1;
 
@@ -522,7 +522,7 @@ namespace KnotMaker
             if (NotificationEventHandler != null)
             {
                 int newLayerCount = -1;
-                NotificationEventHandler(this, new NotifyMainForm(drawTheGrid, newLayerCount));
+                NotificationEventHandler(this, new NotifyMainForm(applyTheColors, newLayerCount));
             }
         }
 
@@ -745,13 +745,13 @@ namespace KnotMaker
 
         private void OKButton_Click(object sender, EventArgs e)
         {
-            bool drawTheGrid = false;
-            string displaySize = "", saveSize = "", saveThePath = "";
+            bool applyTheColors = false;
+            string initialDirectory = "", fileFilter = "", fileDialogTitle = "";
 
             // The shortcut files are written under the startup folder, while they were read from
             // the tileset folder passed in the constructor.
-            FileHandler.WriteATextFile(Path.Combine(Application.StartupPath, "KeyboardAndMouse.txt"), "save", StaticLists.KeyboardAndMouse, saveSize, displaySize, saveThePath);
-            FileHandler.WriteATextFile(Path.Combine(Application.StartupPath, "MenuShortcuts.txt"), "save", StaticLists.MenuShortcuts, saveSize, displaySize, saveThePath);
+            FileHandler.WriteATextFile(Path.Combine(Application.StartupPath, "KeyboardAndMouse.txt"), "save", StaticLists.KeyboardAndMouse, fileFilter, initialDirectory, fileDialogTitle);
+            FileHandler.WriteATextFile(Path.Combine(Application.StartupPath, "MenuShortcuts.txt"), "save", StaticLists.MenuShortcuts, fileFilter, initialDirectory, fileDialogTitle);
 
             // The combined list is rebuilt from keyboard, menu and reserved shortcuts in that
             // order, so it reflects the edits made here.
@@ -766,7 +766,7 @@ namespace KnotMaker
 
             if (NotificationEventHandler != null)
             {
-                NotificationEventHandler(this, new NotifyMainForm(drawTheGrid, NumberOfLayersCombobox.SelectedIndex + 2));
+                NotificationEventHandler(this, new NotifyMainForm(applyTheColors, NumberOfLayersCombobox.SelectedIndex + 2));
             }
 
             this.Close();
