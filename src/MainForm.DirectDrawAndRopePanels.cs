@@ -19,37 +19,36 @@ namespace KnotMaker
 		/// </summary>
 		private void AddTheMruFilenamesToTheFileMenu()
 		{
-			int num1 = -1;
-			string[] strArray1 = new string[9];
-			string[] text1 = strArray1;
-			for (int num2 = 0; num2 <= 8; num2 = checked(num2 + 1))
+			int lastSlot = -1;
+			string[] mruFilenames = new string[9];
+			for (int slot = 0; slot <= 8; slot++)
 			{
-				text1[num2] = "";
+				mruFilenames[slot] = "";
 			}
 			
 			if (IniData.CurrentKmFilename != "")
 			{
-				num1 = checked(num1 + 1);
-				text1[num1] = IniData.CurrentKmFilename;
+				lastSlot++;
+				mruFilenames[lastSlot] = IniData.CurrentKmFilename;
 			}
 			
-			for (int num3 = 0; num3 <= 8; num3 = checked(num3 + 1))
+			for (int i = 0; i <= 8; i++)
 			{
 				// A file that has been deleted or moved since it was stored is dropped here, and
 				// the entries after it move up.
-				if (File.Exists(IniData.MruFilenames[num3]) && IniData.MruFilenames[num3] != "" && IniData.MruFilenames[num3] != IniData.CurrentKmFilename)
+				if (File.Exists(IniData.MruFilenames[i]) && IniData.MruFilenames[i] != "" && IniData.MruFilenames[i] != IniData.CurrentKmFilename)
 				{
-					num1 = checked(num1 + 1);
-					// num1 can go past 8 when there are more candidates than slots. The extra
+					lastSlot++;
+					// lastSlot can go past 8 when there are more candidates than slots. The extra
 					// names are simply discarded.
-					if (num1 <= 8)
+					if (lastSlot <= 8)
 					{
-						text1[num1] = IniData.MruFilenames[num3];
+						mruFilenames[lastSlot] = IniData.MruFilenames[i];
 					}
 				}
 			}
 			
-			IniData.MruFilenames = text1;
+			IniData.MruFilenames = mruFilenames;
 			
 			// The separator is only ever shown here, never hidden. An empty list leaves it as it
 			// was.
@@ -85,13 +84,13 @@ namespace KnotMaker
 		/// </summary>
 		private void AnimateTheIndividualRopes(Button startButton)
 		{
-			int num1;
-			int num2;
-			int num3;
+			int layer;
+			int colorNumber;
+			int tileNumber;
 
 			if (AnimationFromTheBeginningCheckBox.Checked)
 			{
-				_canvas.Array = FillTheSelectedArea(_selectionBorder.CellRectangle, (num3 = 0), (num2 = 0), (num1 = -1));
+				_canvas.Array = FillTheSelectedArea(_selectionBorder.CellRectangle, (tileNumber = 0), (colorNumber = 0), (layer = -1));
 				
 				if (ShowAllPolesCheckBox.Checked)
 				{
@@ -134,36 +133,36 @@ namespace KnotMaker
 				Utility.Push(_tuckedCorners, ref StaticLists.UndoTucked, false);
 				Utility.Push(_canvas.CurrentArrayColumn + "-" + _canvas.CurrentArrayRow, ref StaticLists.UndoCellBorder, false);
 				
-				bool flag2;
-				List<IndividualRopeData> list1;
-				int num5;
-				int num6;
-				int num7;
-				int num8;
-				bool flag1;
+				bool buildTheCypherString;
+				List<IndividualRopeData> rope;
+				int column;
+				int nextArrayIndex;
+				int layer;
+				int row;
+				bool showTheRope, adjustForVisibleCells;
 
 				int loopUpperBound1 = checked(_individualRopes.VisibleRopes.Count - 1);
-				int num1 = 0;
-				while (num1 <= loopUpperBound1)
+				int i = 0;
+				while (i <= loopUpperBound1)
 				{
-					list1 = IndividualRopesHandler.AllOfTheIndividualRopes[_individualRopes.VisibleRopes[num1]];
-					int loopUpperBound2 = checked(list1.Count - 1);
-					for (int num9 = 0; num9 <= loopUpperBound2; num9 = checked(num9 + 1))
+					rope = IndividualRopesHandler.AllOfTheIndividualRopes[_individualRopes.VisibleRopes[i]];
+					int loopUpperBound2 = checked(rope.Count - 1);
+					for (int j = 0; j <= loopUpperBound2; j++)
 					{
 						if (changeColors)
 						{
 							 // The colour number is the combo index minus one, so index 0 gives
 							 // -1.
-							 list1[num9].ColorNumber = checked(IndividualRopesColorsComboBox.SelectedIndex - 1);
+							 rope[j].ColorNumber = IndividualRopesColorsComboBox.SelectedIndex - 1;
 						}
 						else
 						{
-							 list1[num9].IsPinned = isPinned;
+							 rope[j].IsPinned = isPinned;
 						}
 					}
 
-					_canvas.Array = IndividualRopesHandler.AddARope(_canvas.Array, _individualRopes.VisibleRopes[num1], flag1 = true, (num6 = -1));
-					num1 = checked(num1 + 1);
+					_canvas.Array = IndividualRopesHandler.AddARope(_canvas.Array, _individualRopes.VisibleRopes[i], showTheRope = true, (nextArrayIndex = -1));
+					i++;
 				}
 
 				// Poles only carry a pinned state, so they are updated only when pinning changes
@@ -171,18 +170,18 @@ namespace KnotMaker
 				if (!changeColors && ShowAllPolesCheckBox.Checked && IndividualRopesHandler.AllOfThePoles.Count > 0)
 				{
 					int loopUpperBound3 = checked(IndividualRopesHandler.AllOfThePoles.Count - 1);
-					for (int num10 = 0; num10 <= loopUpperBound3; num10 = checked(num10 + 1))
+					for (int poleIndex = 0; poleIndex <= loopUpperBound3; poleIndex++)
 					{
-						num5 = IndividualRopesHandler.AllOfThePoles[num10].Column;
-						num8 = IndividualRopesHandler.AllOfThePoles[num10].Row;
-						num7 = IndividualRopesHandler.AllOfThePoles[num10].Layer;
+						column = IndividualRopesHandler.AllOfThePoles[poleIndex].Column;
+						row = IndividualRopesHandler.AllOfThePoles[poleIndex].Row;
+						layer = IndividualRopesHandler.AllOfThePoles[poleIndex].Layer;
 						
-						IndividualRopesHandler.AllOfThePoles[num10].IsPinned = isPinned;
-						_canvas.Array[num5, num8].IsPinned[num7] = isPinned;
+						IndividualRopesHandler.AllOfThePoles[poleIndex].IsPinned = isPinned;
+						_canvas.Array[column, row].IsPinned[layer] = isPinned;
 					}
 				}
 				
-				DisplayTheTiles(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, flag1 = false, (flag2 = false));
+				DisplayTheTiles(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, adjustForVisibleCells = false, (buildTheCypherString = false));
 				_individualRopes.CanvasWasModified = true;
 			}
 		}
@@ -241,8 +240,8 @@ namespace KnotMaker
 			}
 			else
 			{
-				bool flag1;
-				CreateANewCanvas(flag1 = false);
+				bool changeTheLayersScrollPanelHeight;
+				CreateANewCanvas(changeTheLayersScrollPanelHeight = false);
 				DrawTheCellBorder(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
 			}
 			
@@ -283,8 +282,8 @@ namespace KnotMaker
 			_tuckedCorners = IndividualRopesHandler.OriginalTuckedCorners;
 			_individualRopes.PictureFilename = "";
 			
-			bool flag1;
-			DisplayTheCypherString(flag1 = true);
+			bool initializeTheCanvasArray;
+			DisplayTheCypherString(initializeTheCanvasArray = true);
 
 			RemoveTheSelectionBorder();
 			
@@ -322,11 +321,11 @@ namespace KnotMaker
 			ToolboxPanel.Visible = true;
 			IndividualRopesPanel.Visible = false;
 			
-			bool flag1;
-			CreateANewCanvas(flag1 = false);
+			bool changeTheLayersScrollPanelHeight;
+			CreateANewCanvas(changeTheLayersScrollPanelHeight = false);
 			
-			bool flag2;
-			DisplayTheTiles(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, flag1 = false, flag2 = true);
+			bool adjustForVisibleCells, buildTheCypherString;
+			DisplayTheTiles(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, adjustForVisibleCells = false, buildTheCypherString = true);
 
 			if (undoChanges)
 			{
@@ -342,8 +341,8 @@ namespace KnotMaker
 					FileSaveAnimationAsMenuItem.Enabled = true;
 				}
 				
-				bool flag3;
-				DisplayTheCypherString(flag3 = true);
+				bool initializeTheCanvasArray;
+				DisplayTheCypherString(initializeTheCanvasArray = true);
 			}
 
 			ChangeTheEnabledState();
@@ -359,8 +358,8 @@ namespace KnotMaker
 		{
 			// The column limit is read from the number before the "x" in a size such as "50x50".
 			// The same value is used for the row check, which assumes the canvas is square.
-			int num1 = System.Convert.ToInt32(_currentSettings.CanvasSize.Substring(0, _currentSettings.CanvasSize.IndexOf("x")));
-			if (arrayColumn > num1 || arrayRow > num1)
+			int columnLimit = System.Convert.ToInt32(_currentSettings.CanvasSize.Substring(0, _currentSettings.CanvasSize.IndexOf("x")));
+			if (arrayColumn > columnLimit || arrayRow > columnLimit)
 			{
 				return;
 			}
@@ -386,69 +385,69 @@ namespace KnotMaker
 				return;
 			}
 			
-			System.Drawing.Point point1 = checked(_canvas.GameBoardInstance.GetTheLeftTopPixelOfThisCell(arrayColumn - _canvas.FirstVisibleColumn, arrayRow - _canvas.FirstVisibleRow, _canvas.CellWidthAndHeight, _canvas.CellWidthAndHeight));
+			System.Drawing.Point cellLeftTop = _canvas.GameBoardInstance.GetTheLeftTopPixelOfThisCell(arrayColumn - _canvas.FirstVisibleColumn, arrayRow - _canvas.FirstVisibleRow, _canvas.CellWidthAndHeight, _canvas.CellWidthAndHeight);
 			
-			// The zone size is rounded up by one pixel. For a 30 pixel cell, num2 is 11 and num4
-			// is 22, so zones span 0-10, 11-21 and 22 onward.
-			int num2 = checked(_canvas.CellWidthAndHeight / 3 + 1);
-			int num4 = checked(num2 * 2);
+			// The zone size is rounded up by one pixel. For a 30 pixel cell, firstBoundary is 11
+			// and secondBoundary is 22, so zones span 0-10, 11-21 and 22 onward.
+			int firstBoundary = _canvas.CellWidthAndHeight / 3 + 1;
+			int secondBoundary = firstBoundary * 2;
 
-			Point point2 = new Point(0, 0);
-			point2.X = checked(mouseX - point1.X);
-			point2.Y = checked(mouseY - point1.Y);
+			Point mouseInCell = new Point(0, 0);
+			mouseInCell.X = mouseX - cellLeftTop.X;
+			mouseInCell.Y = mouseY - cellLeftTop.Y;
 
-			int num3;
+			int touchedZone;
 			// A positive zone from the caller overrides the one worked out from the mouse
 			// position.
 			if (zone > 0)
 			{
-				num3 = zone;
+				touchedZone = zone;
 			}
 			else
 			{
-				if (point2.Y < num2)
+				if (mouseInCell.Y < firstBoundary)
 				{
-					if (point2.X < num2)
+					if (mouseInCell.X < firstBoundary)
 					{
-						num3 = 1;
+						touchedZone = 1;
 					}
-					else if (point2.X < num4)
+					else if (mouseInCell.X < secondBoundary)
 					{
-						num3 = 2;
+						touchedZone = 2;
 					}
 					else
 					{
-						num3 = 3;
+						touchedZone = 3;
 					}
 				}
-				else if (point2.Y < num4)
+				else if (mouseInCell.Y < secondBoundary)
 				{
-					if (point2.X < num2)
+					if (mouseInCell.X < firstBoundary)
 					{
-						num3 = 4;
+						touchedZone = 4;
 					}
-					else if (point2.X < num4)
+					else if (mouseInCell.X < secondBoundary)
 					{
-						num3 = 5;
+						touchedZone = 5;
 					}
 					else
 					{
-						num3 = 6;
+						touchedZone = 6;
 					}
 				}
 				else
 				{
-					if (point2.X < num2)
+					if (mouseInCell.X < firstBoundary)
 					{
-						num3 = 7;
+						touchedZone = 7;
 					}
-					else if (point2.X < num4)
+					else if (mouseInCell.X < secondBoundary)
 					{
-						num3 = 8;
+						touchedZone = 8;
 					}
 					else
 					{
-						num3 = 9;
+						touchedZone = 9;
 					}
 				}
 			}
@@ -468,40 +467,40 @@ namespace KnotMaker
 			if (_canvas.DirectDrawFirstZone == -1)
 			{
 				_canvas.DirectDrawCell = new Rectangle(arrayColumn, arrayRow, 1, 1);
-				_canvas.DirectDrawFirstZone = num3;
+				_canvas.DirectDrawFirstZone = touchedZone;
 
-				bool flag;
-				DisplayTheTiles(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, flag = false, (flag = false));
+				bool adjustForVisibleCells, buildTheCypherString;
+				DisplayTheTiles(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, adjustForVisibleCells = false, (buildTheCypherString = false));
 				return;
 			}
 			
-			int num6 = num3;
+			int secondZone = touchedZone;
 
-			string text1;
+			string zonePair;
 			// The pair is written with the smaller zone first, so a drag in either direction gives
 			// the same key. For example, zones 8 and 2 both give "28".
-			if (_canvas.DirectDrawFirstZone < num6)
+			if (_canvas.DirectDrawFirstZone < secondZone)
 			{
-				text1 = _canvas.DirectDrawFirstZone.ToString() + num6.ToString();
+				zonePair = _canvas.DirectDrawFirstZone.ToString() + secondZone.ToString();
 			}
 			else
 			{
-				text1 = num6.ToString() + _canvas.DirectDrawFirstZone.ToString();
+				zonePair = secondZone.ToString() + _canvas.DirectDrawFirstZone.ToString();
 			}
 
-			int num5;
+			int tileNumber;
 			// The key's position in StaticLists.DirectDraw is the tile number. A parse failure, a
 			// missing key (-1) or index 0 all mean there is no tile for this pair.
 			try
 			{
-				num5 = StaticLists.DirectDraw.IndexOf(System.Convert.ToInt32(text1));
+				tileNumber = StaticLists.DirectDraw.IndexOf(System.Convert.ToInt32(zonePair));
 			}
 			catch
 			{
-				num5 = 0;
+				tileNumber = 0;
 			}
 			
-			if (num5 <= 0)
+			if (tileNumber <= 0)
 			{
 				InitializeTheDirectDrawValues();
 			
@@ -517,7 +516,7 @@ namespace KnotMaker
 			// direction. The next cell's entry zone is the mirror of the exit zone (10 minus
 			// zone), so leaving through zone 3 enters the next cell at zone 7. The centre zone 5
 			// has no neighbour and resets the drag.
-			switch (num6)
+			switch (secondZone)
 			{
 				case 1:
 					_canvas.DirectDrawCell = checked(new Rectangle(arrayColumn - 1, arrayRow - 1, 1, 1));
@@ -559,7 +558,7 @@ namespace KnotMaker
 					break;
 			}
 
-			bool flag2;
+			bool resetTheDrag;
 			// The next cell must lie within 1..Maximum on both axes. If it does not, the tile is
 			// still placed, but the drag state is reset afterwards.
 			if (_canvas.DirectDrawCell.Left > 0 && _canvas.DirectDrawCell.Left < _canvas.MaximumNumberOfColumns + 1 && _canvas.DirectDrawCell.Top > 0 && _canvas.DirectDrawCell.Top < _canvas.MaximumNumberOfRows + 1)
@@ -575,36 +574,36 @@ namespace KnotMaker
 				if (_canvas.CurrentVisibleColumn < 1)
 				{
 					_canvas.CurrentVisibleColumn = 1;
-					ScrollTheCanvas("left", flag2 = false);
+					ScrollTheCanvas("left", resetTheDrag = false);
 				}
 				
 				if (_canvas.CurrentVisibleColumn > _canvas.GameBoardInstance.NumberOfColumns)
 				{
 					_canvas.CurrentVisibleColumn = _canvas.GameBoardInstance.NumberOfColumns;
-					ScrollTheCanvas("right", flag2 = false);
+					ScrollTheCanvas("right", resetTheDrag = false);
 				}
 				if (_canvas.CurrentVisibleRow < 1)
 				{
 					_canvas.CurrentVisibleRow = 1;
-					ScrollTheCanvas("up", flag2 = false);
+					ScrollTheCanvas("up", resetTheDrag = false);
 				}
 				
 				if (_canvas.CurrentVisibleRow > _canvas.GameBoardInstance.NumberOfRows)
 				{
 					_canvas.CurrentVisibleRow = _canvas.GameBoardInstance.NumberOfRows;
-					ScrollTheCanvas("down", flag2 = false);
+					ScrollTheCanvas("down", resetTheDrag = false);
 				}
 
-				flag2 = false;
+				resetTheDrag = false;
 			}
 			else
 			{
-				flag2 = true;
+				resetTheDrag = true;
 			}
 
-			PlaceATileOntoTheCanvas(num5, arrayColumn, arrayRow, _activeTile.Layer);
+			PlaceATileOntoTheCanvas(tileNumber, arrayColumn, arrayRow, _activeTile.Layer);
 			
-			if (flag2)
+			if (resetTheDrag)
 			{
 				InitializeTheDirectDrawValues();
 			
@@ -621,16 +620,16 @@ namespace KnotMaker
 		/// </summary>
 		private void DrawARectangle(Color penColor, Rectangle rectangle, int numberOfPixels)
 		{
-			using (Pen pen1 = new Pen(penColor, (float)numberOfPixels))
+			using (Pen pen = new Pen(penColor, numberOfPixels))
 			{
-				using (Graphics graphics1 = CanvasPanel.CreateGraphics())
+				using (Graphics panelGraphics = CanvasPanel.CreateGraphics())
 				{
-					graphics1.DrawRectangle(pen1, rectangle);
+					panelGraphics.DrawRectangle(pen, rectangle);
 				}
 
-				using (Graphics graphics2 = System.Drawing.Graphics.FromImage(_canvas.DisplayedBitmap))
+				using (Graphics bitmapGraphics = Graphics.FromImage(_canvas.DisplayedBitmap))
 				{
-					graphics2.DrawRectangle(pen1, rectangle);
+					bitmapGraphics.DrawRectangle(pen, rectangle);
 				}
 			}
 		}
@@ -642,75 +641,75 @@ namespace KnotMaker
 		{
 			_flags.AllowABlackCircle = true;
 
-			System.Drawing.Point point1 = checked(_canvas.GameBoardInstance.GetTheLeftTopPixelOfThisCell(arrayColumn - _canvas.FirstVisibleColumn, arrayRow - _canvas.FirstVisibleRow, _canvas.CellWidthAndHeight, _canvas.CellWidthAndHeight));
+			System.Drawing.Point cellLeftTop = _canvas.GameBoardInstance.GetTheLeftTopPixelOfThisCell(arrayColumn - _canvas.FirstVisibleColumn, arrayRow - _canvas.FirstVisibleRow, _canvas.CellWidthAndHeight, _canvas.CellWidthAndHeight);
 
-			int num1 = checked(_canvas.CellWidthAndHeight / 3 + 1);
-			int num2 = checked(num1 * 2);
+			int firstBoundary = _canvas.CellWidthAndHeight / 3 + 1;
+			int secondBoundary = firstBoundary * 2;
 
-			Point point2 = new Point(0, 0);
-			point2.X = checked(mouseX - point1.X);
-			point2.Y = checked(mouseY - point1.Y);
+			Point mouseInCell = new Point(0, 0);
+			mouseInCell.X = mouseX - cellLeftTop.X;
+			mouseInCell.Y = mouseY - cellLeftTop.Y;
 
-			int num3;
-			if (point2.Y < num1)
+			int touchedZone;
+			if (mouseInCell.Y < firstBoundary)
 			{
-				if (point2.X < num1)
+				if (mouseInCell.X < firstBoundary)
 				{
-					num3 = 1;
+					touchedZone = 1;
 				}
-				else if (point2.X < num2)
+				else if (mouseInCell.X < secondBoundary)
 				{
-					num3 = 2;
+					touchedZone = 2;
 				}
 				else
 				{
-					num3 = 3;
+					touchedZone = 3;
 				}
 			}
-			else if (point2.Y < num2)
+			else if (mouseInCell.Y < secondBoundary)
 			{
-				if (point2.X < num1)
+				if (mouseInCell.X < firstBoundary)
 				{
-					num3 = 4;
+					touchedZone = 4;
 				}
-				else if (point2.X < num2)
+				else if (mouseInCell.X < secondBoundary)
 				{
-					num3 = 5;
+					touchedZone = 5;
 				}
 				else
 				{
-					num3 = 6;
+					touchedZone = 6;
 				}
 			}
 			else
 			{
-				if (point2.X < num1)
+				if (mouseInCell.X < firstBoundary)
 				{
-					num3 = 7;
+					touchedZone = 7;
 				}
-				else if (point2.X < num2)
+				else if (mouseInCell.X < secondBoundary)
 				{
-					num3 = 8;
+					touchedZone = 8;
 				}
 				else
 				{
-					num3 = 9;
+					touchedZone = 9;
 				}
 			}
 			
-			int num4 = _canvas.Array[arrayColumn, arrayRow].TileNumber[_activeTile.Layer];
+			int tileNumber = _canvas.Array[arrayColumn, arrayRow].TileNumber[_activeTile.Layer];
 			
 			// An empty cell accepts any zone except the centre. A tile that is already there
 			// accepts only fields 1 and 3 of its DrawByBendingTheRope entry.
-			string text1;
-			if (num4 == 0)
+			string allowedZones;
+			if (tileNumber == 0)
 			{
-				text1 = ",1,2,3,4,6,7,8,9,";
+				allowedZones = ",1,2,3,4,6,7,8,9,";
 			}
 			else
 			{
-				string[] strArray1 = StaticLists.DrawByBendingTheRope[num4].Split(new char[]{','});
-				text1 = "," + strArray1[1] + "," + strArray1[3] + ",";
+				string[] bendFields = StaticLists.DrawByBendingTheRope[tileNumber].Split(new char[]{','});
+				allowedZones = "," + bendFields[1] + "," + bendFields[3] + ",";
 			}
 			
 			// If a direct draw is in progress, the cell has changed, or the layer inspector is
@@ -718,10 +717,10 @@ namespace KnotMaker
 			// view is redrawn.
 			if (_canvas.DirectDrawFirstZone > -1 || _canvas.CurrentVisibleColumn != _canvas.PreviousColumn || _canvas.CurrentVisibleRow != _canvas.PreviousRow || _activeTile.PanelControl == LayerInspectorPanel)
 			{
-				num3 = 999;
+				touchedZone = 999;
 			}
 			
-			if (!text1.Contains("," + num3.ToString() + ","))
+			if (!allowedZones.Contains("," + touchedZone.ToString() + ","))
 			{
 				InitializeTheDirectDrawValues();
 			
@@ -734,23 +733,23 @@ namespace KnotMaker
 			else
 			{
 				_canvas.DirectDrawCell = new Rectangle(arrayColumn, arrayRow, 1, 1);
-				_canvas.DirectDrawFirstZone = num3;
+				_canvas.DirectDrawFirstZone = touchedZone;
 				
 				// In an empty cell the zone alone picks the starting tile. A parse failure or a
 				// non-positive value places nothing.
-				if (text1 == ",1,2,3,4,6,7,8,9,")
+				if (allowedZones == ",1,2,3,4,6,7,8,9,")
 				{
-					int num5;
+					int startingTileNumber;
 					try
 					{
-						num5 = System.Convert.ToInt32(StaticLists.DrawByBendingTheRope[num3].Split(new char[]{','})[1]);
+						startingTileNumber = System.Convert.ToInt32(StaticLists.DrawByBendingTheRope[touchedZone].Split(new char[]{','})[1]);
 					}
 					catch
 					{
-						num5 = 0;
+						startingTileNumber = 0;
 					}
 					
-					if (num5 <= 0)
+					if (startingTileNumber <= 0)
 					{
 						DrawTheCellBorder(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
 
@@ -758,14 +757,14 @@ namespace KnotMaker
 						return;
 					}
 				
-					PlaceATileOntoTheCanvas(num5, arrayColumn, arrayRow, _activeTile.Layer);
+					PlaceATileOntoTheCanvas(startingTileNumber, arrayColumn, arrayRow, _activeTile.Layer);
 					
 					return;
 				}
 
-				bool flag2;
-				bool flag3;
-				DisplayTheTiles(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, flag2 = false, flag3 = false);
+				bool adjustForVisibleCells;
+				bool buildTheCypherString;
+				DisplayTheTiles(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow, adjustForVisibleCells = false, buildTheCypherString = false);
 			}
 		}
 		/// <summary>
@@ -806,84 +805,84 @@ namespace KnotMaker
 		private List<TileData> LoadATileset(int tilesetNumber)
 		{
 			{
-				string text1;
+				string tilesetName;
 
 				// All the config files are reloaded each time a tileset is chosen.
-				_infoForAllTilesets = LoadAllOfTheTilesetConfigFiles(text1 = "");
+				_infoForAllTilesets = LoadAllOfTheTilesetConfigFiles(tilesetName = "");
 
-				List<TileData> list1 = TilesetHandler.LoadATileset(tilesetNumber, _infoForAllTilesets);
+				List<TileData> tileset = TilesetHandler.LoadATileset(tilesetNumber, _infoForAllTilesets);
 				
-				string[] strArray2 = _infoForAllTilesets[tilesetNumber].ColorNames;
+				string[] colorNames = _infoForAllTilesets[tilesetNumber].ColorNames;
 				
-				int num1 = _infoForAllTilesets[tilesetNumber].NumberOfColors;
+				int numberOfColors = _infoForAllTilesets[tilesetNumber].NumberOfColors;
 
 				AnimationColorComboBox.Items.Clear();
 				AnimationColorComboBox.Items.Add("All");
-				AnimationColorComboBox.Items.Add(strArray2[0]);
+				AnimationColorComboBox.Items.Add(colorNames[0]);
 				
-				if (strArray2[1] != null)
+				if (colorNames[1] != null)
 				{
-					AnimationColorComboBox.Items.Add(strArray2[1]);
+					AnimationColorComboBox.Items.Add(colorNames[1]);
 				}
 					
-				if (strArray2[2] != null)
+				if (colorNames[2] != null)
 				{
-					AnimationColorComboBox.Items.Add(strArray2[2]);
+					AnimationColorComboBox.Items.Add(colorNames[2]);
 				}
 					
-				if (strArray2[3] != null)
+				if (colorNames[3] != null)
 				{
-					AnimationColorComboBox.Items.Add(strArray2[3]);
+					AnimationColorComboBox.Items.Add(colorNames[3]);
 				}
 					
-				if (strArray2[4] != null)
+				if (colorNames[4] != null)
 				{
-					AnimationColorComboBox.Items.Add(strArray2[4]);
+					AnimationColorComboBox.Items.Add(colorNames[4]);
 				}
 					
 				AnimationColorComboBox.SelectedIndex = 0;
 				
 				IndividualRopesAnimationColorComboBox.Items.Clear();
 				IndividualRopesAnimationColorComboBox.Items.Add("All");
-				IndividualRopesAnimationColorComboBox.Items.Add(strArray2[0]);
+				IndividualRopesAnimationColorComboBox.Items.Add(colorNames[0]);
 				
-				if (strArray2[1] != null)
+				if (colorNames[1] != null)
 				{
-					IndividualRopesAnimationColorComboBox.Items.Add(strArray2[1]);
+					IndividualRopesAnimationColorComboBox.Items.Add(colorNames[1]);
 				}
 					
-				if (strArray2[2] != null)
+				if (colorNames[2] != null)
 				{
-					IndividualRopesAnimationColorComboBox.Items.Add(strArray2[2]);
+					IndividualRopesAnimationColorComboBox.Items.Add(colorNames[2]);
 				}
 					
-				if (strArray2[3] != null)
+				if (colorNames[3] != null)
 				{
-					IndividualRopesAnimationColorComboBox.Items.Add(strArray2[3]);
+					IndividualRopesAnimationColorComboBox.Items.Add(colorNames[3]);
 				}
 					
-				if (strArray2[4] != null)
+				if (colorNames[4] != null)
 				{
-					IndividualRopesAnimationColorComboBox.Items.Add(strArray2[4]);
+					IndividualRopesAnimationColorComboBox.Items.Add(colorNames[4]);
 				}
 					
 				IndividualRopesAnimationColorComboBox.SelectedIndex = 0;
 				
-				Color1RadioButton.Text = strArray2[0];
-				Color2RadioButton.Text = strArray2[1];
-				Color3RadioButton.Text = strArray2[2];
-				Color4RadioButton.Text = strArray2[3];
-				Color5RadioButton.Text = strArray2[4];
+				Color1RadioButton.Text = colorNames[0];
+				Color2RadioButton.Text = colorNames[1];
+				Color3RadioButton.Text = colorNames[2];
+				Color4RadioButton.Text = colorNames[3];
+				Color5RadioButton.Text = colorNames[4];
 				
-				Color1RadioButton.Visible = strArray2[0] != null;
-				Color2RadioButton.Visible = strArray2[1] != null;
-				Color3RadioButton.Visible = strArray2[2] != null;
-				Color4RadioButton.Visible = strArray2[3] != null;
-				Color5RadioButton.Visible = strArray2[4] != null;
+				Color1RadioButton.Visible = colorNames[0] != null;
+				Color2RadioButton.Visible = colorNames[1] != null;
+				Color3RadioButton.Visible = colorNames[2] != null;
+				Color4RadioButton.Visible = colorNames[3] != null;
+				Color5RadioButton.Visible = colorNames[4] != null;
 				
 				// The group box ends 11 pixels below the last colour button in use. A colour count
 				// outside 1 to 5 leaves the height unchanged.
-				switch (num1)
+				switch (numberOfColors)
 				{
 					case 1:
 						ColorGroupBox.Height = checked(Color1RadioButton.Top + Color1RadioButton.Height + 11);
@@ -904,7 +903,7 @@ namespace KnotMaker
 				
 				CheckTheTilesetsMenuItem(tilesetNumber);
 
-				return list1;
+				return tileset;
 			}
 		}
 	}
