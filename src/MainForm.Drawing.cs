@@ -20,7 +20,7 @@ namespace KnotMaker
             int i, j, n;
             string[] cypherArray;
             string[] cypherLine;
-            int digit;
+            int tokenIndex;
 
             // Clearing first means cells absent from the cypher string stay empty instead of
             // keeping tiles from the previous design.
@@ -36,9 +36,9 @@ namespace KnotMaker
             if (_cypherString != null && _cypherString.Trim() != "")
             {
                 cypherArray = _cypherString.Trim().Split(' ');
-                for (digit = 0; digit <= cypherArray.GetLength(0) - 1; digit++)
+                for (tokenIndex = 0; tokenIndex <= cypherArray.GetLength(0) - 1; tokenIndex++)
                 {
-                    cypherLine = cypherArray[digit].Split('-');
+                    cypherLine = cypherArray[tokenIndex].Split('-');
                     i = Convert.ToInt32(cypherLine[0]);
                     j = Convert.ToInt32(cypherLine[1]);
                     n = 1;
@@ -135,11 +135,11 @@ namespace KnotMaker
                 }
 
             }
-            catch (Exception zzException)
+            catch (Exception ex)
             {
                 // Only the message of the inner exception is kept, so its stack trace is lost to
                 // the caller.
-                throw new Exception("An error occurred in DrawALayerIcon:\n\n" + zzException.Message);
+                throw new Exception("An error occurred in DrawALayerIcon:\n\n" + ex.Message);
             }
 
             return bitmapToDrawOnTheLayerIcon;
@@ -385,11 +385,11 @@ namespace KnotMaker
 
             }
 
-            catch (Exception zzException)
+            catch (Exception ex)
             {
                 // Errors are shown to the user rather than rethrown, so the caller may receive
                 // null here.
-                MessageBox.Show("An error occurred in DrawAToolboxIcon:\n\n" + zzException.Message, "KnotMaker");
+                MessageBox.Show("An error occurred in DrawAToolboxIcon:\n\n" + ex.Message, "KnotMaker");
             }
 
             return bitmapToDrawOnTheToolboxIcon;
@@ -401,13 +401,13 @@ namespace KnotMaker
         private void DrawTheBlackAndGrayCircles()
         {
             int diameter, leftOffset, innerLeftOffset,
-                innerWidthAndHeight, middleRowTop, topOffset, innerTopOffset;
+                middleColumnLeft, middleRowTop, topOffset, innerTopOffset;
             bool useHiddenBitmap, playTheSound;
             int z;
             bool highlightTheFirstCircle, highlightAGrayCircle;
-            Button zzButton;
+            Button directDrawButton;
             System.Drawing.Point pixelZero;
-            string previousDrawValuesTemporarily;
+            string zonesToHighlight;
             Rectangle ellipse;
 
             int tileNumber;
@@ -432,14 +432,14 @@ namespace KnotMaker
             // starting point.
             if (DrawByBendingRadioButton.Checked && tileNumber == 0)
             {
-                previousDrawValuesTemporarily = ",1,2,3,4,6,7,8,9,";
+                zonesToHighlight = ",1,2,3,4,6,7,8,9,";
             }
             else if (DrawByBendingRadioButton.Checked && tileNumber > 0)
             {
                 // On a cell that already holds a tile, only the two zones stored in fields 1 and 3
                 // of its bend entry are highlighted.
                 stringValues = StaticLists.DrawByBendingTheRope[tileNumber].Split(',');
-                previousDrawValuesTemporarily = "," + stringValues[1].ToString() + "," + stringValues[3].ToString() + ",";
+                zonesToHighlight = "," + stringValues[1] + "," + stringValues[3] + ",";
                 // The zone is set to 999 during the redraw so that this method returns at once if
                 // the redraw reaches it, then the saved zone is put back.
                 z = _canvas.DirectDrawFirstZone;
@@ -451,7 +451,7 @@ namespace KnotMaker
             }
             else
             {
-                previousDrawValuesTemporarily = ",1,2,3,4,5,6,7,8,9,";
+                zonesToHighlight = ",1,2,3,4,5,6,7,8,9,";
             }
 
             //  _canvasPanel's addresses are (1,1),(2,1),(3,1),(1,2),(2,2),(3,2),(1,3),(2,3),(3,3).
@@ -469,11 +469,10 @@ namespace KnotMaker
             innerLeftOffset = pixelZero.X + _canvas.CellWidthAndHeight - diameter - 2;
             innerTopOffset = pixelZero.Y + _canvas.CellWidthAndHeight - diameter - 2;
 
-            // Despite its name, this is the x position of the middle column, not a size.
-            innerWidthAndHeight = leftOffset + diameter + 2;
+            middleColumnLeft = leftOffset + diameter + 2;
             middleRowTop = topOffset + diameter + 2;
             // z is reused here as the middle column and row size; above it held the saved zone.
-            z = innerLeftOffset - 2 - innerWidthAndHeight;
+            z = innerLeftOffset - 2 - middleColumnLeft;
             highlightTheFirstCircle = false; highlightAGrayCircle = false;
 
             // Each ellipse is painted both into DisplayedBitmap, so it survives a repaint, and
@@ -488,39 +487,39 @@ namespace KnotMaker
                         {
                             case 1:
                                 ellipse = new Rectangle(leftOffset, topOffset, diameter, diameter);
-                                zzButton = DirectDrawNWButton;
+                                directDrawButton = DirectDrawNWButton;
                                 break;
                             case 2:
-                                ellipse = new Rectangle(innerWidthAndHeight, topOffset, z, diameter);
-                                zzButton = DirectDrawNButton;
+                                ellipse = new Rectangle(middleColumnLeft, topOffset, z, diameter);
+                                directDrawButton = DirectDrawNButton;
                                 break;
                             case 3:
                                 ellipse = new Rectangle(innerLeftOffset, topOffset, diameter, diameter);
-                                zzButton = DirectDrawNEButton;
+                                directDrawButton = DirectDrawNEButton;
                                 break;
                             case 4:
                                 ellipse = new Rectangle(leftOffset, middleRowTop, diameter, z);
-                                zzButton = DirectDrawWButton;
+                                directDrawButton = DirectDrawWButton;
                                 break;
                             case 5:
-                                ellipse = new Rectangle(innerWidthAndHeight, middleRowTop, z, z);
-                                zzButton = DirectDrawCenterButton;
+                                ellipse = new Rectangle(middleColumnLeft, middleRowTop, z, z);
+                                directDrawButton = DirectDrawCenterButton;
                                 break;
                             case 6:
                                 ellipse = new Rectangle(innerLeftOffset, middleRowTop, diameter, z);
-                                zzButton = DirectDrawEButton;
+                                directDrawButton = DirectDrawEButton;
                                 break;
                             case 7:
                                 ellipse = new Rectangle(leftOffset, innerTopOffset, diameter, diameter);
-                                zzButton = DirectDrawSWButton;
+                                directDrawButton = DirectDrawSWButton;
                                 break;
                             case 8:
-                                ellipse = new Rectangle(innerWidthAndHeight, innerTopOffset, z, diameter);
-                                zzButton = DirectDrawSButton;
+                                ellipse = new Rectangle(middleColumnLeft, innerTopOffset, z, diameter);
+                                directDrawButton = DirectDrawSButton;
                                 break;
                             default:
                                 ellipse = new Rectangle(innerLeftOffset, innerTopOffset, diameter, diameter);
-                                zzButton = DirectDrawSEButton;
+                                directDrawButton = DirectDrawSEButton;
                                 break;
                         }
 
@@ -550,7 +549,7 @@ namespace KnotMaker
                                     highlightTheFirstCircle = false; highlightAGrayCircle = false;
                                 }
                             }
-                            else if (previousDrawValuesTemporarily.Contains("," + ii.ToString() + ","))
+                            else if (zonesToHighlight.Contains("," + ii.ToString() + ","))
                             {
                                 highlightTheFirstCircle = false; highlightAGrayCircle = true;
                             }
@@ -578,7 +577,7 @@ namespace KnotMaker
                             // Only one direct-draw button may be red, so all are reset before
                             // marking this one.
                             ResetTheDirectDrawButtonColors();
-                            zzButton.ForeColor = Color.Red;
+                            directDrawButton.ForeColor = Color.Red;
                         }
                         else if (highlightAGrayCircle)
                         {
