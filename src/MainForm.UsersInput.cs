@@ -7,8 +7,8 @@ namespace KnotMaker
     {
         void ProcessTheUsersInput (string theUsersInput, int mouseX, int mouseY, bool dontLookForTheFunction)
         {
-            int color, j;
-            bool flag;
+            int color, zone;
+            bool moveTheCellBorder;
             string theFunction = "";
 
 
@@ -113,55 +113,55 @@ namespace KnotMaker
                         if (!DirectDrawRadioButton.Checked) break;
                         // The zone number follows a 3×3 keypad layout: NW 1, N 2, NE 3, W 4,
                         // Center 5, E 6, SW 7, S 8, SE 9.
-                        DirectDraw (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, mouseX = 0, mouseY = 0, j = 2);
+                        DirectDraw (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, mouseX = 0, mouseY = 0, zone = 2);
                         break;
                     }
                 case "Draw By Selecting endpoints NE":
                     {
                         if (!DirectDrawRadioButton.Checked) break;
-                        DirectDraw (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, mouseX = 0, mouseY = 0, j = 3);
+                        DirectDraw (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, mouseX = 0, mouseY = 0, zone = 3);
                         break;
                     }
                 case "Draw By Selecting endpoints NW":
                     {
                         if (!DirectDrawRadioButton.Checked) break;
-                        DirectDraw (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, mouseX = 0, mouseY = 0, j = 1);
+                        DirectDraw (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, mouseX = 0, mouseY = 0, zone = 1);
                         break;
                     }
                 case "Draw By Selecting endpoints S":
                     {
                         if (!DirectDrawRadioButton.Checked) break;
-                        DirectDraw (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, mouseX = 0, mouseY = 0, j = 8);
+                        DirectDraw (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, mouseX = 0, mouseY = 0, zone = 8);
                         break;
                     }
                 case "Draw By Selecting endpoints SE":
                     {
                         if (!DirectDrawRadioButton.Checked) break;
-                        DirectDraw (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, mouseX = 0, mouseY = 0, j = 9);
+                        DirectDraw (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, mouseX = 0, mouseY = 0, zone = 9);
                         break;
                     }
                 case "Draw By Selecting endpoints SW":
                     {
                         if (!DirectDrawRadioButton.Checked) break;
-                        DirectDraw (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, mouseX = 0, mouseY = 0, j = 7);
+                        DirectDraw (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, mouseX = 0, mouseY = 0, zone = 7);
                         break;
                     }
                 case "Draw By Selecting endpoints W":
                     {
                         if (!DirectDrawRadioButton.Checked) break;
-                        DirectDraw (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, mouseX = 0, mouseY = 0, j = 4);
+                        DirectDraw (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, mouseX = 0, mouseY = 0, zone = 4);
                         break;
                     }
                 case "Draw By Selecting endpoints Center":
                     {
                         if (!DirectDrawRadioButton.Checked) break;
-                        DirectDraw (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, mouseX = 0, mouseY = 0, j = 5);
+                        DirectDraw (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, mouseX = 0, mouseY = 0, zone = 5);
                         break;
                     }
                 case "Draw By Selecting endpoints E":
                     {
                         if (!DirectDrawRadioButton.Checked) break;
-                        DirectDraw (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, mouseX = 0, mouseY = 0, j = 6);
+                        DirectDraw (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow, mouseX = 0, mouseY = 0, zone = 6);
                         break;
                     }
                 case "Extend the selection border down":
@@ -231,52 +231,52 @@ namespace KnotMaker
                     }
                 case "Scroll down":
                     {
-                        ScrollTheCanvas ("down", flag = true);
+                        ScrollTheCanvas ("down", moveTheCellBorder = true);
                         break;
                     }
                 case "Scroll down half a page":
                     {
-                        ScrollTheCanvas ("down half a page", flag = true);
+                        ScrollTheCanvas ("down half a page", moveTheCellBorder = true);
                         break;
                     }
                 case "Scroll left":
                     {
-                        ScrollTheCanvas ("left", flag = true);
+                        ScrollTheCanvas ("left", moveTheCellBorder = true);
                         break;
                     }
                 case "Scroll left half a page":
                     {
-                        ScrollTheCanvas ("left half a page", flag = true);
+                        ScrollTheCanvas ("left half a page", moveTheCellBorder = true);
                         break;
                     }
                 case "Scroll right":
                     {
-                        ScrollTheCanvas ("right", flag = true);
+                        ScrollTheCanvas ("right", moveTheCellBorder = true);
                         break;
                     }
                 case "Scroll right half a page":
                     {
-                        ScrollTheCanvas ("right half a page", flag = true);
+                        ScrollTheCanvas ("right half a page", moveTheCellBorder = true);
                         break;
                     }
                 case "Scroll to the bottom right corner of the canvas":
                     {
-                        ScrollTheCanvas ("bottom right corner", flag = true);
+                        ScrollTheCanvas ("bottom right corner", moveTheCellBorder = true);
                         break;
                     }
                 case "Scroll to the top left corner of the canvas":
                     {
-                        ScrollTheCanvas ("top left corner", flag = true);
+                        ScrollTheCanvas ("top left corner", moveTheCellBorder = true);
                         break;
                     }
                 case "Scroll up":
                     {
-                        ScrollTheCanvas ("up", flag = true);
+                        ScrollTheCanvas ("up", moveTheCellBorder = true);
                         break;
                     }
                 case "Scroll up half a page":
                     {
-                        ScrollTheCanvas ("up half a page", flag = true);
+                        ScrollTheCanvas ("up half a page", moveTheCellBorder = true);
                         break;
                     }
                 case "Select Insert mode":
@@ -519,8 +519,8 @@ namespace KnotMaker
 
         void ReceiveMessagesFromForms (object sender, EventArgs e)
         {
-            bool newVariable;
-            bool anotherNewVariable;
+            bool adjustForVisibleCells;
+            bool buildTheCypherString;
 
 
             // Apply the colors?
@@ -541,7 +541,7 @@ namespace KnotMaker
                 _currentSettings.LayerInspectorCellBorderColor = IniData.LayerInspectorCellBorderColor;
                 _currentSettings.SelectionBorderColor = IniData.SelectionBorderColor;
                 DisplayTheTiles (_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow,
-                    newVariable = false, anotherNewVariable = false);
+                    adjustForVisibleCells = false, buildTheCypherString = false);
                 // Lets the canvas repaint before the toolbox icons are redrawn.
                 Application.DoEvents ();
                 DrawTheToolboxIcons ();
@@ -560,7 +560,7 @@ namespace KnotMaker
                 // before the tiles and layers are redrawn.
                 PositionTheFormControls (false, changeTheLayersScrollPanelHeight: true);
                 DisplayTheTiles (_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow,
-                    newVariable = false, anotherNewVariable = false);
+                    adjustForVisibleCells = false, buildTheCypherString = false);
                 DrawTheLayers (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
             }
         }
