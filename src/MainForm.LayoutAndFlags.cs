@@ -246,18 +246,18 @@ namespace KnotMaker
                 _canvas.DisplayedBitmap = (Bitmap)_canvas.ScreenshotBitmap.Clone();
                 CanvasPanel.Refresh();
 
-                string inspector;
-                bool currentlyShowingInspector;
+                string onOrOff;
+                bool showTheToolboxIcons;
 
                 // The inline assignments only name the meaning of each argument. "OFF" is passed
                 // when the inspector is the active tool.
                 if (_activeTile.PanelControl == LayerInspectorPanel)
                 {
-                    ToggleTheLayerInspector(inspector = "OFF", currentlyShowingInspector = true);
+                    ToggleTheLayerInspector(onOrOff = "OFF", showTheToolboxIcons = true);
                 }
                 else
                 {
-                    ToggleTheLayerInspector(inspector = "ON", currentlyShowingInspector = false);
+                    ToggleTheLayerInspector(onOrOff = "ON", showTheToolboxIcons = false);
                 }
 
                 DrawTheCellBorder(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
@@ -313,13 +313,13 @@ namespace KnotMaker
         {
             if (_pinnedLayers != null && _pinnedLayers.Trim() != "")
             {
-                string[] e = _pinnedLayers.Trim().Split(' ');
-                for (int i = 0; i <= e.GetLength(0) - 1; i++)
+                string[] entries = _pinnedLayers.Trim().Split(' ');
+                for (int i = 0; i <= entries.GetLength(0) - 1; i++)
                 {
-                    string[] f = e[i].Split('-');
-                    int arrayColumn = Convert.ToInt32(f[0]);
-                    int arrayRow = Convert.ToInt32(f[1]);
-                    int layer = Convert.ToInt32(f[2]);
+                    string[] fields = entries[i].Split('-');
+                    int arrayColumn = Convert.ToInt32(fields[0]);
+                    int arrayRow = Convert.ToInt32(fields[1]);
+                    int layer = Convert.ToInt32(fields[2]);
                     _canvas.Array[arrayColumn, arrayRow].IsPinned[layer] = true;
                 }
             }
@@ -333,14 +333,14 @@ namespace KnotMaker
         {
             if (_tuckedCorners != null && _tuckedCorners.Trim() != "")
             {
-                string[] e = _tuckedCorners.Trim().Split(' ');
-                for (int i = 0; i <= e.GetLength(0) - 1; i++)
+                string[] entries = _tuckedCorners.Trim().Split(' ');
+                for (int i = 0; i <= entries.GetLength(0) - 1; i++)
                 {
-                    string[] f = e[i].Split('-');
-                    int arrayColumn = Convert.ToInt32(f[0]);
-                    int arrayRow = Convert.ToInt32(f[1]);
+                    string[] fields = entries[i].Split('-');
+                    int arrayColumn = Convert.ToInt32(fields[0]);
+                    int arrayRow = Convert.ToInt32(fields[1]);
 
-                    if (f[2] == "ne")
+                    if (fields[2] == "ne")
                     {
                         // A tucked corner is shared by two diagonal cells. The NE corner of this
                         // cell is the SW corner of the cell one column right and one row up, so
@@ -349,7 +349,7 @@ namespace KnotMaker
                         _canvas.Array[arrayColumn + 1, arrayRow - 1].SWCornerIsTucked = true;
                     }
 
-                    if (f[3] == "nw")
+                    if (fields[3] == "nw")
                     {
                         // The NW corner of this cell is the SE corner of the cell one column left
                         // and one row up.
@@ -387,10 +387,10 @@ namespace KnotMaker
             if (tileNumber == 0 || DirectDrawRadioButton.Checked || _canvas.CurrentVisibleColumn != _canvas.PreviousColumn || _canvas.CurrentVisibleRow != _canvas.PreviousRow)
             {
                 // A tile was not spun.
-                bool transparentMode, doNotDrawTheGridAndRedBorder;
+                bool adjustForVisibleCells, buildTheCypherString;
                 InitializeTheDirectDrawValues();
                 DisplayTheTiles(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow,
-                    transparentMode = false, doNotDrawTheGridAndRedBorder = false);
+                    adjustForVisibleCells = false, buildTheCypherString = false);
 
                 return;
             }
@@ -402,7 +402,7 @@ namespace KnotMaker
                     if (_canvas.DirectDrawCell.X == arrayColumn && _canvas.DirectDrawCell.Y == arrayRow && _canvas.DirectDrawFirstZone > -1)
                     {
                         // Spin the tile that was just drawn.
-                        string[] e;
+                        string[] bendFields;
                         int firstZone, secondZone, firstZoneValue, secondZoneValue;
 
                         // Note: The DrawByBendingTheRope, SpinReverse, and DrawByBendingTheRopeReverse lists are all lists of tiles (not toolbox icons).
@@ -410,22 +410,22 @@ namespace KnotMaker
                         if (reverse)
                         {
                             // Spin counter-clockwise (select a new tile).
-                            e = StaticLists.DrawByBendingTheRopeReverse[tileNumber].Split(',');
+                            bendFields = StaticLists.DrawByBendingTheRopeReverse[tileNumber].Split(',');
                             // The fields after the first hold two pairs of entry zone and
                             // resulting tile.
-                            firstZone = Convert.ToInt32(e[1]);
-                            firstZoneValue = Convert.ToInt32(e[2]);
-                            secondZone = Convert.ToInt32(e[3]);
-                            secondZoneValue = Convert.ToInt32(e[4]);
+                            firstZone = Convert.ToInt32(bendFields[1]);
+                            firstZoneValue = Convert.ToInt32(bendFields[2]);
+                            secondZone = Convert.ToInt32(bendFields[3]);
+                            secondZoneValue = Convert.ToInt32(bendFields[4]);
                         }
                         else
                         {
                             // Spin clockwise (select a new tile).
-                            e = StaticLists.DrawByBendingTheRope[tileNumber].Split(',');
-                            firstZone = Convert.ToInt32(e[1]);
-                            firstZoneValue = Convert.ToInt32(e[2]);
-                            secondZone = Convert.ToInt32(e[3]);
-                            secondZoneValue = Convert.ToInt32(e[4]);
+                            bendFields = StaticLists.DrawByBendingTheRope[tileNumber].Split(',');
+                            firstZone = Convert.ToInt32(bendFields[1]);
+                            firstZoneValue = Convert.ToInt32(bendFields[2]);
+                            secondZone = Convert.ToInt32(bendFields[3]);
+                            secondZoneValue = Convert.ToInt32(bendFields[4]);
                         }
 
                         // Takes the tile whose zone matches the zone the rope entered through, so
@@ -443,10 +443,10 @@ namespace KnotMaker
                     else
                     {
                         // A tile was not spun.
-                        bool transparentMode, doNotDrawTheGridAndRedBorder;
+                        bool adjustForVisibleCells, buildTheCypherString;
                         InitializeTheDirectDrawValues();
                         DisplayTheTiles(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow,
-                            transparentMode = false, doNotDrawTheGridAndRedBorder = false);
+                            adjustForVisibleCells = false, buildTheCypherString = false);
 
                         return;
                     }
@@ -490,9 +490,9 @@ namespace KnotMaker
                     _canvas.Array[arrayColumn, arrayRow].TileNumber[_activeTile.Layer] = _activeTile.TileNumber;
 
                     // Redraw the canvas.
-                    bool transparentMode, doNotDrawTheGridAndRedBorder;
+                    bool adjustForVisibleCells, buildTheCypherString;
                     DisplayTheTiles(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow,
-                        transparentMode = false, doNotDrawTheGridAndRedBorder = true);
+                        adjustForVisibleCells = false, buildTheCypherString = true);
 
                     _flags.DrawingWasModified = true;
                     UpdateTheTitleBar();
@@ -538,10 +538,10 @@ namespace KnotMaker
         {
             // Draw the whole playing board onto the canvas (one cell and tile at a time).
 
-            bool transparentMode;
-            bool doNotDrawTheGridAndRedBorder;
+            bool adjustForVisibleCells;
+            bool buildTheCypherString;
             DisplayTheTiles(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn, _canvas.FirstVisibleRow, _canvas.LastVisibleRow,
-                transparentMode = false, doNotDrawTheGridAndRedBorder = true);
+                adjustForVisibleCells = false, buildTheCypherString = true);
 
             if (!hideTheRedBorder)
             {
