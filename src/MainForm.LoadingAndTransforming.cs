@@ -197,19 +197,19 @@ namespace KnotMaker
         private void LoadADrawing(string filename, bool insertTheFile)
         {
             int currentLine;
-            bool performACanvasRedraw;
-            bool showTheCypherString;
-            bool libraryTilesetWasLoaded;
+            bool changeTheLayersScrollPanelHeight;
+            bool initializeTheCanvasArray;
+            bool checkForInvalidTiles;
             string fileDialogTitle;
-            string resultingOptions;
+            string resultingOptions, onOrOff;
             string tilesetNameFound;
             string ropeColorFound;
-            var names = new List<string>();
-            bool doAnInitializeNotUpgrade;
+            var lines = new List<string>();
+            bool changeTheSettings;
             string fileFilter;
             string initialDirectory;
             bool verifyTheFilenameExists;
-            bool pinMessageMustBeDisplayed;
+            bool showTheToolboxIcons;
             StringBuilder cypherString = new StringBuilder();
 
             // The selection is removed before anything else so it does not refer to cells of the
@@ -234,7 +234,7 @@ namespace KnotMaker
                 verifyTheFilenameExists = true;
                 // filename is passed by reference because the dialog may fill it in; an empty or
                 // null result afterwards means the user chose no file.
-                names = FileHandler.ReadATextFile(ref filename, fileFilter, initialDirectory, fileDialogTitle, verifyTheFilenameExists);
+                lines = FileHandler.ReadATextFile(ref filename, fileFilter, initialDirectory, fileDialogTitle, verifyTheFilenameExists);
             }
             catch (Exception ex)
             {
@@ -249,7 +249,7 @@ namespace KnotMaker
 
             // The first line must start with the program name and a version marker; anything else
             // is refused before the canvas is touched.
-            if ((names == null) || !names[0].StartsWith("KnotMaker v"))
+            if ((lines == null) || !lines[0].StartsWith("KnotMaker v"))
             {
                 MessageBox.Show("This file can't be opened because it wasn't created in KnotMaker (or else it was created in a very old version of KnotMaker):\n\n" + Path.GetFileName(filename), "KnotMaker");
                 return;
@@ -266,12 +266,12 @@ namespace KnotMaker
                 {
                     _cypherString = "";
 
-                    doAnInitializeNotUpgrade = true;
-                    DisplayTheCypherString(doAnInitializeNotUpgrade);
+                    initializeTheCanvasArray = true;
+                    DisplayTheCypherString(initializeTheCanvasArray);
                 }
 
-                doAnInitializeNotUpgrade = true;
-                RestoreTheColorsAndOptions(doAnInitializeNotUpgrade);
+                changeTheSettings = true;
+                RestoreTheColorsAndOptions(changeTheSettings);
 
                 // The undo entries record the state before the inserted file is applied, so undo
                 // can return to it.
@@ -301,27 +301,27 @@ namespace KnotMaker
 
                 // Version number.
                 // In case the word "v" or any other text is present in front of the number.
-                names[currentLine].Replace(@"KnotMaker v", "");
+                lines[currentLine].Replace(@"KnotMaker v", "");
                 // The lines are upgraded to the current layout before any field is read, so the
                 // positions below assume the upgraded order.
-                names = UpgradeHandler.UpgradeADrawing(names, _infoForAllTilesets[_currentSettings.TilesetNumber].TilesetFolder);
+                lines = UpgradeHandler.UpgradeADrawing(lines, _infoForAllTilesets[_currentSettings.TilesetNumber].TilesetFolder);
                 currentLine++;
 
-                // Knot names.
-                _knotAttributes.KnotNames = names[currentLine].Replace("Knot Names=", "");
+                // Knot lines.
+                _knotAttributes.KnotNames = lines[currentLine].Replace("Knot Names=", "");
                 currentLine++;
 
                 // Comments.
-                _knotAttributes.Comments = names[currentLine].Replace("Comments=", "");
+                _knotAttributes.Comments = lines[currentLine].Replace("Comments=", "");
                 currentLine++;
 
                 // Ignore these values that are no longer used.
-                if (names[currentLine].StartsWith("Binary Signature="))
+                if (lines[currentLine].StartsWith("Binary Signature="))
                 {
                     currentLine++;
                 }
 
-                if (names[currentLine].StartsWith("Overs Index="))
+                if (lines[currentLine].StartsWith("Overs Index="))
                 {
                     currentLine++;
                 }
@@ -331,9 +331,9 @@ namespace KnotMaker
                 // The tileset is switched only if the saved name matches a known tileset and
                 // differs from the current one; an unknown name leaves the current tileset as it
                 // is.
-                if (names[currentLine].StartsWith("Tileset Name="))
+                if (lines[currentLine].StartsWith("Tileset Name="))
                 {
-                    tilesetNameFound = names[currentLine].Replace("Tileset Name=", "");
+                    tilesetNameFound = lines[currentLine].Replace("Tileset Name=", "");
 
                     for (int counter = 0; counter <= _infoForAllTilesets.Count - 1; counter++)
                     {
@@ -354,10 +354,10 @@ namespace KnotMaker
 
                 // Rope color.
                 ropeColorFound = "";
-                if (names[currentLine].StartsWith("Rope Color="))
+                if (lines[currentLine].StartsWith("Rope Color="))
                 {
                     // A colour name that matches none of colours 2 to 5 falls back to colour 1.
-                    ropeColorFound = names[currentLine].Replace("Rope Color=", "");
+                    ropeColorFound = lines[currentLine].Replace("Rope Color=", "");
 
                     if (Color2RadioButton.Text == ropeColorFound)
                     {
@@ -384,109 +384,109 @@ namespace KnotMaker
                 }
 
                 // The following options were not present in version 2.0.3 and below.
-                if (names[currentLine].StartsWith("Canvas Background Color="))
+                if (lines[currentLine].StartsWith("Canvas Background Color="))
                 {
-                    _currentSettings.CanvasBackgroundColor = (System.Drawing.Color)new System.Drawing.ColorConverter().ConvertFromString(Utility.ParseAnInputString(names[currentLine], "Canvas Background Color=", new ColorConverter().ConvertToString(IniData.CanvasBackgroundColor), false, false, true));
+                    _currentSettings.CanvasBackgroundColor = (System.Drawing.Color)new System.Drawing.ColorConverter().ConvertFromString(Utility.ParseAnInputString(lines[currentLine], "Canvas Background Color=", new ColorConverter().ConvertToString(IniData.CanvasBackgroundColor), false, false, true));
                     currentLine++;
                 }
 
-                if (names[currentLine].StartsWith("Canvas Grid Line Color="))
+                if (lines[currentLine].StartsWith("Canvas Grid Line Color="))
                 {
-                    _currentSettings.CanvasGridLineColor = (System.Drawing.Color)new System.Drawing.ColorConverter().ConvertFromString(Utility.ParseAnInputString(names[currentLine], "Canvas Grid Line Color=", new ColorConverter().ConvertToString(IniData.CanvasGridLineColor), false, false, true));
+                    _currentSettings.CanvasGridLineColor = (System.Drawing.Color)new System.Drawing.ColorConverter().ConvertFromString(Utility.ParseAnInputString(lines[currentLine], "Canvas Grid Line Color=", new ColorConverter().ConvertToString(IniData.CanvasGridLineColor), false, false, true));
                     currentLine++;
                 }
 
-                if (names[currentLine].StartsWith("Cell Border Color="))
+                if (lines[currentLine].StartsWith("Cell Border Color="))
                 {
-                    _currentSettings.CellBorderColor = (System.Drawing.Color)new System.Drawing.ColorConverter().ConvertFromString(Utility.ParseAnInputString(names[currentLine], "Cell Border Color=", new ColorConverter().ConvertToString(IniData.CellBorderColor), false, false, true));
+                    _currentSettings.CellBorderColor = (System.Drawing.Color)new System.Drawing.ColorConverter().ConvertFromString(Utility.ParseAnInputString(lines[currentLine], "Cell Border Color=", new ColorConverter().ConvertToString(IniData.CellBorderColor), false, false, true));
                     currentLine++;
                 }
 
-                if (names[currentLine].StartsWith("Layer Inspector Cell Border Color="))
+                if (lines[currentLine].StartsWith("Layer Inspector Cell Border Color="))
                 {
-                    _currentSettings.LayerInspectorCellBorderColor = (System.Drawing.Color)new System.Drawing.ColorConverter().ConvertFromString(Utility.ParseAnInputString(names[currentLine], "Layer Inspector Cell Border Color=", new ColorConverter().ConvertToString(IniData.LayerInspectorCellBorderColor), false, false, true));
+                    _currentSettings.LayerInspectorCellBorderColor = (System.Drawing.Color)new System.Drawing.ColorConverter().ConvertFromString(Utility.ParseAnInputString(lines[currentLine], "Layer Inspector Cell Border Color=", new ColorConverter().ConvertToString(IniData.LayerInspectorCellBorderColor), false, false, true));
                     currentLine++;
                 }
 
-                if (names[currentLine].StartsWith("Selection Border Color="))
+                if (lines[currentLine].StartsWith("Selection Border Color="))
                 {
-                    _currentSettings.SelectionBorderColor = (System.Drawing.Color)new System.Drawing.ColorConverter().ConvertFromString(Utility.ParseAnInputString(names[currentLine], "Selection Border Color=", new ColorConverter().ConvertToString(IniData.SelectionBorderColor), false, false, true));
+                    _currentSettings.SelectionBorderColor = (System.Drawing.Color)new System.Drawing.ColorConverter().ConvertFromString(Utility.ParseAnInputString(lines[currentLine], "Selection Border Color=", new ColorConverter().ConvertToString(IniData.SelectionBorderColor), false, false, true));
                     currentLine++;
                 }
 
                 // Show Grid Lines.
-                if (names[currentLine].StartsWith("Show Grid Lines="))
+                if (lines[currentLine].StartsWith("Show Grid Lines="))
                 {
-                    ViewShowGridLinesMenuItem.Checked = names[currentLine].Replace("Show Grid Lines=", "") == "True";
+                    ViewShowGridLinesMenuItem.Checked = lines[currentLine].Replace("Show Grid Lines=", "") == "True";
                     _currentSettings.ShowGridLines = ViewShowGridLinesMenuItem.Checked.ToString();
                     currentLine++;
                 }
 
                 // Show Shadowing.
-                if (names[currentLine].StartsWith("Show Shadowing="))
+                if (lines[currentLine].StartsWith("Show Shadowing="))
                 {
-                    ViewShowShadowingMenuItem.Checked = names[currentLine].Replace("Show Shadowing=", "") == "True";
+                    ViewShowShadowingMenuItem.Checked = lines[currentLine].Replace("Show Shadowing=", "") == "True";
                     _currentSettings.ShowShadowing = ViewShowShadowingMenuItem.Checked.ToString();
                     currentLine++;
                 }
 
                 // Animation Speed.
-                if (names[currentLine].StartsWith("Animation Speed="))
+                if (lines[currentLine].StartsWith("Animation Speed="))
                 {
-                    AnimationSpeedScrollBar.Value = Convert.ToInt32(names[currentLine].Replace("Animation Speed=", ""));
+                    AnimationSpeedScrollBar.Value = Convert.ToInt32(lines[currentLine].Replace("Animation Speed=", ""));
                     _currentSettings.AnimationSpeed = AnimationSpeedScrollBar.Value.ToString();
                     currentLine++;
                 }
 
                 // Canvas Size.
-                if (names[currentLine].StartsWith("Canvas Size="))
+                if (lines[currentLine].StartsWith("Canvas Size="))
                 {
                     // The canvas size is applied before the cell size, and the canvas is rebuilt
                     // afterwards without a redraw, since the redraw happens once the cypher string
                     // is displayed.
-                    _currentSettings.CanvasSize = names[currentLine].Replace("Canvas Size=", "");
+                    _currentSettings.CanvasSize = lines[currentLine].Replace("Canvas Size=", "");
                     ChangeTheCanvasSize(_currentSettings.CanvasSize);
                     currentLine++;
                 }
 
                 // Cell Size.
-                if (names[currentLine].StartsWith("Cell Size="))
+                if (lines[currentLine].StartsWith("Cell Size="))
                 {
-                    _currentSettings.CellSize = names[currentLine].Replace("Cell Size=", "");
+                    _currentSettings.CellSize = lines[currentLine].Replace("Cell Size=", "");
 
                     ChangeTheCellSize(_currentSettings.CellSize);
 
-                    performACanvasRedraw = false;
-                    CreateANewCanvas(performACanvasRedraw);
+                    changeTheLayersScrollPanelHeight = false;
+                    CreateANewCanvas(changeTheLayersScrollPanelHeight);
                     currentLine++;
                 }
 
                 // Tucked corners and pinned layers are cleared first, so a file without these
                 // lines ends up with none.
                 _tuckedCorners = "";
-                if (names[currentLine].StartsWith("Tucked Corners="))
+                if (lines[currentLine].StartsWith("Tucked Corners="))
                 {
-                    _tuckedCorners = names[currentLine].Replace("Tucked Corners=", "");
+                    _tuckedCorners = lines[currentLine].Replace("Tucked Corners=", "");
                     currentLine++;
                 }
 
                 _pinnedLayers = "";
-                if (names[currentLine].StartsWith("Pinned Layers="))
+                if (lines[currentLine].StartsWith("Pinned Layers="))
                 {
-                    _pinnedLayers = names[currentLine].Replace("Pinned Layers=", "");
+                    _pinnedLayers = lines[currentLine].Replace("Pinned Layers=", "");
                     currentLine++;
                 }
 
                 // Ignore the Cypher String= line.
-                if (names[currentLine].StartsWith("Cypher String="))
+                if (lines[currentLine].StartsWith("Cypher String="))
                 { 
                     currentLine++;
                 }
 
                 // Combine the remaining split strings into one.
-                for (int counter = currentLine; counter <= names.Count - 1; counter++)
+                for (int counter = currentLine; counter <= lines.Count - 1; counter++)
                 {
-                    cypherString.Append(" " + names[counter]);
+                    cypherString.Append(" " + lines[counter]);
                 }
 
                 _cypherString = cypherString.ToString();
@@ -499,16 +499,16 @@ namespace KnotMaker
                     FileSaveAnimationAsMenuItem.Enabled = true;
                 }
 
-                showTheCypherString = false;
-                libraryTilesetWasLoaded = true;
+                initializeTheCanvasArray = false;
+                checkForInvalidTiles = true;
 
-                DisplayTheCypherString(showTheCypherString, libraryTilesetWasLoaded, insertTheFile);
+                DisplayTheCypherString(initializeTheCanvasArray, checkForInvalidTiles, insertTheFile);
                 
-                resultingOptions = "ON";
-                pinMessageMustBeDisplayed = false;
+                onOrOff = "ON";
+                showTheToolboxIcons = false;
                 // The layer inspector is turned on after the drawing is displayed so it shows the
                 // loaded cell.
-                ToggleTheLayerInspector(resultingOptions, pinMessageMustBeDisplayed);
+                ToggleTheLayerInspector(onOrOff, showTheToolboxIcons);
                 DrawTheCellBorder(_canvas.CurrentVisibleColumn, _canvas.CurrentVisibleRow, _currentSettings.CellBorderColor);
 
                 // The file becomes the current file and its folder the default for the next
@@ -556,15 +556,15 @@ namespace KnotMaker
         /// </summary>
         private List<TilesetData> LoadAllOfTheTilesetConfigFiles(string tilesetName)
         {
-            List<TilesetData> _infoForAllTilesets = TilesetHandler.LoadAllOfTheTilesetConfigFiles();
+            List<TilesetData> infoForAllTilesets = TilesetHandler.LoadAllOfTheTilesetConfigFiles();
 
             // If the name occurs more than once, the last match wins because the loop does not
             // stop.
             if (tilesetName != "")
             {
-                for (int counter = 0; counter <= _infoForAllTilesets.Count - 1; counter++)
+                for (int counter = 0; counter <= infoForAllTilesets.Count - 1; counter++)
                 {
-                    if (_infoForAllTilesets[counter].DisplayName == tilesetName)
+                    if (infoForAllTilesets[counter].DisplayName == tilesetName)
                     {
                         _currentSettings.TilesetNumber = counter;
                     }
@@ -572,7 +572,7 @@ namespace KnotMaker
             }
 
             // A stored index beyond the loaded tilesets falls back to the first tileset.
-            if (_currentSettings.TilesetNumber > _infoForAllTilesets.Count - 1)
+            if (_currentSettings.TilesetNumber > infoForAllTilesets.Count - 1)
             {
                 _currentSettings.TilesetNumber = 0;
             }
@@ -591,67 +591,67 @@ namespace KnotMaker
 
             // Only the first nine tilesets get a menu item; any beyond that are loaded but not
             // shown.
-            for (int counter = 0; counter <= _infoForAllTilesets.Count - 1; counter++)
+            for (int counter = 0; counter <= infoForAllTilesets.Count - 1; counter++)
             {
                 switch (counter)
                 {
                     case 0:
                         {
-                            ViewTileset1MenuItem.Text = "&1. " + _infoForAllTilesets[counter].DisplayName;
+                            ViewTileset1MenuItem.Text = "&1. " + infoForAllTilesets[counter].DisplayName;
                             ViewTileset1MenuItem.Visible = true;
                             break;
                         }
 
                     case 1:
                         {
-                            ViewTileset2MenuItem.Text = "&2. " + _infoForAllTilesets[counter].DisplayName;
+                            ViewTileset2MenuItem.Text = "&2. " + infoForAllTilesets[counter].DisplayName;
                             ViewTileset2MenuItem.Visible = true;
                             break;
                         }
 
                     case 2:
                         {
-                            ViewTileset3MenuItem.Text = "&3. " + _infoForAllTilesets[counter].DisplayName;
+                            ViewTileset3MenuItem.Text = "&3. " + infoForAllTilesets[counter].DisplayName;
                             ViewTileset3MenuItem.Visible = true;
                             break;
                         }
 
                     case 3:
                         {
-                            ViewTileset4MenuItem.Text = "&4. " + _infoForAllTilesets[counter].DisplayName;
+                            ViewTileset4MenuItem.Text = "&4. " + infoForAllTilesets[counter].DisplayName;
                             ViewTileset4MenuItem.Visible = true;
                             break;
                         }
 
                     case 4:
                         {
-                            ViewTileset5MenuItem.Text = "&5. " + _infoForAllTilesets[counter].DisplayName;
+                            ViewTileset5MenuItem.Text = "&5. " + infoForAllTilesets[counter].DisplayName;
                             ViewTileset5MenuItem.Visible = true;
                             break;
                         }
                     case 5:
                         {
-                            ViewTileset6MenuItem.Text = "&6. " + _infoForAllTilesets[counter].DisplayName;
+                            ViewTileset6MenuItem.Text = "&6. " + infoForAllTilesets[counter].DisplayName;
                             ViewTileset6MenuItem.Visible = true;
                             break;
                         }
                     case 6:
                         {
-                            ViewTileset7MenuItem.Text = "&7. " + _infoForAllTilesets[counter].DisplayName;
+                            ViewTileset7MenuItem.Text = "&7. " + infoForAllTilesets[counter].DisplayName;
                             ViewTileset7MenuItem.Visible = true;
                             break;
                         }
 
                     case 7:
                         {
-                            ViewTileset8MenuItem.Text = "&8. " + _infoForAllTilesets[counter].DisplayName;
+                            ViewTileset8MenuItem.Text = "&8. " + infoForAllTilesets[counter].DisplayName;
                             ViewTileset8MenuItem.Visible = true;
                             break;
                         }
 
                     case 8:
                         {
-                            ViewTileset9MenuItem.Text = "&9. " + _infoForAllTilesets[counter].DisplayName;
+                            ViewTileset9MenuItem.Text = "&9. " + infoForAllTilesets[counter].DisplayName;
                             ViewTileset9MenuItem.Visible = true;
                             break;
                         }
@@ -660,7 +660,7 @@ namespace KnotMaker
 
             CheckTheTilesetsMenuItem(_currentSettings.TilesetNumber);
 
-            return _infoForAllTilesets;
+            return infoForAllTilesets;
         }
 
         /// <summary>
@@ -671,19 +671,19 @@ namespace KnotMaker
         {
             int scrolledStartingSelectionColumn;
             int scrolledStartingSelectionRow;
-            int destinationColumn;
+            int sourceColumn;
             CellData[,] result = Utility.DeepCopyAnArray(_canvas.Array, _canvas.NumberOfLayers);
 
             scrolledStartingSelectionColumn = selectionBorder.CellRectangle.Left + HorizontalScrollBar.Value - 1;
             scrolledStartingSelectionRow = selectionBorder.CellRectangle.Top + VerticalScrollBar.Value - 1;
             // Each target row takes its cells from one source column, starting at the left edge of
             // the selection and moving right one column per row.
-            destinationColumn = scrolledStartingSelectionColumn - 1;
+            sourceColumn = scrolledStartingSelectionColumn - 1;
 
             for (int row = scrolledStartingSelectionRow; row <= scrolledStartingSelectionRow + selectionBorder.CellRectangle.Height - 1; row++)
             {
                 int sourceRow;
-                destinationColumn += 1;
+                sourceColumn += 1;
 
                 // Within a row the source row walks upward from the bottom; e.g. for a 3 by 3
                 // selection at column c, row r, target (c+j, r+i) comes from (c+i, r+2-j).
@@ -699,9 +699,9 @@ namespace KnotMaker
                     {
                         // Tile numbers are mapped through the rotation table, since the rotated
                         // artwork is a different tile.
-                        result[column, row].TileNumber[layer] = StaticLists.Rotate90Degrees[_canvas.Array[destinationColumn, sourceRow].TileNumber[layer]];
-                        result[column, row].ColorNumber[layer] = _canvas.Array[destinationColumn, sourceRow].ColorNumber[layer];
-                        result[column, row].IsPinned[layer] = _canvas.Array[destinationColumn, sourceRow].IsPinned[layer];
+                        result[column, row].TileNumber[layer] = StaticLists.Rotate90Degrees[_canvas.Array[sourceColumn, sourceRow].TileNumber[layer]];
+                        result[column, row].ColorNumber[layer] = _canvas.Array[sourceColumn, sourceRow].ColorNumber[layer];
+                        result[column, row].IsPinned[layer] = _canvas.Array[sourceColumn, sourceRow].IsPinned[layer];
 
                         if (result[column, row].TileNumber[layer] > 0)
                         {
@@ -711,10 +711,10 @@ namespace KnotMaker
 
                     // The tucked corners move a quarter turn with the cell: NW becomes NE, SW
                     // becomes NW, NE becomes SE and SE becomes SW.
-                    result[column, row].NECornerIsTucked = _canvas.Array[destinationColumn, sourceRow].NWCornerIsTucked;
-                    result[column, row].NWCornerIsTucked = _canvas.Array[destinationColumn, sourceRow].SWCornerIsTucked;
-                    result[column, row].SECornerIsTucked = _canvas.Array[destinationColumn, sourceRow].NECornerIsTucked;
-                    result[column, row].SWCornerIsTucked = _canvas.Array[destinationColumn, sourceRow].SECornerIsTucked;
+                    result[column, row].NECornerIsTucked = _canvas.Array[sourceColumn, sourceRow].NWCornerIsTucked;
+                    result[column, row].NWCornerIsTucked = _canvas.Array[sourceColumn, sourceRow].SWCornerIsTucked;
+                    result[column, row].SECornerIsTucked = _canvas.Array[sourceColumn, sourceRow].NECornerIsTucked;
+                    result[column, row].SWCornerIsTucked = _canvas.Array[sourceColumn, sourceRow].SECornerIsTucked;
                 }
             }
 
@@ -925,8 +925,8 @@ namespace KnotMaker
         {
             int scrolledColumn;
             int scrolledRow;
-            bool performAFullRedraw;
-            bool forAllCells;
+            bool changeColors;
+            bool isPinned;
 
             if (selectionBorder.IsVisible)
             {
@@ -966,10 +966,10 @@ namespace KnotMaker
 
             if (IndividualRopesPanel.Visible)
             {
-                performAFullRedraw = false;
-                // The checked state is passed on as the forAllCells argument.
-                forAllCells = isChecked;
-                ChangeEntireRopes(performAFullRedraw, forAllCells);
+                changeColors = false;
+                // The checked state is passed on as the isPinned argument.
+                isPinned = isChecked;
+                ChangeEntireRopes(changeColors, isPinned);
             }
             else
             {
