@@ -81,7 +81,7 @@ namespace KnotMaker
 
             // The hidden bitmap is a separate copy, so later drawing on it does not change the
             // displayed image until it is cloned back.
-            _canvas.HiddenBitmap = new Bitmap((Image)_canvas.DisplayedBitmap);
+            _canvas.HiddenBitmap = new Bitmap(_canvas.DisplayedBitmap);
             _canvas.ScreenshotBitmap = (Bitmap)_canvas.DisplayedBitmap.Clone();
 
             //  2015-05-20: DisplayTheCanvas is now partly included here.  This is what fixed
@@ -238,7 +238,7 @@ namespace KnotMaker
             // topLeftPixel = Starting Tile
 
             tileWidthAndHeight = _canvas.TileWidthAndHeight + 2 * _canvas.TransparentBorderSize;
-            halfTileWidth = (int)(tileWidthAndHeight / 2);
+            halfTileWidth = tileWidthAndHeight / 2;
 
             fullCell = "";
 

@@ -32,10 +32,10 @@ namespace KnotMaker
             int numberOfCellsMoved;
             // Half of the visible columns, rounded down by integer division; 25 visible columns
             // give a 12-column half page.
-            int pageColumns = Convert.ToInt32(this._canvas.GameBoardInstance.NumberOfColumns / 2);
-            int pageDown;
+            int pageColumns = this._canvas.GameBoardInstance.NumberOfColumns / 2;
+            int newScrollValue;
             // Half of the visible rows, rounded down the same way; 25 visible rows give 12.
-            int pageRows = Convert.ToInt32(this._canvas.GameBoardInstance.NumberOfRows / 2);
+            int pageRows = this._canvas.GameBoardInstance.NumberOfRows / 2;
             
 
             //' Initialize the DirectDraw values, unless a direct draw is carrying on into the next cell.
@@ -118,20 +118,20 @@ namespace KnotMaker
 
                     // The target is clamped at 1, so near the top the view can move less than half
                     // a page.
-                    pageDown = Math.Max(this.VerticalScrollBar.Value - pageRows, 1);
+                    newScrollValue = Math.Max(this.VerticalScrollBar.Value - pageRows, 1);
 
                     if (moveTheCellBorder)
                     {
                         // The border moves by the distance actually scrolled after clamping, not
-                        // by pageRows. With value 5 and pageRows 12, pageDown is 1 and the border
-                        // moves 4 rows.
-                        numberOfCellsMoved = Math.Abs(this.VerticalScrollBar.Value - pageDown);
+                        // by pageRows. With value 5 and pageRows 12, newScrollValue is 1 and the
+                        // border moves 4 rows.
+                        numberOfCellsMoved = Math.Abs(this.VerticalScrollBar.Value - newScrollValue);
                         // The visible row is clamped to the last visible row. The border then
                         // stops following its cell if it would leave the view.
                         this._canvas.CurrentVisibleRow = Math.Min(this._canvas.CurrentVisibleRow + numberOfCellsMoved, this._canvas.GameBoardInstance.NumberOfRows);
                     }
 
-                    this.VerticalScrollBar.Value = pageDown;
+                    this.VerticalScrollBar.Value = newScrollValue;
                     
                     break;
 
@@ -140,18 +140,18 @@ namespace KnotMaker
 
                     // The target is clamped to the last valid scroll value, 1 + maximum rows -
                     // visible rows.
-                    pageDown = Math.Min(this.VerticalScrollBar.Value + pageRows, 1 + this._canvas.MaximumNumberOfRows - this._canvas.GameBoardInstance.NumberOfRows);
+                    newScrollValue = Math.Min(this.VerticalScrollBar.Value + pageRows, 1 + this._canvas.MaximumNumberOfRows - this._canvas.GameBoardInstance.NumberOfRows);
 
                     if (moveTheCellBorder)
                     {
                         // The distance is measured after clamping, so the border shift matches the
                         // real scroll.
-                        numberOfCellsMoved = Math.Abs(this.VerticalScrollBar.Value - pageDown);
+                        numberOfCellsMoved = Math.Abs(this.VerticalScrollBar.Value - newScrollValue);
                         // The visible row is kept at 1 or more.
                         this._canvas.CurrentVisibleRow = Math.Max(this._canvas.CurrentVisibleRow - numberOfCellsMoved, 1);
                     }
 
-                    this.VerticalScrollBar.Value = pageDown;
+                    this.VerticalScrollBar.Value = newScrollValue;
                     
                     break;
                 
@@ -159,18 +159,18 @@ namespace KnotMaker
                 case "left half a page":
 
                     // The target is clamped at 1, so the first page may be shorter than half.
-                    pageDown = Math.Max(this.HorizontalScrollBar.Value - pageColumns, 1);
+                    newScrollValue = Math.Max(this.HorizontalScrollBar.Value - pageColumns, 1);
 
                     if (moveTheCellBorder)
                     {
                         // The distance is measured after clamping; with value 3 and pageColumns 10
                         // the border moves 2 columns.
-                        numberOfCellsMoved = Math.Abs(this.HorizontalScrollBar.Value - pageDown);
+                        numberOfCellsMoved = Math.Abs(this.HorizontalScrollBar.Value - newScrollValue);
                         // The visible column is clamped to the last visible column.
                         this._canvas.CurrentVisibleColumn = Math.Min(this._canvas.CurrentVisibleColumn + numberOfCellsMoved, this._canvas.GameBoardInstance.NumberOfColumns);
                     }
                     
-                    this.HorizontalScrollBar.Value = pageDown;
+                    this.HorizontalScrollBar.Value = newScrollValue;
                     
                     break;
                 
@@ -178,18 +178,18 @@ namespace KnotMaker
                 case "right half a page":
 
                     // The target is clamped to 1 + maximum columns - visible columns.
-                    pageDown = Math.Min(this.HorizontalScrollBar.Value + pageColumns, 1 + this._canvas.MaximumNumberOfColumns - this._canvas.GameBoardInstance.NumberOfColumns);
+                    newScrollValue = Math.Min(this.HorizontalScrollBar.Value + pageColumns, 1 + this._canvas.MaximumNumberOfColumns - this._canvas.GameBoardInstance.NumberOfColumns);
 
                     if (moveTheCellBorder)
                     {
                         // The distance is measured after clamping, so the border follows the real
                         // shift.
-                        numberOfCellsMoved = Math.Abs(this.HorizontalScrollBar.Value - pageDown);
+                        numberOfCellsMoved = Math.Abs(this.HorizontalScrollBar.Value - newScrollValue);
                         // The visible column is kept at 1 or more.
                         this._canvas.CurrentVisibleColumn = Math.Max(this._canvas.CurrentVisibleColumn - numberOfCellsMoved, 1);
                     }
 
-                    this.HorizontalScrollBar.Value = pageDown;
+                    this.HorizontalScrollBar.Value = newScrollValue;
                     
                     break;
                 
