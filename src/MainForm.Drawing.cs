@@ -16,7 +16,7 @@ namespace KnotMaker
 
         private void DisplayTheCypherString(bool initializeTheCanvasArray, bool checkForInvalidTiles = false, bool buildTheCypherString = false)
         {
-            bool useHiddenBitmap;
+            bool untuckTheCorners, adjustForVisibleCells;
             int i, j, n;
             string[] cypherArray;
             string[] cypherLine;
@@ -26,8 +26,8 @@ namespace KnotMaker
             // keeping tiles from the previous design.
             if (initializeTheCanvasArray)
             {
-                useHiddenBitmap = true;
-                _canvas.Array = Utility.InitializeAnArray(_canvas.Array, _canvas.NumberOfLayers, useHiddenBitmap);
+                untuckTheCorners = true;
+                _canvas.Array = Utility.InitializeAnArray(_canvas.Array, _canvas.NumberOfLayers, untuckTheCorners);
             }
 
             // Each space-separated token describes one cell as "column-row" followed by a
@@ -78,10 +78,10 @@ namespace KnotMaker
             // DrawATileOntoTheHiddenBitmap filters layers by IsPinned.
             SetThePinnedFlags();
             SetTheTuckedFlags();
-            useHiddenBitmap = false;
+            adjustForVisibleCells = false;
             DisplayTheTiles(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn,
                               _canvas.FirstVisibleRow, _canvas.LastVisibleRow,
-                              useHiddenBitmap, buildTheCypherString, checkForInvalidTiles);
+                              adjustForVisibleCells, buildTheCypherString, checkForInvalidTiles);
         }
 
         /// ############################################################################## DRAW A LAYER ICON ################
@@ -294,11 +294,11 @@ namespace KnotMaker
             destinationRectangle = new Rectangle(destinationLeft, destinationTop,
                 destinationWidthAndHeight, destinationWidthAndHeight);
 
-            using (Graphics G = Graphics.FromImage(_canvas.HiddenBitmap))
+            using (Graphics graphics = Graphics.FromImage(_canvas.HiddenBitmap))
             {
-                G.CompositingQuality = CompositingQuality.HighQuality;
-                G.InterpolationMode = InterpolationMode.HighQualityBicubic;
-                G.SmoothingMode = SmoothingMode.None;
+                graphics.CompositingQuality = CompositingQuality.HighQuality;
+                graphics.InterpolationMode = InterpolationMode.HighQualityBicubic;
+                graphics.SmoothingMode = SmoothingMode.None;
                 // In the individual-ropes view, this draws a numbered image named after the layer
                 // index instead of the tile, with the color of its top-left pixel made
                 // transparent.
@@ -309,17 +309,17 @@ namespace KnotMaker
                     using (bitmap = new Bitmap(numberImage))
                     {
                         bitmap.MakeTransparent(bitmap.GetPixel(0, 0));
-                        G.DrawImage(bitmap, destinationRectangle, sourceRectangle, GraphicsUnit.Pixel);
+                        graphics.DrawImage(bitmap, destinationRectangle, sourceRectangle, GraphicsUnit.Pixel);
                     }
                 }
                 else
                 {
-                    G.DrawImage(bitmap, destinationRectangle, sourceRectangle, GraphicsUnit.Pixel);
+                    graphics.DrawImage(bitmap, destinationRectangle, sourceRectangle, GraphicsUnit.Pixel);
                     // The shadow overlay is drawn after the tile with the same rectangles, so it
                     // lines up pixel for pixel over it.
                     if (shadowedBitmap != null)
                     {
-                        G.DrawImage(shadowedBitmap, destinationRectangle, sourceRectangle, GraphicsUnit.Pixel);
+                        graphics.DrawImage(shadowedBitmap, destinationRectangle, sourceRectangle, GraphicsUnit.Pixel);
                     }
                 }
             }
@@ -400,10 +400,10 @@ namespace KnotMaker
 
         private void DrawTheBlackAndGrayCircles()
         {
-            int diameter, leftOffset, innerLeftOffset,
-                middleColumnLeft, middleRowTop, topOffset, innerTopOffset;
-            bool useHiddenBitmap, playTheSound;
-            int z;
+            int diameter, leftOffset, rightColumnLeft,
+                middleColumnLeft, middleRowTop, topOffset, bottomRowTop;
+            bool adjustForVisibleCells, buildTheCypherString;
+            int savedZone, middleSize;
             bool highlightTheFirstCircle, highlightAGrayCircle;
             Button directDrawButton;
             System.Drawing.Point pixelZero;
@@ -411,7 +411,7 @@ namespace KnotMaker
             Rectangle ellipse;
 
             int tileNumber;
-            string[] stringValues;
+            string[] bendFields;
 
             // 999 marks circles as suppressed in bend mode. The early return also covers the
             // tiles-only mode, the individual-ropes view and the Layer Inspector.
@@ -438,16 +438,16 @@ namespace KnotMaker
             {
                 // On a cell that already holds a tile, only the two zones stored in fields 1 and 3
                 // of its bend entry are highlighted.
-                stringValues = StaticLists.DrawByBendingTheRope[tileNumber].Split(',');
-                zonesToHighlight = "," + stringValues[1] + "," + stringValues[3] + ",";
+                bendFields = StaticLists.DrawByBendingTheRope[tileNumber].Split(',');
+                zonesToHighlight = "," + bendFields[1] + "," + bendFields[3] + ",";
                 // The zone is set to 999 during the redraw so that this method returns at once if
                 // the redraw reaches it, then the saved zone is put back.
-                z = _canvas.DirectDrawFirstZone;
+                savedZone = _canvas.DirectDrawFirstZone;
                 _canvas.DirectDrawFirstZone = 999;
-                useHiddenBitmap = false; playTheSound = false;
+                adjustForVisibleCells = false; buildTheCypherString = false;
                 DisplayTheTiles(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn,
-                                  _canvas.FirstVisibleRow, _canvas.LastVisibleRow, useHiddenBitmap, playTheSound);
-                _canvas.DirectDrawFirstZone = z;
+                                  _canvas.FirstVisibleRow, _canvas.LastVisibleRow, adjustForVisibleCells, buildTheCypherString);
+                _canvas.DirectDrawFirstZone = savedZone;
             }
             else
             {
@@ -462,24 +462,23 @@ namespace KnotMaker
                 _canvas.CellWidthAndHeight, _canvas.CellWidthAndHeight);
             // The cell is split into a 3×3 pattern with 2-pixel margins. For a 50-pixel cell:
             // diameter = 14, the outer columns start at 2 and 34, the middle column starts at 18,
-            // and the middle width z = 34 − 2 − 18 = 14.
+            // and the middle size = 34 − 2 − 18 = 14.
             diameter = (_canvas.CellWidthAndHeight - 8) / 3;
             leftOffset = pixelZero.X + 2;
             topOffset = pixelZero.Y + 2;
-            innerLeftOffset = pixelZero.X + _canvas.CellWidthAndHeight - diameter - 2;
-            innerTopOffset = pixelZero.Y + _canvas.CellWidthAndHeight - diameter - 2;
+            rightColumnLeft = pixelZero.X + _canvas.CellWidthAndHeight - diameter - 2;
+            bottomRowTop = pixelZero.Y + _canvas.CellWidthAndHeight - diameter - 2;
 
             middleColumnLeft = leftOffset + diameter + 2;
             middleRowTop = topOffset + diameter + 2;
-            // z is reused here as the middle column and row size; above it held the saved zone.
-            z = innerLeftOffset - 2 - middleColumnLeft;
+            middleSize = rightColumnLeft - 2 - middleColumnLeft;
             highlightTheFirstCircle = false; highlightAGrayCircle = false;
 
             // Each ellipse is painted both into DisplayedBitmap, so it survives a repaint, and
             // directly onto the panel, so it shows at once.
-            using (Graphics G = Graphics.FromImage(_canvas.DisplayedBitmap))
+            using (Graphics bitmapGraphics = Graphics.FromImage(_canvas.DisplayedBitmap))
             {
-                using (Graphics g = this.CanvasPanel.CreateGraphics())
+                using (Graphics panelGraphics = this.CanvasPanel.CreateGraphics())
                 {
                     for (int ii = 1; ii <= 9; ii++)
                     {
@@ -490,35 +489,35 @@ namespace KnotMaker
                                 directDrawButton = DirectDrawNWButton;
                                 break;
                             case 2:
-                                ellipse = new Rectangle(middleColumnLeft, topOffset, z, diameter);
+                                ellipse = new Rectangle(middleColumnLeft, topOffset, middleSize, diameter);
                                 directDrawButton = DirectDrawNButton;
                                 break;
                             case 3:
-                                ellipse = new Rectangle(innerLeftOffset, topOffset, diameter, diameter);
+                                ellipse = new Rectangle(rightColumnLeft, topOffset, diameter, diameter);
                                 directDrawButton = DirectDrawNEButton;
                                 break;
                             case 4:
-                                ellipse = new Rectangle(leftOffset, middleRowTop, diameter, z);
+                                ellipse = new Rectangle(leftOffset, middleRowTop, diameter, middleSize);
                                 directDrawButton = DirectDrawWButton;
                                 break;
                             case 5:
-                                ellipse = new Rectangle(middleColumnLeft, middleRowTop, z, z);
+                                ellipse = new Rectangle(middleColumnLeft, middleRowTop, middleSize, middleSize);
                                 directDrawButton = DirectDrawCenterButton;
                                 break;
                             case 6:
-                                ellipse = new Rectangle(innerLeftOffset, middleRowTop, diameter, z);
+                                ellipse = new Rectangle(rightColumnLeft, middleRowTop, diameter, middleSize);
                                 directDrawButton = DirectDrawEButton;
                                 break;
                             case 7:
-                                ellipse = new Rectangle(leftOffset, innerTopOffset, diameter, diameter);
+                                ellipse = new Rectangle(leftOffset, bottomRowTop, diameter, diameter);
                                 directDrawButton = DirectDrawSWButton;
                                 break;
                             case 8:
-                                ellipse = new Rectangle(middleColumnLeft, innerTopOffset, z, diameter);
+                                ellipse = new Rectangle(middleColumnLeft, bottomRowTop, middleSize, diameter);
                                 directDrawButton = DirectDrawSButton;
                                 break;
                             default:
-                                ellipse = new Rectangle(innerLeftOffset, innerTopOffset, diameter, diameter);
+                                ellipse = new Rectangle(rightColumnLeft, bottomRowTop, diameter, diameter);
                                 directDrawButton = DirectDrawSEButton;
                                 break;
                         }
@@ -571,8 +570,8 @@ namespace KnotMaker
                         {
                             using (Brush brush = new System.Drawing.SolidBrush(IniData.DirectDrawFirstClickColor))
                             {
-                                G.FillEllipse(brush, ellipse);
-                                g.FillEllipse(brush, ellipse);
+                                bitmapGraphics.FillEllipse(brush, ellipse);
+                                panelGraphics.FillEllipse(brush, ellipse);
                             }
                             // Only one direct-draw button may be red, so all are reset before
                             // marking this one.
@@ -585,8 +584,8 @@ namespace KnotMaker
                                 (int)((100 - IniData.DirectDrawZonesTransparency) / 100f * 255f),
                                 IniData.DirectDrawZonesColor)))
                             {
-                                G.FillEllipse(brush, ellipse);
-                                g.FillEllipse(brush, ellipse);
+                                bitmapGraphics.FillEllipse(brush, ellipse);
+                                panelGraphics.FillEllipse(brush, ellipse);
                             }
                         }
                     }
@@ -815,7 +814,7 @@ namespace KnotMaker
         {
             int i;
 
-            bool copyIntoTheKnotImageBuilder, playTheSound;
+            bool untuckTheCorners, playTheSound;
             Rectangle selectedAreaInCells;
 
             Cursor.Current = Cursors.WaitCursor;
@@ -911,7 +910,7 @@ namespace KnotMaker
 
             // Clear the canvas array.
 
-            _canvas.Array = Utility.InitializeAnArray(_canvas.Array, _canvas.NumberOfLayers, copyIntoTheKnotImageBuilder = false);
+            _canvas.Array = Utility.InitializeAnArray(_canvas.Array, _canvas.NumberOfLayers, untuckTheCorners = false);
 
             // Turn off the ToolboxPanel and turn on the IndividualRopesPanel
 
