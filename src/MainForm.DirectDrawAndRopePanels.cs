@@ -358,7 +358,7 @@ namespace KnotMaker
 		{
 			// The column limit is read from the number before the "x" in a size such as "50x50".
 			// The same value is used for the row check, which assumes the canvas is square.
-			int columnLimit = System.Convert.ToInt32(_currentSettings.CanvasSize.Substring(0, _currentSettings.CanvasSize.IndexOf("x")));
+			int columnLimit = Convert.ToInt32(_currentSettings.CanvasSize.Substring(0, _currentSettings.CanvasSize.IndexOf("x")));
 			if (arrayColumn > columnLimit || arrayRow > columnLimit)
 			{
 				return;
@@ -385,7 +385,7 @@ namespace KnotMaker
 				return;
 			}
 			
-			System.Drawing.Point cellLeftTop = _canvas.GameBoardInstance.GetTheLeftTopPixelOfThisCell(arrayColumn - _canvas.FirstVisibleColumn, arrayRow - _canvas.FirstVisibleRow, _canvas.CellWidthAndHeight, _canvas.CellWidthAndHeight);
+			Point cellLeftTop = _canvas.GameBoardInstance.GetTheLeftTopPixelOfThisCell(arrayColumn - _canvas.FirstVisibleColumn, arrayRow - _canvas.FirstVisibleRow, _canvas.CellWidthAndHeight, _canvas.CellWidthAndHeight);
 			
 			// The zone size is rounded up by one pixel. For a 30 pixel cell, firstBoundary is 11
 			// and secondBoundary is 22, so zones span 0-10, 11-21 and 22 onward.
@@ -493,7 +493,7 @@ namespace KnotMaker
 			// missing key (-1) or index 0 all mean there is no tile for this pair.
 			try
 			{
-				tileNumber = StaticLists.DirectDraw.IndexOf(System.Convert.ToInt32(zonePair));
+				tileNumber = StaticLists.DirectDraw.IndexOf(Convert.ToInt32(zonePair));
 			}
 			catch
 			{
@@ -558,7 +558,7 @@ namespace KnotMaker
 					break;
 			}
 
-			bool resetTheDrag;
+			bool moveTheCellBorder, resetTheDrag;
 			// The next cell must lie within 1..Maximum on both axes. If it does not, the tile is
 			// still placed, but the drag state is reset afterwards.
 			if (_canvas.DirectDrawCell.Left > 0 && _canvas.DirectDrawCell.Left < _canvas.MaximumNumberOfColumns + 1 && _canvas.DirectDrawCell.Top > 0 && _canvas.DirectDrawCell.Top < _canvas.MaximumNumberOfRows + 1)
@@ -574,24 +574,24 @@ namespace KnotMaker
 				if (_canvas.CurrentVisibleColumn < 1)
 				{
 					_canvas.CurrentVisibleColumn = 1;
-					ScrollTheCanvas("left", resetTheDrag = false);
+					ScrollTheCanvas("left", moveTheCellBorder = false);
 				}
 				
 				if (_canvas.CurrentVisibleColumn > _canvas.GameBoardInstance.NumberOfColumns)
 				{
 					_canvas.CurrentVisibleColumn = _canvas.GameBoardInstance.NumberOfColumns;
-					ScrollTheCanvas("right", resetTheDrag = false);
+					ScrollTheCanvas("right", moveTheCellBorder = false);
 				}
 				if (_canvas.CurrentVisibleRow < 1)
 				{
 					_canvas.CurrentVisibleRow = 1;
-					ScrollTheCanvas("up", resetTheDrag = false);
+					ScrollTheCanvas("up", moveTheCellBorder = false);
 				}
 				
 				if (_canvas.CurrentVisibleRow > _canvas.GameBoardInstance.NumberOfRows)
 				{
 					_canvas.CurrentVisibleRow = _canvas.GameBoardInstance.NumberOfRows;
-					ScrollTheCanvas("down", resetTheDrag = false);
+					ScrollTheCanvas("down", moveTheCellBorder = false);
 				}
 
 				resetTheDrag = false;
@@ -641,7 +641,7 @@ namespace KnotMaker
 		{
 			_flags.AllowABlackCircle = true;
 
-			System.Drawing.Point cellLeftTop = _canvas.GameBoardInstance.GetTheLeftTopPixelOfThisCell(arrayColumn - _canvas.FirstVisibleColumn, arrayRow - _canvas.FirstVisibleRow, _canvas.CellWidthAndHeight, _canvas.CellWidthAndHeight);
+			Point cellLeftTop = _canvas.GameBoardInstance.GetTheLeftTopPixelOfThisCell(arrayColumn - _canvas.FirstVisibleColumn, arrayRow - _canvas.FirstVisibleRow, _canvas.CellWidthAndHeight, _canvas.CellWidthAndHeight);
 
 			int firstBoundary = _canvas.CellWidthAndHeight / 3 + 1;
 			int secondBoundary = firstBoundary * 2;
@@ -742,7 +742,7 @@ namespace KnotMaker
 					int startingTileNumber;
 					try
 					{
-						startingTileNumber = System.Convert.ToInt32(StaticLists.DrawByBendingTheRope[touchedZone].Split(new char[]{','})[1]);
+						startingTileNumber = Convert.ToInt32(StaticLists.DrawByBendingTheRope[touchedZone].Split(new char[]{','})[1]);
 					}
 					catch
 					{
