@@ -307,7 +307,7 @@ namespace KnotMaker
                 lines = UpgradeHandler.UpgradeADrawing(lines, _infoForAllTilesets[_currentSettings.TilesetNumber].TilesetFolder);
                 currentLine++;
 
-                // Knot lines.
+                // Knot names.
                 _knotAttributes.KnotNames = lines[currentLine].Replace("Knot Names=", "");
                 currentLine++;
 
