@@ -16,18 +16,18 @@ namespace KnotMaker
 
         private void DisplayTheCypherString(bool initializeTheCanvasArray, bool checkForInvalidTiles = false, bool buildTheCypherString = false)
         {
-            bool useHiddenBitmap;
+            bool untuckTheCorners, adjustForVisibleCells;
             int i, j, n;
             string[] cypherArray;
             string[] cypherLine;
-            int digit;
+            int tokenIndex;
 
             // Clearing first means cells absent from the cypher string stay empty instead of
             // keeping tiles from the previous design.
             if (initializeTheCanvasArray)
             {
-                useHiddenBitmap = true;
-                _canvas.Array = Utility.InitializeAnArray(_canvas.Array, _canvas.NumberOfLayers, useHiddenBitmap);
+                untuckTheCorners = true;
+                _canvas.Array = Utility.InitializeAnArray(_canvas.Array, _canvas.NumberOfLayers, untuckTheCorners);
             }
 
             // Each space-separated token describes one cell as "column-row" followed by a
@@ -36,9 +36,9 @@ namespace KnotMaker
             if (_cypherString != null && _cypherString.Trim() != "")
             {
                 cypherArray = _cypherString.Trim().Split(' ');
-                for (digit = 0; digit <= cypherArray.GetLength(0) - 1; digit++)
+                for (tokenIndex = 0; tokenIndex <= cypherArray.GetLength(0) - 1; tokenIndex++)
                 {
-                    cypherLine = cypherArray[digit].Split('-');
+                    cypherLine = cypherArray[tokenIndex].Split('-');
                     i = Convert.ToInt32(cypherLine[0]);
                     j = Convert.ToInt32(cypherLine[1]);
                     n = 1;
@@ -78,10 +78,10 @@ namespace KnotMaker
             // DrawATileOntoTheHiddenBitmap filters layers by IsPinned.
             SetThePinnedFlags();
             SetTheTuckedFlags();
-            useHiddenBitmap = false;
+            adjustForVisibleCells = false;
             DisplayTheTiles(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn,
                               _canvas.FirstVisibleRow, _canvas.LastVisibleRow,
-                              useHiddenBitmap, buildTheCypherString, checkForInvalidTiles);
+                              adjustForVisibleCells, buildTheCypherString, checkForInvalidTiles);
         }
 
         /// ############################################################################## DRAW A LAYER ICON ################
@@ -135,11 +135,11 @@ namespace KnotMaker
                 }
 
             }
-            catch (Exception zzException)
+            catch (Exception ex)
             {
                 // Only the message of the inner exception is kept, so its stack trace is lost to
                 // the caller.
-                throw new Exception("An error occurred in DrawALayerIcon:\n\n" + zzException.Message);
+                throw new Exception("An error occurred in DrawALayerIcon:\n\n" + ex.Message);
             }
 
             return bitmapToDrawOnTheLayerIcon;
@@ -294,11 +294,11 @@ namespace KnotMaker
             destinationRectangle = new Rectangle(destinationLeft, destinationTop,
                 destinationWidthAndHeight, destinationWidthAndHeight);
 
-            using (Graphics G = Graphics.FromImage(_canvas.HiddenBitmap))
+            using (Graphics graphics = Graphics.FromImage(_canvas.HiddenBitmap))
             {
-                G.CompositingQuality = CompositingQuality.HighQuality;
-                G.InterpolationMode = InterpolationMode.HighQualityBicubic;
-                G.SmoothingMode = SmoothingMode.None;
+                graphics.CompositingQuality = CompositingQuality.HighQuality;
+                graphics.InterpolationMode = InterpolationMode.HighQualityBicubic;
+                graphics.SmoothingMode = SmoothingMode.None;
                 // In the individual-ropes view, this draws a numbered image named after the layer
                 // index instead of the tile, with the color of its top-left pixel made
                 // transparent.
@@ -309,17 +309,17 @@ namespace KnotMaker
                     using (bitmap = new Bitmap(numberImage))
                     {
                         bitmap.MakeTransparent(bitmap.GetPixel(0, 0));
-                        G.DrawImage(bitmap, destinationRectangle, sourceRectangle, GraphicsUnit.Pixel);
+                        graphics.DrawImage(bitmap, destinationRectangle, sourceRectangle, GraphicsUnit.Pixel);
                     }
                 }
                 else
                 {
-                    G.DrawImage(bitmap, destinationRectangle, sourceRectangle, GraphicsUnit.Pixel);
+                    graphics.DrawImage(bitmap, destinationRectangle, sourceRectangle, GraphicsUnit.Pixel);
                     // The shadow overlay is drawn after the tile with the same rectangles, so it
                     // lines up pixel for pixel over it.
                     if (shadowedBitmap != null)
                     {
-                        G.DrawImage(shadowedBitmap, destinationRectangle, sourceRectangle, GraphicsUnit.Pixel);
+                        graphics.DrawImage(shadowedBitmap, destinationRectangle, sourceRectangle, GraphicsUnit.Pixel);
                     }
                 }
             }
@@ -385,11 +385,11 @@ namespace KnotMaker
 
             }
 
-            catch (Exception zzException)
+            catch (Exception ex)
             {
                 // Errors are shown to the user rather than rethrown, so the caller may receive
                 // null here.
-                MessageBox.Show("An error occurred in DrawAToolboxIcon:\n\n" + zzException.Message, "KnotMaker");
+                MessageBox.Show("An error occurred in DrawAToolboxIcon:\n\n" + ex.Message, "KnotMaker");
             }
 
             return bitmapToDrawOnTheToolboxIcon;
@@ -400,18 +400,18 @@ namespace KnotMaker
 
         private void DrawTheBlackAndGrayCircles()
         {
-            int diameter, leftOffset, innerLeftOffset,
-                innerWidthAndHeight, middleRowTop, topOffset, innerTopOffset;
-            bool useHiddenBitmap, playTheSound;
-            int z;
+            int diameter, leftOffset, rightColumnLeft,
+                middleColumnLeft, middleRowTop, topOffset, bottomRowTop;
+            bool adjustForVisibleCells, buildTheCypherString;
+            int savedZone, middleSize;
             bool highlightTheFirstCircle, highlightAGrayCircle;
-            Button zzButton;
+            Button directDrawButton;
             System.Drawing.Point pixelZero;
-            string previousDrawValuesTemporarily;
+            string zonesToHighlight;
             Rectangle ellipse;
 
             int tileNumber;
-            string[] stringValues;
+            string[] bendFields;
 
             // 999 marks circles as suppressed in bend mode. The early return also covers the
             // tiles-only mode, the individual-ropes view and the Layer Inspector.
@@ -432,26 +432,26 @@ namespace KnotMaker
             // starting point.
             if (DrawByBendingRadioButton.Checked && tileNumber == 0)
             {
-                previousDrawValuesTemporarily = ",1,2,3,4,6,7,8,9,";
+                zonesToHighlight = ",1,2,3,4,6,7,8,9,";
             }
             else if (DrawByBendingRadioButton.Checked && tileNumber > 0)
             {
                 // On a cell that already holds a tile, only the two zones stored in fields 1 and 3
                 // of its bend entry are highlighted.
-                stringValues = StaticLists.DrawByBendingTheRope[tileNumber].Split(',');
-                previousDrawValuesTemporarily = "," + stringValues[1].ToString() + "," + stringValues[3].ToString() + ",";
+                bendFields = StaticLists.DrawByBendingTheRope[tileNumber].Split(',');
+                zonesToHighlight = "," + bendFields[1] + "," + bendFields[3] + ",";
                 // The zone is set to 999 during the redraw so that this method returns at once if
                 // the redraw reaches it, then the saved zone is put back.
-                z = _canvas.DirectDrawFirstZone;
+                savedZone = _canvas.DirectDrawFirstZone;
                 _canvas.DirectDrawFirstZone = 999;
-                useHiddenBitmap = false; playTheSound = false;
+                adjustForVisibleCells = false; buildTheCypherString = false;
                 DisplayTheTiles(_canvas.FirstVisibleColumn, _canvas.LastVisibleColumn,
-                                  _canvas.FirstVisibleRow, _canvas.LastVisibleRow, useHiddenBitmap, playTheSound);
-                _canvas.DirectDrawFirstZone = z;
+                                  _canvas.FirstVisibleRow, _canvas.LastVisibleRow, adjustForVisibleCells, buildTheCypherString);
+                _canvas.DirectDrawFirstZone = savedZone;
             }
             else
             {
-                previousDrawValuesTemporarily = ",1,2,3,4,5,6,7,8,9,";
+                zonesToHighlight = ",1,2,3,4,5,6,7,8,9,";
             }
 
             //  _canvasPanel's addresses are (1,1),(2,1),(3,1),(1,2),(2,2),(3,2),(1,3),(2,3),(3,3).
@@ -462,25 +462,23 @@ namespace KnotMaker
                 _canvas.CellWidthAndHeight, _canvas.CellWidthAndHeight);
             // The cell is split into a 3×3 pattern with 2-pixel margins. For a 50-pixel cell:
             // diameter = 14, the outer columns start at 2 and 34, the middle column starts at 18,
-            // and the middle width z = 34 − 2 − 18 = 14.
+            // and the middle size = 34 − 2 − 18 = 14.
             diameter = (_canvas.CellWidthAndHeight - 8) / 3;
             leftOffset = pixelZero.X + 2;
             topOffset = pixelZero.Y + 2;
-            innerLeftOffset = pixelZero.X + _canvas.CellWidthAndHeight - diameter - 2;
-            innerTopOffset = pixelZero.Y + _canvas.CellWidthAndHeight - diameter - 2;
+            rightColumnLeft = pixelZero.X + _canvas.CellWidthAndHeight - diameter - 2;
+            bottomRowTop = pixelZero.Y + _canvas.CellWidthAndHeight - diameter - 2;
 
-            // Despite its name, this is the x position of the middle column, not a size.
-            innerWidthAndHeight = leftOffset + diameter + 2;
+            middleColumnLeft = leftOffset + diameter + 2;
             middleRowTop = topOffset + diameter + 2;
-            // z is reused here as the middle column and row size; above it held the saved zone.
-            z = innerLeftOffset - 2 - innerWidthAndHeight;
+            middleSize = rightColumnLeft - 2 - middleColumnLeft;
             highlightTheFirstCircle = false; highlightAGrayCircle = false;
 
             // Each ellipse is painted both into DisplayedBitmap, so it survives a repaint, and
             // directly onto the panel, so it shows at once.
-            using (Graphics G = Graphics.FromImage(_canvas.DisplayedBitmap))
+            using (Graphics bitmapGraphics = Graphics.FromImage(_canvas.DisplayedBitmap))
             {
-                using (Graphics g = this.CanvasPanel.CreateGraphics())
+                using (Graphics panelGraphics = this.CanvasPanel.CreateGraphics())
                 {
                     for (int ii = 1; ii <= 9; ii++)
                     {
@@ -488,39 +486,39 @@ namespace KnotMaker
                         {
                             case 1:
                                 ellipse = new Rectangle(leftOffset, topOffset, diameter, diameter);
-                                zzButton = DirectDrawNWButton;
+                                directDrawButton = DirectDrawNWButton;
                                 break;
                             case 2:
-                                ellipse = new Rectangle(innerWidthAndHeight, topOffset, z, diameter);
-                                zzButton = DirectDrawNButton;
+                                ellipse = new Rectangle(middleColumnLeft, topOffset, middleSize, diameter);
+                                directDrawButton = DirectDrawNButton;
                                 break;
                             case 3:
-                                ellipse = new Rectangle(innerLeftOffset, topOffset, diameter, diameter);
-                                zzButton = DirectDrawNEButton;
+                                ellipse = new Rectangle(rightColumnLeft, topOffset, diameter, diameter);
+                                directDrawButton = DirectDrawNEButton;
                                 break;
                             case 4:
-                                ellipse = new Rectangle(leftOffset, middleRowTop, diameter, z);
-                                zzButton = DirectDrawWButton;
+                                ellipse = new Rectangle(leftOffset, middleRowTop, diameter, middleSize);
+                                directDrawButton = DirectDrawWButton;
                                 break;
                             case 5:
-                                ellipse = new Rectangle(innerWidthAndHeight, middleRowTop, z, z);
-                                zzButton = DirectDrawCenterButton;
+                                ellipse = new Rectangle(middleColumnLeft, middleRowTop, middleSize, middleSize);
+                                directDrawButton = DirectDrawCenterButton;
                                 break;
                             case 6:
-                                ellipse = new Rectangle(innerLeftOffset, middleRowTop, diameter, z);
-                                zzButton = DirectDrawEButton;
+                                ellipse = new Rectangle(rightColumnLeft, middleRowTop, diameter, middleSize);
+                                directDrawButton = DirectDrawEButton;
                                 break;
                             case 7:
-                                ellipse = new Rectangle(leftOffset, innerTopOffset, diameter, diameter);
-                                zzButton = DirectDrawSWButton;
+                                ellipse = new Rectangle(leftOffset, bottomRowTop, diameter, diameter);
+                                directDrawButton = DirectDrawSWButton;
                                 break;
                             case 8:
-                                ellipse = new Rectangle(innerWidthAndHeight, innerTopOffset, z, diameter);
-                                zzButton = DirectDrawSButton;
+                                ellipse = new Rectangle(middleColumnLeft, bottomRowTop, middleSize, diameter);
+                                directDrawButton = DirectDrawSButton;
                                 break;
                             default:
-                                ellipse = new Rectangle(innerLeftOffset, innerTopOffset, diameter, diameter);
-                                zzButton = DirectDrawSEButton;
+                                ellipse = new Rectangle(rightColumnLeft, bottomRowTop, diameter, diameter);
+                                directDrawButton = DirectDrawSEButton;
                                 break;
                         }
 
@@ -550,7 +548,7 @@ namespace KnotMaker
                                     highlightTheFirstCircle = false; highlightAGrayCircle = false;
                                 }
                             }
-                            else if (previousDrawValuesTemporarily.Contains("," + ii.ToString() + ","))
+                            else if (zonesToHighlight.Contains("," + ii.ToString() + ","))
                             {
                                 highlightTheFirstCircle = false; highlightAGrayCircle = true;
                             }
@@ -572,13 +570,13 @@ namespace KnotMaker
                         {
                             using (Brush brush = new System.Drawing.SolidBrush(IniData.DirectDrawFirstClickColor))
                             {
-                                G.FillEllipse(brush, ellipse);
-                                g.FillEllipse(brush, ellipse);
+                                bitmapGraphics.FillEllipse(brush, ellipse);
+                                panelGraphics.FillEllipse(brush, ellipse);
                             }
                             // Only one direct-draw button may be red, so all are reset before
                             // marking this one.
                             ResetTheDirectDrawButtonColors();
-                            zzButton.ForeColor = Color.Red;
+                            directDrawButton.ForeColor = Color.Red;
                         }
                         else if (highlightAGrayCircle)
                         {
@@ -586,8 +584,8 @@ namespace KnotMaker
                                 (int)((100 - IniData.DirectDrawZonesTransparency) / 100f * 255f),
                                 IniData.DirectDrawZonesColor)))
                             {
-                                G.FillEllipse(brush, ellipse);
-                                g.FillEllipse(brush, ellipse);
+                                bitmapGraphics.FillEllipse(brush, ellipse);
+                                panelGraphics.FillEllipse(brush, ellipse);
                             }
                         }
                     }
@@ -816,7 +814,7 @@ namespace KnotMaker
         {
             int i;
 
-            bool copyIntoTheKnotImageBuilder, playTheSound;
+            bool untuckTheCorners, playTheSound;
             Rectangle selectedAreaInCells;
 
             Cursor.Current = Cursors.WaitCursor;
@@ -912,7 +910,7 @@ namespace KnotMaker
 
             // Clear the canvas array.
 
-            _canvas.Array = Utility.InitializeAnArray(_canvas.Array, _canvas.NumberOfLayers, copyIntoTheKnotImageBuilder = false);
+            _canvas.Array = Utility.InitializeAnArray(_canvas.Array, _canvas.NumberOfLayers, untuckTheCorners = false);
 
             // Turn off the ToolboxPanel and turn on the IndividualRopesPanel
 
