@@ -44,14 +44,14 @@ namespace KnotMaker
                     newArray[x, y].IsPinned = new bool[IniData.MaxNumberOfLayers];
 
                     //set the cell's tile numbers
-                    for (int tileNumber = 0; tileNumber <= IniData.MaxNumberOfLayers - 1; tileNumber++)
+                    for (int layer = 0; layer <= IniData.MaxNumberOfLayers - 1; layer++)
                     {
                         // Copies IniData.MaxNumberOfLayers entries, not numberOfLayers, so every
                         // source cell's arrays must be at least that long.
-                        newArray[x, y].TileNumber[tileNumber] = originalArray[x, y].TileNumber[tileNumber];
-                        newArray[x, y].ColorNumber[tileNumber] = originalArray[x, y].ColorNumber[tileNumber];
-                        newArray[x, y].IsPinned[tileNumber] = originalArray[x, y].IsPinned[tileNumber];
-                        newArray[x, y].InARope[tileNumber] = originalArray[x, y].InARope[tileNumber];
+                        newArray[x, y].TileNumber[layer] = originalArray[x, y].TileNumber[layer];
+                        newArray[x, y].ColorNumber[layer] = originalArray[x, y].ColorNumber[layer];
+                        newArray[x, y].IsPinned[layer] = originalArray[x, y].IsPinned[layer];
+                        newArray[x, y].InARope[layer] = originalArray[x, y].InARope[layer];
                     }
 
                     //set the final cell properties
@@ -277,12 +277,12 @@ namespace KnotMaker
                         newArray[x, y].IsPinned = new bool[IniData.MaxNumberOfLayers];
 
                         //set the cell's tile numbers to zero
-                        for (int tileNumber = 0; tileNumber <= IniData.MaxNumberOfLayers - 1; tileNumber++)
+                        for (int layer = 0; layer <= IniData.MaxNumberOfLayers - 1; layer++)
                         {
-                            newArray[x, y].TileNumber[tileNumber] = 0;
-                            newArray[x, y].ColorNumber[tileNumber] = 0;
-                            newArray[x, y].InARope[tileNumber] = false;
-                            newArray[x, y].IsPinned[tileNumber] = false;
+                            newArray[x, y].TileNumber[layer] = 0;
+                            newArray[x, y].ColorNumber[layer] = 0;
+                            newArray[x, y].InARope[layer] = false;
+                            newArray[x, y].IsPinned[layer] = false;
                         }
 
                         //replace the remaining cell properties
