@@ -797,24 +797,24 @@ namespace KnotMaker
                         }
                     }
 
-                    int tileNumber;
-                    int currentNumberOfEnds;
-                    int reverseTileNumber;
-                    int reverseNumberOfEnds;
+                    int firstZone;
+                    int firstZoneValue;
+                    int secondZone;
+                    int secondZoneValue;
                     for (int i = 0; i <= StaticLists.DrawByBendingTheRope.Count - 1; i++)
                     {
                         if (!StaticLists.DrawByBendingTheRope[i].Contains(",0,0,0"))
                         {
                             //we have valid data
                             string[] tokens = StaticLists.DrawByBendingTheRope[i].Split(new char[] { ',' });
-                            tileNumber = Convert.ToInt32(tokens[1]);
-                            currentNumberOfEnds = Convert.ToInt32(tokens[2]);
-                            reverseTileNumber = Convert.ToInt32(tokens[3]);
-                            reverseNumberOfEnds = Convert.ToInt32(tokens[4]);
+                            firstZone = Convert.ToInt32(tokens[1]);
+                            firstZoneValue = Convert.ToInt32(tokens[2]);
+                            secondZone = Convert.ToInt32(tokens[3]);
+                            secondZoneValue = Convert.ToInt32(tokens[4]);
 
                             //if there's a segment, then it needs a reverse segment
-                            StaticLists.DrawByBendingTheRopeReverse[currentNumberOfEnds] = StaticLists.DrawByBendingTheRopeReverse[currentNumberOfEnds] + "," + tileNumber.ToString() + "," + i.ToString();
-                            StaticLists.DrawByBendingTheRopeReverse[reverseNumberOfEnds] = StaticLists.DrawByBendingTheRopeReverse[reverseNumberOfEnds] + "," + reverseTileNumber.ToString() + "," + i.ToString();
+                            StaticLists.DrawByBendingTheRopeReverse[firstZoneValue] = StaticLists.DrawByBendingTheRopeReverse[firstZoneValue] + "," + firstZone.ToString() + "," + i.ToString();
+                            StaticLists.DrawByBendingTheRopeReverse[secondZoneValue] = StaticLists.DrawByBendingTheRopeReverse[secondZoneValue] + "," + secondZone.ToString() + "," + i.ToString();
                         }
                     }
                 }
