@@ -1011,23 +1011,23 @@ namespace KnotMaker
                                 newArray[x, y].IsPinned[layer] = false;
 
                                 //find another layer without anything in it
-                                int idx1 = firstEmptyLayer + 1;
+                                int nextLayer = firstEmptyLayer + 1;
                                 firstEmptyLayer = -1;
-                                for (int idx2 = idx1; idx2 <= IniData.MaxNumberOfLayers - 1; idx2++)
+                                for (int higherLayer = nextLayer; higherLayer <= IniData.MaxNumberOfLayers - 1; higherLayer++)
                                 {
-                                    if (newArray[x, y].TileNumber[idx2] > 0 && !newArray[x, y].IsPinned[idx2] | moveEveryLayer)
+                                    if (newArray[x, y].TileNumber[higherLayer] > 0 && !newArray[x, y].IsPinned[higherLayer] | moveEveryLayer)
                                     {
                                         break;
                                     }
 
-                                    if (newArray[x, y].IsPinned[idx2] && !moveEveryLayer)
+                                    if (newArray[x, y].IsPinned[higherLayer] && !moveEveryLayer)
                                     {
                                         //skip this cell
                                         firstEmptyLayer = -1;
                                     }
-                                    else if (newArray[x, y].TileNumber[idx2] == 0 && firstEmptyLayer == -1)
+                                    else if (newArray[x, y].TileNumber[higherLayer] == 0 && firstEmptyLayer == -1)
                                     {
-                                        firstEmptyLayer = idx2;
+                                        firstEmptyLayer = higherLayer;
                                     }
                                 }
                             }
