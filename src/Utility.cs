@@ -321,11 +321,6 @@ namespace KnotMaker
         {
             string[] tokens;
 
-            string aLine;
-            string folder;
-            string file;
-            bool showTheFileMissingMessage;
-
             List<string> contents = new List<string>();
             int maxIndex;
             List<int> staticList = new List<int>();
@@ -345,7 +340,7 @@ namespace KnotMaker
                 }
 
                 //load the file
-                contents = FileHandler.ReadATextFile(ref fullPath, aLine = "", folder = "", file = "", showTheFileMissingMessage = true);
+                contents = FileHandler.ReadATextFile(ref fullPath, "", "", "", true);
 
                 //load the list into memory
                 if (contents != null)
@@ -390,11 +385,6 @@ namespace KnotMaker
         {
             string[] tokens;
 
-            string aLine;
-            string folder;
-            string file;
-            bool showTheFileMissingMessage;
-
             List<string> contents = new List<string>();
             int maxIndex;
             List<string> staticList = new List<string>();
@@ -414,7 +404,7 @@ namespace KnotMaker
                 }
 
                 //load the file
-                contents = FileHandler.ReadATextFile(ref fullPath, aLine = "", folder = "", file = "", showTheFileMissingMessage = true);
+                contents = FileHandler.ReadATextFile(ref fullPath, "", "", "", true);
 
                 //are we returning the contents of the file?
                 if (dontSplit)
@@ -466,10 +456,6 @@ namespace KnotMaker
         public static void LoadTheIniFile()
         {
             int n;
-            string aLine;
-            string section;
-            string key;
-            bool showMessage;
             List<string> iniFile = new List<string>();
             string[] tokens;
 
@@ -532,7 +518,7 @@ namespace KnotMaker
             // keep their defaults; a short file ends here too.
             try
             {
-                iniFile = FileHandler.ReadATextFile(ref IniData.IniFilename, aLine = "", section = "", key = "", showMessage = true);
+                iniFile = FileHandler.ReadATextFile(ref IniData.IniFilename, "", "", "", true);
 
                 //check the ini file header
                 n = 0;
@@ -1109,9 +1095,6 @@ namespace KnotMaker
         /// </summary>
         public static void SaveTheIniFile(int layersPanelLeft, int layersPanelTop, int drawingOptionsPanelLeft, int drawingOptionsPanelTop)
         {
-            string aLine;
-            string folder;
-            string file;
             List<string> saveItems = new List<string>();
             string[] versionTokens = IniData.Version.Split(new char[] { '.' });
             // Only major.minor is saved. IniData.Version must contain at least one '.' or the
@@ -1158,7 +1141,7 @@ namespace KnotMaker
                 saveItems.Add("File" + (i + 1).ToString() + "=" + IniData.MruFilenames[i]);
             }
 
-            FileHandler.WriteATextFile(IniData.IniFilename, "save", saveItems, aLine = "", folder = "", file = "");
+            FileHandler.WriteATextFile(IniData.IniFilename, "save", saveItems, "", "", "");
         }
 
         /// <summary>
