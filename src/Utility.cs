@@ -177,9 +177,9 @@ namespace KnotMaker
             int right = -1;
             int bottom = -1;
             int left;
-            // Until the final block, width holds the leftmost used column, and 999 is the "none
-            // found yet" start for it and for firstRow.
-            int width = 999;
+            // 999 is the "none found yet" start for firstColumn and firstRow.
+            int firstColumn = 999;
+            int width;
             int top;
             int firstRow = 999;
             int height;
@@ -201,7 +201,7 @@ namespace KnotMaker
                                 isEmpty = false;
 
                                 //find the limits
-                                width = Math.Min(x, width);
+                                firstColumn = Math.Min(x, firstColumn);
                                 right = Math.Max(x, right);
 
                                 firstRow = Math.Min(y, firstRow);
@@ -224,11 +224,9 @@ namespace KnotMaker
             {
                 // Example: tiles in columns 5..8 with the horizontal scroll at 3 give left = 5 - 3
                 // + 1 = 3 and width = 8 - 5 + 1 = 4.
-                left = width - horizontalScrollBarValue + 1;
+                left = firstColumn - horizontalScrollBarValue + 1;
                 top = firstRow - verticalScrollBarValue + 1;
-                // This must run after left is set, because width still holds the leftmost column
-                // until this line.
-                width = right - width + 1;
+                width = right - firstColumn + 1;
                 height = bottom - firstRow + 1;
             }
 
