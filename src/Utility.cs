@@ -70,7 +70,7 @@ namespace KnotMaker
         {
             //get the website filename
             string strWebsite = "";
-            System.Diagnostics.Process PS = new System.Diagnostics.Process();
+            System.Diagnostics.Process process = new System.Diagnostics.Process();
 
             switch (websiteDescription)
             {
@@ -125,14 +125,14 @@ namespace KnotMaker
                 try
                 {
                     //show it (off Windows, through the desktop's opener)
-                    PS.StartInfo.FileName = strWebsite;
+                    process.StartInfo.FileName = strWebsite;
                     if (Environment.OSVersion.Platform == PlatformID.Unix)
                     {
                         System.Diagnostics.Process.Start("xdg-open", "\"" + strWebsite + "\"");
                     }
                     else
                     {
-                        PS.Start();
+                        process.Start();
                     }
                 }
                 catch (Exception ex)
@@ -146,13 +146,13 @@ namespace KnotMaker
         public static int FindTheFirstIconMapping(string tilesetFolder, int panelNumber)
         {
             //define and load the list of IconMapping lines
-            var IconMapping = LoadAStaticList(tilesetFolder, "IconMapping.txt", true);
+            var iconMappingLines = LoadAStaticList(tilesetFolder, "IconMapping.txt", true);
 
-            for (int i = 0; i <= IconMapping.Count - 1; i++)
+            for (int i = 0; i <= iconMappingLines.Count - 1; i++)
             {
-                if (IconMapping[i].EndsWith(panelNumber.ToString()))
+                if (iconMappingLines[i].EndsWith(panelNumber.ToString()))
                 {
-                    return Convert.ToInt32(IconMapping[i].Substring(0, IconMapping[i].IndexOf(",")));
+                    return Convert.ToInt32(iconMappingLines[i].Substring(0, iconMappingLines[i].IndexOf(",")));
                 }
             }
 
