@@ -44,14 +44,14 @@ namespace KnotMaker
                     newArray[x, y].IsPinned = new bool[IniData.MaxNumberOfLayers];
 
                     //set the cell's tile numbers
-                    for (int tileNumber = 0; tileNumber <= IniData.MaxNumberOfLayers - 1; tileNumber++)
+                    for (int layer = 0; layer <= IniData.MaxNumberOfLayers - 1; layer++)
                     {
                         // Copies IniData.MaxNumberOfLayers entries, not numberOfLayers, so every
                         // source cell's arrays must be at least that long.
-                        newArray[x, y].TileNumber[tileNumber] = originalArray[x, y].TileNumber[tileNumber];
-                        newArray[x, y].ColorNumber[tileNumber] = originalArray[x, y].ColorNumber[tileNumber];
-                        newArray[x, y].IsPinned[tileNumber] = originalArray[x, y].IsPinned[tileNumber];
-                        newArray[x, y].InARope[tileNumber] = originalArray[x, y].InARope[tileNumber];
+                        newArray[x, y].TileNumber[layer] = originalArray[x, y].TileNumber[layer];
+                        newArray[x, y].ColorNumber[layer] = originalArray[x, y].ColorNumber[layer];
+                        newArray[x, y].IsPinned[layer] = originalArray[x, y].IsPinned[layer];
+                        newArray[x, y].InARope[layer] = originalArray[x, y].InARope[layer];
                     }
 
                     //set the final cell properties
@@ -70,7 +70,7 @@ namespace KnotMaker
         {
             //get the website filename
             string strWebsite = "";
-            System.Diagnostics.Process PS = new System.Diagnostics.Process();
+            System.Diagnostics.Process process = new System.Diagnostics.Process();
 
             switch (websiteDescription)
             {
@@ -125,14 +125,14 @@ namespace KnotMaker
                 try
                 {
                     //show it (off Windows, through the desktop's opener)
-                    PS.StartInfo.FileName = strWebsite;
+                    process.StartInfo.FileName = strWebsite;
                     if (Environment.OSVersion.Platform == PlatformID.Unix)
                     {
                         System.Diagnostics.Process.Start("xdg-open", "\"" + strWebsite + "\"");
                     }
                     else
                     {
-                        PS.Start();
+                        process.Start();
                     }
                 }
                 catch (Exception ex)
@@ -146,13 +146,13 @@ namespace KnotMaker
         public static int FindTheFirstIconMapping(string tilesetFolder, int panelNumber)
         {
             //define and load the list of IconMapping lines
-            var IconMapping = LoadAStaticList(tilesetFolder, "IconMapping.txt", true);
+            var iconMappingLines = LoadAStaticList(tilesetFolder, "IconMapping.txt", true);
 
-            for (int i = 0; i <= IconMapping.Count - 1; i++)
+            for (int i = 0; i <= iconMappingLines.Count - 1; i++)
             {
-                if (IconMapping[i].EndsWith(panelNumber.ToString()))
+                if (iconMappingLines[i].EndsWith(panelNumber.ToString()))
                 {
-                    return Convert.ToInt32(IconMapping[i].Substring(0, IconMapping[i].IndexOf(",")));
+                    return Convert.ToInt32(iconMappingLines[i].Substring(0, iconMappingLines[i].IndexOf(",")));
                 }
             }
 
@@ -177,9 +177,9 @@ namespace KnotMaker
             int right = -1;
             int bottom = -1;
             int left;
-            // Until the final block, width holds the leftmost used column, and 999 is the "none
-            // found yet" start for it and for firstRow.
-            int width = 999;
+            // 999 is the "none found yet" start for firstColumn and firstRow.
+            int firstColumn = 999;
+            int width;
             int top;
             int firstRow = 999;
             int height;
@@ -201,7 +201,7 @@ namespace KnotMaker
                                 isEmpty = false;
 
                                 //find the limits
-                                width = Math.Min(x, width);
+                                firstColumn = Math.Min(x, firstColumn);
                                 right = Math.Max(x, right);
 
                                 firstRow = Math.Min(y, firstRow);
@@ -224,11 +224,9 @@ namespace KnotMaker
             {
                 // Example: tiles in columns 5..8 with the horizontal scroll at 3 give left = 5 - 3
                 // + 1 = 3 and width = 8 - 5 + 1 = 4.
-                left = width - horizontalScrollBarValue + 1;
+                left = firstColumn - horizontalScrollBarValue + 1;
                 top = firstRow - verticalScrollBarValue + 1;
-                // This must run after left is set, because width still holds the leftmost column
-                // until this line.
-                width = right - width + 1;
+                width = right - firstColumn + 1;
                 height = bottom - firstRow + 1;
             }
 
@@ -277,12 +275,12 @@ namespace KnotMaker
                         newArray[x, y].IsPinned = new bool[IniData.MaxNumberOfLayers];
 
                         //set the cell's tile numbers to zero
-                        for (int tileNumber = 0; tileNumber <= IniData.MaxNumberOfLayers - 1; tileNumber++)
+                        for (int layer = 0; layer <= IniData.MaxNumberOfLayers - 1; layer++)
                         {
-                            newArray[x, y].TileNumber[tileNumber] = 0;
-                            newArray[x, y].ColorNumber[tileNumber] = 0;
-                            newArray[x, y].InARope[tileNumber] = false;
-                            newArray[x, y].IsPinned[tileNumber] = false;
+                            newArray[x, y].TileNumber[layer] = 0;
+                            newArray[x, y].ColorNumber[layer] = 0;
+                            newArray[x, y].InARope[layer] = false;
+                            newArray[x, y].IsPinned[layer] = false;
                         }
 
                         //replace the remaining cell properties
@@ -321,11 +319,6 @@ namespace KnotMaker
         {
             string[] tokens;
 
-            string aLine;
-            string folder;
-            string file;
-            bool showTheFileMissingMessage;
-
             List<string> contents = new List<string>();
             int maxIndex;
             List<int> staticList = new List<int>();
@@ -345,7 +338,7 @@ namespace KnotMaker
                 }
 
                 //load the file
-                contents = FileHandler.ReadATextFile(ref fullPath, aLine = "", folder = "", file = "", showTheFileMissingMessage = true);
+                contents = FileHandler.ReadATextFile(ref fullPath, "", "", "", true);
 
                 //load the list into memory
                 if (contents != null)
@@ -390,11 +383,6 @@ namespace KnotMaker
         {
             string[] tokens;
 
-            string aLine;
-            string folder;
-            string file;
-            bool showTheFileMissingMessage;
-
             List<string> contents = new List<string>();
             int maxIndex;
             List<string> staticList = new List<string>();
@@ -414,7 +402,7 @@ namespace KnotMaker
                 }
 
                 //load the file
-                contents = FileHandler.ReadATextFile(ref fullPath, aLine = "", folder = "", file = "", showTheFileMissingMessage = true);
+                contents = FileHandler.ReadATextFile(ref fullPath, "", "", "", true);
 
                 //are we returning the contents of the file?
                 if (dontSplit)
@@ -466,10 +454,6 @@ namespace KnotMaker
         public static void LoadTheIniFile()
         {
             int n;
-            string aLine;
-            string section;
-            string key;
-            bool showMessage;
             List<string> iniFile = new List<string>();
             string[] tokens;
 
@@ -532,7 +516,7 @@ namespace KnotMaker
             // keep their defaults; a short file ends here too.
             try
             {
-                iniFile = FileHandler.ReadATextFile(ref IniData.IniFilename, aLine = "", section = "", key = "", showMessage = true);
+                iniFile = FileHandler.ReadATextFile(ref IniData.IniFilename, "", "", "", true);
 
                 //check the ini file header
                 n = 0;
@@ -797,24 +781,24 @@ namespace KnotMaker
                         }
                     }
 
-                    int tileNumber;
-                    int currentNumberOfEnds;
-                    int reverseTileNumber;
-                    int reverseNumberOfEnds;
+                    int firstZone;
+                    int firstZoneValue;
+                    int secondZone;
+                    int secondZoneValue;
                     for (int i = 0; i <= StaticLists.DrawByBendingTheRope.Count - 1; i++)
                     {
                         if (!StaticLists.DrawByBendingTheRope[i].Contains(",0,0,0"))
                         {
                             //we have valid data
                             string[] tokens = StaticLists.DrawByBendingTheRope[i].Split(new char[] { ',' });
-                            tileNumber = Convert.ToInt32(tokens[1]);
-                            currentNumberOfEnds = Convert.ToInt32(tokens[2]);
-                            reverseTileNumber = Convert.ToInt32(tokens[3]);
-                            reverseNumberOfEnds = Convert.ToInt32(tokens[4]);
+                            firstZone = Convert.ToInt32(tokens[1]);
+                            firstZoneValue = Convert.ToInt32(tokens[2]);
+                            secondZone = Convert.ToInt32(tokens[3]);
+                            secondZoneValue = Convert.ToInt32(tokens[4]);
 
                             //if there's a segment, then it needs a reverse segment
-                            StaticLists.DrawByBendingTheRopeReverse[currentNumberOfEnds] = StaticLists.DrawByBendingTheRopeReverse[currentNumberOfEnds] + "," + tileNumber.ToString() + "," + i.ToString();
-                            StaticLists.DrawByBendingTheRopeReverse[reverseNumberOfEnds] = StaticLists.DrawByBendingTheRopeReverse[reverseNumberOfEnds] + "," + reverseTileNumber.ToString() + "," + i.ToString();
+                            StaticLists.DrawByBendingTheRopeReverse[firstZoneValue] = StaticLists.DrawByBendingTheRopeReverse[firstZoneValue] + "," + firstZone.ToString() + "," + i.ToString();
+                            StaticLists.DrawByBendingTheRopeReverse[secondZoneValue] = StaticLists.DrawByBendingTheRopeReverse[secondZoneValue] + "," + secondZone.ToString() + "," + i.ToString();
                         }
                     }
                 }
@@ -1011,23 +995,23 @@ namespace KnotMaker
                                 newArray[x, y].IsPinned[layer] = false;
 
                                 //find another layer without anything in it
-                                int idx1 = firstEmptyLayer + 1;
+                                int nextLayer = firstEmptyLayer + 1;
                                 firstEmptyLayer = -1;
-                                for (int idx2 = idx1; idx2 <= IniData.MaxNumberOfLayers - 1; idx2++)
+                                for (int higherLayer = nextLayer; higherLayer <= IniData.MaxNumberOfLayers - 1; higherLayer++)
                                 {
-                                    if (newArray[x, y].TileNumber[idx2] > 0 && !newArray[x, y].IsPinned[idx2] | moveEveryLayer)
+                                    if (newArray[x, y].TileNumber[higherLayer] > 0 && !newArray[x, y].IsPinned[higherLayer] | moveEveryLayer)
                                     {
                                         break;
                                     }
 
-                                    if (newArray[x, y].IsPinned[idx2] && !moveEveryLayer)
+                                    if (newArray[x, y].IsPinned[higherLayer] && !moveEveryLayer)
                                     {
                                         //skip this cell
                                         firstEmptyLayer = -1;
                                     }
-                                    else if (newArray[x, y].TileNumber[idx2] == 0 && firstEmptyLayer == -1)
+                                    else if (newArray[x, y].TileNumber[higherLayer] == 0 && firstEmptyLayer == -1)
                                     {
-                                        firstEmptyLayer = idx2;
+                                        firstEmptyLayer = higherLayer;
                                     }
                                 }
                             }
@@ -1109,9 +1093,6 @@ namespace KnotMaker
         /// </summary>
         public static void SaveTheIniFile(int layersPanelLeft, int layersPanelTop, int drawingOptionsPanelLeft, int drawingOptionsPanelTop)
         {
-            string aLine;
-            string folder;
-            string file;
             List<string> saveItems = new List<string>();
             string[] versionTokens = IniData.Version.Split(new char[] { '.' });
             // Only major.minor is saved. IniData.Version must contain at least one '.' or the
@@ -1135,30 +1116,30 @@ namespace KnotMaker
             saveItems.Add("Drawing Options Panel Left=" + drawingOptionsPanelLeft.ToString());
             saveItems.Add("Drawing Options Panel Top=" + drawingOptionsPanelTop.ToString());
             saveItems.Add("Number of Layers=" + IniData.NumberOfLayers.ToString());
-            saveItems.Add("Canvas Background Color=" + new ColorConverter().ConvertToString((object)IniData.CanvasBackgroundColor));
-            saveItems.Add("Canvas Grid Line Color=" + new ColorConverter().ConvertToString((object)IniData.CanvasGridLineColor));
-            saveItems.Add("Cell Border Color=" + new ColorConverter().ConvertToString((object)IniData.CellBorderColor));
-            saveItems.Add("Drawing Methods First Click Color=" + new ColorConverter().ConvertToString((object)IniData.DirectDrawFirstClickColor));
-            saveItems.Add("Drawing Methods Zones Color=" + new ColorConverter().ConvertToString((object)IniData.DirectDrawZonesColor));
+            saveItems.Add("Canvas Background Color=" + new ColorConverter().ConvertToString(IniData.CanvasBackgroundColor));
+            saveItems.Add("Canvas Grid Line Color=" + new ColorConverter().ConvertToString(IniData.CanvasGridLineColor));
+            saveItems.Add("Cell Border Color=" + new ColorConverter().ConvertToString(IniData.CellBorderColor));
+            saveItems.Add("Drawing Methods First Click Color=" + new ColorConverter().ConvertToString(IniData.DirectDrawFirstClickColor));
+            saveItems.Add("Drawing Methods Zones Color=" + new ColorConverter().ConvertToString(IniData.DirectDrawZonesColor));
             saveItems.Add("Drawing Methods Zones Transparency=" + IniData.DirectDrawZonesTransparency.ToString());
-            saveItems.Add("Drawing Options Panel Background Color=" + new ColorConverter().ConvertToString((object)IniData.DrawingOptionsPanelBackgroundColor));
-            saveItems.Add("Drawing Options Panel Font Color=" + new ColorConverter().ConvertToString((object)IniData.DrawingOptionsPanelFontColor));
-            saveItems.Add("Individual Ropes Background Color=" + new ColorConverter().ConvertToString((object)IniData.IndividualRopesBackgroundColor));
-            saveItems.Add("Individual Ropes Font Color=" + new ColorConverter().ConvertToString((object)IniData.IndividualRopesFontColor));
-            saveItems.Add("Layer Inspector Cell Border Color=" + new ColorConverter().ConvertToString((object)IniData.LayerInspectorCellBorderColor));
-            saveItems.Add("Layers Panel Background Color=" + new ColorConverter().ConvertToString((object)IniData.LayersPanelBackgroundColor));
-            saveItems.Add("Layers Panel Font Color=" + new ColorConverter().ConvertToString((object)IniData.LayersPanelFontColor));
-            saveItems.Add("Layers Panel Icon Border Color=" + new ColorConverter().ConvertToString((object)IniData.LayersPanelIconBorderColor));
-            saveItems.Add("Selection Border Color=" + new ColorConverter().ConvertToString((object)IniData.SelectionBorderColor));
-            saveItems.Add("Toolbox Background Color=" + new ColorConverter().ConvertToString((object)IniData.ToolboxBackgroundColor));
-            saveItems.Add("Toolbox Font Color=" + new ColorConverter().ConvertToString((object)IniData.ToolboxFontColor));
-            saveItems.Add("Toolbox Icon Border Color=" + new ColorConverter().ConvertToString((object)IniData.ToolboxIconBorderColor));
+            saveItems.Add("Drawing Options Panel Background Color=" + new ColorConverter().ConvertToString(IniData.DrawingOptionsPanelBackgroundColor));
+            saveItems.Add("Drawing Options Panel Font Color=" + new ColorConverter().ConvertToString(IniData.DrawingOptionsPanelFontColor));
+            saveItems.Add("Individual Ropes Background Color=" + new ColorConverter().ConvertToString(IniData.IndividualRopesBackgroundColor));
+            saveItems.Add("Individual Ropes Font Color=" + new ColorConverter().ConvertToString(IniData.IndividualRopesFontColor));
+            saveItems.Add("Layer Inspector Cell Border Color=" + new ColorConverter().ConvertToString(IniData.LayerInspectorCellBorderColor));
+            saveItems.Add("Layers Panel Background Color=" + new ColorConverter().ConvertToString(IniData.LayersPanelBackgroundColor));
+            saveItems.Add("Layers Panel Font Color=" + new ColorConverter().ConvertToString(IniData.LayersPanelFontColor));
+            saveItems.Add("Layers Panel Icon Border Color=" + new ColorConverter().ConvertToString(IniData.LayersPanelIconBorderColor));
+            saveItems.Add("Selection Border Color=" + new ColorConverter().ConvertToString(IniData.SelectionBorderColor));
+            saveItems.Add("Toolbox Background Color=" + new ColorConverter().ConvertToString(IniData.ToolboxBackgroundColor));
+            saveItems.Add("Toolbox Font Color=" + new ColorConverter().ConvertToString(IniData.ToolboxFontColor));
+            saveItems.Add("Toolbox Icon Border Color=" + new ColorConverter().ConvertToString(IniData.ToolboxIconBorderColor));
             for (int i = 0; i <= 8; i++)
             {
                 saveItems.Add("File" + (i + 1).ToString() + "=" + IniData.MruFilenames[i]);
             }
 
-            FileHandler.WriteATextFile(IniData.IniFilename, "save", saveItems, aLine = "", folder = "", file = "");
+            FileHandler.WriteATextFile(IniData.IniFilename, "save", saveItems, "", "", "");
         }
 
         /// <summary>
