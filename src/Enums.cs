@@ -1,6 +1,0 @@
-namespace KnotMaker.Enums
-{
-    public enum Dashes { }
-
-    public enum SelectorThickness { }
-}
