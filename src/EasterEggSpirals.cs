@@ -633,9 +633,9 @@ namespace KnotMaker
         /// </summary>
         private void LoadTheCombobox()
         {
-            string dialogFilter = "";
-            string dialogInitialDirectory = "";
-            string dialogTitle = "";
+            string fileFilter = "";
+            string initialDirectory = "";
+            string fileDialogTitle = "";
 
             _spiralsCombobox.Items.Clear();
             // Clearing the selection and rebuilding the list keeps the combo box items and
@@ -652,7 +652,7 @@ namespace KnotMaker
                 {
                     // The loaded lines are kept, because SaveTheCurrentPattern writes them back
                     // out when a pattern is saved.
-                    _savedSpiralsList = FileHandler.ReadATextFile(ref savedSpiralsFilename, dialogFilter, dialogInitialDirectory, dialogTitle, true);
+                    _savedSpiralsList = FileHandler.ReadATextFile(ref savedSpiralsFilename, fileFilter, initialDirectory, fileDialogTitle, true);
                     int colorCounter;
                     int hashIndex;
                     int formulaNumber;
@@ -755,9 +755,9 @@ namespace KnotMaker
         {
             try
             {
-                string dialogFilter = "";
-                string dialogInitialDirectory = "";
-                string dialogTitle = "";
+                string fileFilter = "";
+                string initialDirectory = "";
+                string fileDialogTitle = "";
 
                 // Zeroing first means that if the file is missing, or a value is absent, every
                 // value is picked at random.
@@ -772,7 +772,7 @@ namespace KnotMaker
                 {
                     // The file is read by line position, with 8 lines in the order shown. Any
                     // missing or badly formed line ends in the catch.
-                    List<string> spiralsFileLines = FileHandler.ReadATextFile(ref spiralsFilename, dialogFilter, dialogInitialDirectory, dialogTitle, true);
+                    List<string> spiralsFileLines = FileHandler.ReadATextFile(ref spiralsFilename, fileFilter, initialDirectory, fileDialogTitle, true);
                     _formulaNumber = Convert.ToInt32(spiralsFileLines[0].Replace("Formula Number=", ""));
                     _variableA = Convert.ToDouble(spiralsFileLines[1].Replace("A=", ""), CultureInfo.InvariantCulture);
                     _variableB = Convert.ToDouble(spiralsFileLines[2].Replace("B=", ""), CultureInfo.InvariantCulture);
@@ -809,9 +809,9 @@ namespace KnotMaker
         /// </summary>
         private void SaveTheCurrentPattern()
         {
-            String dialogFilter = "";
-            String dialogInitialDirectory = "";
-            String dialogTitle = "";
+            String fileFilter = "";
+            String initialDirectory = "";
+            String fileDialogTitle = "";
             List<string> savedPatternList = new List<string>();
 
             try
@@ -847,7 +847,7 @@ namespace KnotMaker
                 savedPatternList.Add("Number of Pixels Per Millisecond=" + _numberOfPixelsPerMillisecond.ToString());
                 savedPatternList.Add("Color Counter=" + _largestColorCounter.ToString());
 
-                FileHandler.WriteATextFile(Path.Combine(Application.StartupPath, "SavedSpirals.txt"), "save", savedPatternList, dialogFilter, dialogInitialDirectory, dialogTitle);
+                FileHandler.WriteATextFile(Path.Combine(Application.StartupPath, "SavedSpirals.txt"), "save", savedPatternList, fileFilter, initialDirectory, fileDialogTitle);
 
                 // The new entry is added to the combo box and the list without reading the file
                 // again, so its index still matches. Selecting it shows it as the current pattern.

@@ -208,7 +208,7 @@ namespace KnotMaker
             bool changeTheSettings;
             string fileFilter;
             string initialDirectory;
-            bool verifyTheFilenameExists;
+            bool ignoreSemiColonsAndBlankLines;
             bool showTheToolboxIcons;
             StringBuilder cypherString = new StringBuilder();
 
@@ -231,10 +231,10 @@ namespace KnotMaker
                 fileFilter = "KnotMaker files (*.km or *.kma)|*.km;*.kma";
                 initialDirectory = IniData.KmFolder;
                 fileDialogTitle = "Select a file (*.km or *.kma) to load:";
-                verifyTheFilenameExists = true;
+                ignoreSemiColonsAndBlankLines = true;
                 // filename is passed by reference because the dialog may fill it in; an empty or
                 // null result afterwards means the user chose no file.
-                lines = FileHandler.ReadATextFile(ref filename, fileFilter, initialDirectory, fileDialogTitle, verifyTheFilenameExists);
+                lines = FileHandler.ReadATextFile(ref filename, fileFilter, initialDirectory, fileDialogTitle, ignoreSemiColonsAndBlankLines);
             }
             catch (Exception ex)
             {
