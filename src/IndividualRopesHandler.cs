@@ -316,7 +316,7 @@ namespace KnotMaker
                             candidateLayersInAnUpDownRope.Clear();
 
                             // Start at the top layer and work down so that we'll draw over the lower tiles.
-                            for (int candidateLayerNumber = numberOfLayers - 1; candidateLayerNumber >= 0; candidateLayerNumber += -1)
+                            for (int candidateLayerNumber = numberOfLayers - 1; candidateLayerNumber >= 0; candidateLayerNumber--)
                             {
                                 // Only layers not yet claimed by a rope are checked, so a tile
                                 // cannot be used twice and a crossing cell is not entered twice
@@ -766,7 +766,7 @@ namespace KnotMaker
 
             // Trailing "C" lines are removed from the end, so the file does not close with a rope
             // separator.
-            for (int index = fileText.Count-1; index >= 0; index += -1)
+            for (int index = fileText.Count-1; index >= 0; index--)
             {
                 if (fileText[index] != "C")
                 {

@@ -326,7 +326,7 @@ namespace KnotMaker
                         }
 
                         // start at the bottom tile
-                        for (layer = startingLayer; layer >= 0; layer += -1)
+                        for (layer = startingLayer; layer >= 0; layer--)
                         {
                             myTileNumber = _canvas.Array[currentColumn, currentRow].TileNumber[layer];
 
@@ -954,7 +954,7 @@ namespace KnotMaker
                 // push down elements of the list so that the last unpinned element
                 // gets set to zero - i.e. we end up deleting a tile.
 
-                for (var i = list.Count - 1; i >= 1; i += -1)
+                for (var i = list.Count - 1; i >= 1; i--)
                 {
                     array[column, row].TileNumber[list[i]] = array[column, row].TileNumber[list[i - 1]];
                     array[column, row].ColorNumber[list[i]] = array[column, row].ColorNumber[list[i - 1]];
