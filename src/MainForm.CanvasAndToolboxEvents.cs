@@ -351,8 +351,8 @@ namespace KnotMaker
 
                 // The array position is the visible 1-based position shifted by the scroll offset;
                 // for example visible row 1 with the scroll bar at 1 is array row 1.
-                _canvas.CurrentArrayColumn = checked(_canvas.CurrentVisibleColumn + HorizontalScrollBar.Value - 1);
-                _canvas.CurrentArrayRow = checked(_canvas.CurrentVisibleRow + VerticalScrollBar.Value - 1);
+                _canvas.CurrentArrayColumn = _canvas.CurrentVisibleColumn + HorizontalScrollBar.Value - 1;
+                _canvas.CurrentArrayRow = _canvas.CurrentVisibleRow + VerticalScrollBar.Value - 1;
             }
 
             if (e.Button == MouseButtons.Left) // Select individual tiles or enter drawing mode...

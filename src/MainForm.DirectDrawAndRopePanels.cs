@@ -141,12 +141,12 @@ namespace KnotMaker
 				int row;
 				bool showTheRope, adjustForVisibleCells;
 
-				int loopUpperBound1 = checked(_individualRopes.VisibleRopes.Count - 1);
+				int loopUpperBound1 = _individualRopes.VisibleRopes.Count - 1;
 				int i = 0;
 				while (i <= loopUpperBound1)
 				{
 					rope = IndividualRopesHandler.AllOfTheIndividualRopes[_individualRopes.VisibleRopes[i]];
-					int loopUpperBound2 = checked(rope.Count - 1);
+					int loopUpperBound2 = rope.Count - 1;
 					for (int j = 0; j <= loopUpperBound2; j++)
 					{
 						if (changeColors)
@@ -169,7 +169,7 @@ namespace KnotMaker
 				// and only while they are shown.
 				if (!changeColors && ShowAllPolesCheckBox.Checked && IndividualRopesHandler.AllOfThePoles.Count > 0)
 				{
-					int loopUpperBound3 = checked(IndividualRopesHandler.AllOfThePoles.Count - 1);
+					int loopUpperBound3 = IndividualRopesHandler.AllOfThePoles.Count - 1;
 					for (int poleIndex = 0; poleIndex <= loopUpperBound3; poleIndex++)
 					{
 						column = IndividualRopesHandler.AllOfThePoles[poleIndex].Column;
@@ -247,7 +247,7 @@ namespace KnotMaker
 			
 			if (_flags.ShowDebugMessages && _debugIndentation.Length >= 2)
 			{
-				_debugIndentation = new string(' ', checked(_debugIndentation.Length - 2));
+				_debugIndentation = new string(' ', _debugIndentation.Length - 2);
 			}
 			
 			return _currentSettings.CanvasSize;
@@ -519,7 +519,7 @@ namespace KnotMaker
 			switch (secondZone)
 			{
 				case 1:
-					_canvas.DirectDrawCell = checked(new Rectangle(arrayColumn - 1, arrayRow - 1, 1, 1));
+					_canvas.DirectDrawCell = new Rectangle(arrayColumn - 1, arrayRow - 1, 1, 1);
 					_canvas.DirectDrawFirstZone = 9;
 					break;
 				case 2:
@@ -527,7 +527,7 @@ namespace KnotMaker
 					_canvas.DirectDrawFirstZone = 8;
 					break;
 				case 3:
-					_canvas.DirectDrawCell = checked(new Rectangle(arrayColumn + 1, arrayRow - 1, 1, 1));
+					_canvas.DirectDrawCell = new Rectangle(arrayColumn + 1, arrayRow - 1, 1, 1);
 					_canvas.DirectDrawFirstZone = 7;
 					break;
 				case 4:
@@ -542,7 +542,7 @@ namespace KnotMaker
 					_canvas.DirectDrawFirstZone = 4;
 					break;
 				case 7:
-					_canvas.DirectDrawCell = checked(new Rectangle(arrayColumn - 1, arrayRow + 1, 1, 1));
+					_canvas.DirectDrawCell = new Rectangle(arrayColumn - 1, arrayRow + 1, 1, 1);
 					_canvas.DirectDrawFirstZone = 3;
 					break;
 				case 8:
@@ -550,7 +550,7 @@ namespace KnotMaker
 					_canvas.DirectDrawFirstZone = 2;
 					break;
 				case 9:
-					_canvas.DirectDrawCell = checked(new Rectangle(arrayColumn + 1, arrayRow + 1, 1, 1));
+					_canvas.DirectDrawCell = new Rectangle(arrayColumn + 1, arrayRow + 1, 1, 1);
 					_canvas.DirectDrawFirstZone = 1;
 					break;
 				default:
@@ -566,8 +566,8 @@ namespace KnotMaker
 				_canvas.CurrentArrayColumn = _canvas.DirectDrawCell.Left;
 				_canvas.CurrentArrayRow = _canvas.DirectDrawCell.Top;
 				
-				_canvas.CurrentVisibleColumn = checked(_canvas.DirectDrawCell.Left - HorizontalScrollBar.Value + 1);
-				_canvas.CurrentVisibleRow = checked(_canvas.DirectDrawCell.Top - VerticalScrollBar.Value + 1);
+				_canvas.CurrentVisibleColumn = _canvas.DirectDrawCell.Left - HorizontalScrollBar.Value + 1;
+				_canvas.CurrentVisibleRow = _canvas.DirectDrawCell.Top - VerticalScrollBar.Value + 1;
 				
 				// If the next cell falls outside the visible area, the canvas is scrolled one step
 				// toward it and the cursor is clamped to the edge.
@@ -885,19 +885,19 @@ namespace KnotMaker
 				switch (numberOfColors)
 				{
 					case 1:
-						ColorGroupBox.Height = checked(Color1RadioButton.Top + Color1RadioButton.Height + 11);
+						ColorGroupBox.Height = Color1RadioButton.Top + Color1RadioButton.Height + 11;
 						break;
 					case 2:
-						ColorGroupBox.Height = checked(Color2RadioButton.Top + Color2RadioButton.Height + 11);
+						ColorGroupBox.Height = Color2RadioButton.Top + Color2RadioButton.Height + 11;
 						break;
 					case 3:
-						ColorGroupBox.Height = checked(Color3RadioButton.Top + Color3RadioButton.Height + 11);
+						ColorGroupBox.Height = Color3RadioButton.Top + Color3RadioButton.Height + 11;
 						break;
 					case 4:
-						ColorGroupBox.Height = checked(Color4RadioButton.Top + Color4RadioButton.Height + 11);
+						ColorGroupBox.Height = Color4RadioButton.Top + Color4RadioButton.Height + 11;
 						break;
 					case 5:
-						ColorGroupBox.Height = checked(Color5RadioButton.Top + Color5RadioButton.Height + 11);
+						ColorGroupBox.Height = Color5RadioButton.Top + Color5RadioButton.Height + 11;
 						break;
 				}
 				

@@ -61,57 +61,57 @@ namespace KnotMaker
             // Layers 1 and 2 are never hidden here, so a drawing always shows at least two layer
             // rows. Each row from 3 to 15 is shown only when the canvas has at least that many
             // layers.
-            Layer3Panel.Visible = (_canvas.NumberOfLayers >= 3 ? true : false);
-            Layer3Label.Visible = (_canvas.NumberOfLayers >= 3 ? true : false);
-            LayersPanelPin3CheckBox.Visible = (_canvas.NumberOfLayers >= 3 ? true : false);
+            Layer3Panel.Visible = _canvas.NumberOfLayers >= 3;
+            Layer3Label.Visible = _canvas.NumberOfLayers >= 3;
+            LayersPanelPin3CheckBox.Visible = _canvas.NumberOfLayers >= 3;
 
-            Layer4Panel.Visible = (_canvas.NumberOfLayers >= 4 ? true : false);
-            Layer4Label.Visible = (_canvas.NumberOfLayers >= 4 ? true : false);
-            LayersPanelPin4CheckBox.Visible = (_canvas.NumberOfLayers >= 4 ? true : false);
+            Layer4Panel.Visible = _canvas.NumberOfLayers >= 4;
+            Layer4Label.Visible = _canvas.NumberOfLayers >= 4;
+            LayersPanelPin4CheckBox.Visible = _canvas.NumberOfLayers >= 4;
 
-            Layer5Panel.Visible = (_canvas.NumberOfLayers >= 5 ? true : false);
-            Layer5Label.Visible = (_canvas.NumberOfLayers >= 5 ? true : false);
-            LayersPanelPin5CheckBox.Visible = (_canvas.NumberOfLayers >= 5 ? true : false);
+            Layer5Panel.Visible = _canvas.NumberOfLayers >= 5;
+            Layer5Label.Visible = _canvas.NumberOfLayers >= 5;
+            LayersPanelPin5CheckBox.Visible = _canvas.NumberOfLayers >= 5;
 
-            Layer6Panel.Visible = (_canvas.NumberOfLayers >= 6 ? true : false);
-            Layer6Label.Visible = (_canvas.NumberOfLayers >= 6 ? true : false);
-            LayersPanelPin6CheckBox.Visible = (_canvas.NumberOfLayers >= 6 ? true : false);
+            Layer6Panel.Visible = _canvas.NumberOfLayers >= 6;
+            Layer6Label.Visible = _canvas.NumberOfLayers >= 6;
+            LayersPanelPin6CheckBox.Visible = _canvas.NumberOfLayers >= 6;
 
-            Layer7Panel.Visible = (_canvas.NumberOfLayers >= 7 ? true : false);
-            Layer7Label.Visible = (_canvas.NumberOfLayers >= 7 ? true : false);
-            LayersPanelPin7CheckBox.Visible = (_canvas.NumberOfLayers >= 7 ? true : false);
+            Layer7Panel.Visible = _canvas.NumberOfLayers >= 7;
+            Layer7Label.Visible = _canvas.NumberOfLayers >= 7;
+            LayersPanelPin7CheckBox.Visible = _canvas.NumberOfLayers >= 7;
 
-            Layer8Panel.Visible = (_canvas.NumberOfLayers >= 8 ? true : false);
-            Layer8Label.Visible = (_canvas.NumberOfLayers >= 8 ? true : false);
-            LayersPanelPin8CheckBox.Visible = (_canvas.NumberOfLayers >= 8 ? true : false);
+            Layer8Panel.Visible = _canvas.NumberOfLayers >= 8;
+            Layer8Label.Visible = _canvas.NumberOfLayers >= 8;
+            LayersPanelPin8CheckBox.Visible = _canvas.NumberOfLayers >= 8;
 
-            Layer9Panel.Visible = (_canvas.NumberOfLayers >= 9 ? true : false);
-            Layer9Label.Visible = (_canvas.NumberOfLayers >= 9 ? true : false);
-            LayersPanelPin9CheckBox.Visible = (_canvas.NumberOfLayers >= 9 ? true : false);
+            Layer9Panel.Visible = _canvas.NumberOfLayers >= 9;
+            Layer9Label.Visible = _canvas.NumberOfLayers >= 9;
+            LayersPanelPin9CheckBox.Visible = _canvas.NumberOfLayers >= 9;
 
-            Layer10Panel.Visible = (_canvas.NumberOfLayers >= 10 ? true : false);
-            Layer10Label.Visible = (_canvas.NumberOfLayers >= 10 ? true : false);
-            LayersPanelPin10CheckBox.Visible = (_canvas.NumberOfLayers >= 10 ? true : false);
+            Layer10Panel.Visible = _canvas.NumberOfLayers >= 10;
+            Layer10Label.Visible = _canvas.NumberOfLayers >= 10;
+            LayersPanelPin10CheckBox.Visible = _canvas.NumberOfLayers >= 10;
 
-            Layer11Panel.Visible = (_canvas.NumberOfLayers >= 11 ? true : false);
-            Layer11Label.Visible = (_canvas.NumberOfLayers >= 11 ? true : false);
-            LayersPanelPin11CheckBox.Visible = (_canvas.NumberOfLayers >= 11 ? true : false);
+            Layer11Panel.Visible = _canvas.NumberOfLayers >= 11;
+            Layer11Label.Visible = _canvas.NumberOfLayers >= 11;
+            LayersPanelPin11CheckBox.Visible = _canvas.NumberOfLayers >= 11;
 
-            Layer12Panel.Visible = (_canvas.NumberOfLayers >= 12 ? true : false);
-            Layer12Label.Visible = (_canvas.NumberOfLayers >= 12 ? true : false);
-            LayersPanelPin12CheckBox.Visible = (_canvas.NumberOfLayers >= 12 ? true : false);
+            Layer12Panel.Visible = _canvas.NumberOfLayers >= 12;
+            Layer12Label.Visible = _canvas.NumberOfLayers >= 12;
+            LayersPanelPin12CheckBox.Visible = _canvas.NumberOfLayers >= 12;
 
-            Layer13Panel.Visible = (_canvas.NumberOfLayers >= 13 ? true : false);
-            Layer13Label.Visible = (_canvas.NumberOfLayers >= 13 ? true : false);
-            LayersPanelPin13CheckBox.Visible = (_canvas.NumberOfLayers >= 13 ? true : false);
+            Layer13Panel.Visible = _canvas.NumberOfLayers >= 13;
+            Layer13Label.Visible = _canvas.NumberOfLayers >= 13;
+            LayersPanelPin13CheckBox.Visible = _canvas.NumberOfLayers >= 13;
 
-            Layer14Panel.Visible = (_canvas.NumberOfLayers >= 14 ? true : false);
-            Layer14Label.Visible = (_canvas.NumberOfLayers >= 14 ? true : false);
-            LayersPanelPin14CheckBox.Visible = (_canvas.NumberOfLayers >= 14 ? true : false);
+            Layer14Panel.Visible = _canvas.NumberOfLayers >= 14;
+            Layer14Label.Visible = _canvas.NumberOfLayers >= 14;
+            LayersPanelPin14CheckBox.Visible = _canvas.NumberOfLayers >= 14;
 
-            Layer15Panel.Visible = (_canvas.NumberOfLayers >= 15 ? true : false);
-            Layer15Label.Visible = (_canvas.NumberOfLayers >= 15 ? true : false);
-            LayersPanelPin15CheckBox.Visible = (_canvas.NumberOfLayers >= 15 ? true : false);
+            Layer15Panel.Visible = _canvas.NumberOfLayers >= 15;
+            Layer15Label.Visible = _canvas.NumberOfLayers >= 15;
+            LayersPanelPin15CheckBox.Visible = _canvas.NumberOfLayers >= 15;
 
             if (changeTheLayersScrollPanelHeight)
             {

@@ -677,7 +677,7 @@ namespace KnotMaker
 					// Draw the red line around the outside of the picture box.
 					using (Pen pen = new Pen(_currentSettings.SelectionBorderColor))
 					{
-						checked { g.DrawRectangle(pen, 0, 0, SelectionPanel.Width - 1, SelectionPanel.Height - 1); }
+						g.DrawRectangle(pen, 0, 0, SelectionPanel.Width - 1, SelectionPanel.Height - 1);
 					}
 				}
 			}

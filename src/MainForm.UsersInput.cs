@@ -421,9 +421,7 @@ namespace KnotMaker
                         // Stops at the top layer, NumberOfLayers - 1, so the active layer stays in
                         // range.
                         if (_activeTile.Layer >= _canvas.NumberOfLayers - 1) break;
-                        checked {
-                            _activeTile.Layer++;
-                        }
+                        _activeTile.Layer++;
                         _canvas.DirectDrawFirstZone = -1;
                         DrawTheLayers (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
                         break;
@@ -437,9 +435,7 @@ namespace KnotMaker
                     {
                         // Stops at layer 0 for the same reason.
                         if (_activeTile.Layer <= 0) break;
-                        checked {
-                            _activeTile.Layer--;
-                        }
+                        _activeTile.Layer--;
                         _canvas.DirectDrawFirstZone = -1;
                         DrawTheLayers (_canvas.CurrentArrayColumn, _canvas.CurrentArrayRow);
                         break;
